@@ -1,0 +1,10 @@
+using Veltetor.CSAGA;
+using UnityEngine;
+
+public class AppStartup : MonoBehaviour
+{
+    void Start()
+    {
+        Application.LoadLevel(Application.loadedLevel + 1);
+    }
+}

@@ -1,0 +1,4 @@
+public class PVPHistoryItemData
+{
+    public Veltetor.CSAGA.Data.PVPHistoryV2 Origin;
+}

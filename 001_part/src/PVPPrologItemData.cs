@@ -1,0 +1,7 @@
+using System;
+
+public class PVPPrologItemData
+{
+    public PVPWaveItemData Wave;
+    public int Index;
+}

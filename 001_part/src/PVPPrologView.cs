@@ -1,0 +1,23 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Veltetor.CSAGA;
+using Veltetor;
+using Veltetor.CSAGA.ConstData;
+
+public class PVPPrologView : PVPEditSubView
+{
+    public ItemListBase itemList;
+
+    protected override void Refresh(PVPWaveItemData data)
+    {
+        List<PVPPrologItemData> itemDatas = new List<PVPPrologItemData>(data.Prologs.Count);
+        for (int i = 0; i < data.Prologs.Count; i++)
+        {
+            PVPPrologItemData miu = new PVPPrologItemData();
+            miu.Wave = data;
+            miu.Index = i;
+            itemDatas.Add(miu);
+        }
+        itemList.Setup(itemDatas);
+    }
+}

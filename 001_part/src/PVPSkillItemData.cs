@@ -1,0 +1,7 @@
+using System;
+
+public class PVPSkillItemData
+{
+    public PVPWaveItemData Wave;
+    public int Index;
+}

@@ -1,0 +1,7 @@
+namespace Veltetor.CSAGA
+{
+    public static class Config
+    {
+        public const string URI = "api";
+    }
+}

@@ -1,0 +1,4 @@
+namespace Veltetor.CSAGA
+{
+	public delegate void EquipmentChangeDelegate(long serial);
+}

@@ -1,0 +1,12 @@
+namespace Veltetor.CSAGA
+{
+	public enum EventScheduleType
+    {
+        None,
+        Quest,
+        Gacha,
+        Rescue,
+        Crusade = 5,
+        PVP
+    }
+}

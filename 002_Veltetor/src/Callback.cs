@@ -1,0 +1,4 @@
+namespace Veltetor
+{
+    public delegate void Callback();
+}

@@ -1,0 +1,9 @@
+namespace Veltetor
+{
+    public enum ConstDataValueType
+    {
+        STRING,
+        INTEGER,
+        FLOAT
+    }
+}

@@ -1,0 +1,7 @@
+namespace Veltetor
+{
+    public interface IEventTrigger
+    {
+        void TriggerEvent();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Veltetor
+{
+    public interface IGachaMachine
+    {
+        int Next();
+        bool Jackpot
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Veltetor
+{
+    public interface IGameService : IEventTrigger
+    {
+        event System.Action<bool> OnBusy;
+
+        void SendCommand(ICommand cmd);
+    }
+}

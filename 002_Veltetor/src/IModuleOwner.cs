@@ -1,0 +1,7 @@
+namespace Veltetor
+{
+    public interface IModuleOwner
+    {
+        void Initialize(ModuleManager manager);
+    }
+}

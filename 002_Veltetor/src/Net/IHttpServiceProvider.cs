@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace Veltetor.Net
+{
+    public interface IHttpServiceProvider
+    {
+        event Action<HttpResponse> OnResponse;
+        void SendRequest(HttpRequest req);
+    }
+}
