@@ -1,0 +1,21 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EngineTests
+    {
+        [Fact]
+        public void StartSceneLoadsPreloadScene()
+        {
+            TestLoop.Start();
+            Player.LoadScene(0);
+            Assert.Equal("StartScene", Application.loadedLevelName);
+
+            Assert.True(TestLoop.RunUntil(delegate { return Application.loadedLevel == 1; }, 5f));
+            Assert.Equal("PreloadScene", Application.loadedLevelName);
+            Assert.Contains("Preload", Player.Screen());
+            Assert.DoesNotContain("AppStartup", Player.Screen());
+        }
+    }
+}
