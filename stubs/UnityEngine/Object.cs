@@ -13,7 +13,7 @@ namespace UnityEngine
             get
             {
                 Component component = this as Component;
-                if (component != null && component.gameObject != null)
+                if (!ReferenceEquals(component, null) && !ReferenceEquals(component.gameObject, null))
                 {
                     return component.gameObject.name;
                 }
@@ -22,7 +22,7 @@ namespace UnityEngine
             set
             {
                 Component component = this as Component;
-                if (component != null && component.gameObject != null)
+                if (!ReferenceEquals(component, null) && !ReferenceEquals(component.gameObject, null))
                 {
                     component.gameObject.name = value;
                     return;

@@ -212,6 +212,7 @@ namespace UnityEngine
             else
             {
                 go.live = true;
+                go.activeSent = true;
                 objects.Add(go);
             }
         }

@@ -11,6 +11,8 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
 
+        public static float unscaledDeltaTime { get; internal set; }
+
         public static float time { get; internal set; }
 
         public static float realtimeSinceStartup
@@ -37,6 +39,7 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledTime += dt;
+            unscaledDeltaTime = dt;
             deltaTime = dt * scale;
             time += deltaTime;
         }

@@ -92,20 +92,9 @@ namespace UnityEngine
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
-        public static Vector3 operator -(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        }
-
         public static Vector3 operator *(Vector3 a, float d)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
         public override string ToString()
@@ -184,12 +173,6 @@ namespace UnityEngine
             }
         }
 
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
         public override string ToString()
         {
             return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
@@ -213,14 +196,10 @@ namespace UnityEngine
             return (int)Math.Floor(f);
         }
 
-        public static float Clamp01(float value)
-        {
-            return value < 0f ? 0f : (value > 1f ? 1f : value);
-        }
-
         public static float Lerp(float a, float b, float t)
         {
-            return a + (b - a) * Clamp01(t);
+            t = t < 0f ? 0f : (t > 1f ? 1f : t);
+            return a + (b - a) * t;
         }
 
         public static int Min(int a, int b)
