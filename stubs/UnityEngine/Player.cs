@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: the player loop, and the hooks the host uses in place of the Unity player
-// (scenes and prefabs by name, frames, a text screen and typed clicks).
+// Stand-in for the Unity engine: the player loop, plus the host's hooks (scenes, prefabs, frames, text screen, typed input).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; internal set; }
 
-        public static float time { get; internal set; }
+        internal static float time;
 
         public static float realtimeSinceStartup
         {
