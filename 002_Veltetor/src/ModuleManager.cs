@@ -1,0 +1,6 @@
+namespace Veltetor
+{
+    public class ModuleManager
+    {
+    }
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Veltetor;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CoreTests
+    {
+        class Record : SerializableObject
+        {
+            public int DataVersion;
+            public string Name;
+            public List<int> Values;
+            public DateTime Time;
+
+            public override int Version
+            {
+                get { return DataVersion; }
+            }
+
+            protected override void Serialize(IOutput output)
+            {
+                output.Write(Name);
+                output.Write(Values);
+                output.Write(Time);
+            }
+
+            protected override void DeSerialize(IInput input)
+            {
+                Name = input.ReadString();
+                Values = input.ReadInt32List();
+                Time = input.ReadDateTime();
+            }
+        }
+
+        static Record Sample(int version)
+        {
+            Record r = new Record();
+            r.DataVersion = version;
+            r.Name = "ミナ";
+            r.Values = new List<int> { 1, -2, 300000 };
+            r.Time = new DateTime(2026, 12, 18, 12, 0, 0, DateTimeKind.Utc);
+            return r;
+        }
+
+        [Fact]
+        public void SerializableObjectRoundTripsWithKey()
+        {
+            string text = Sample(0).Serialize(4242);
+
+            Record plain = new Record();
+            Assert.True(plain.DeSerialize(text, 4242));
+            Assert.False(plain.IsEmpty);
+            Assert.Equal("ミナ", plain.Name);
+            Assert.Equal(new List<int> { 1, -2, 300000 }, plain.Values);
+            Assert.Equal(Sample(0).Time, plain.Time);
+            Assert.NotEqual(Sample(0).Serialize(4243), text);
+        }
+
+        [Fact]
+        public void SerializableObjectKeepsVersionPrefix()
+        {
+            string text = Sample(3).Serialize();
+            Assert.StartsWith("$03", text);
+
+            Record same = new Record();
+            same.DataVersion = 3;
+            Assert.True(same.DeSerialize(text));
+            Assert.Equal("ミナ", same.Name);
+        }
+
+        [Fact]
+        public void SerializableObjectRefusesOtherVersion()
+        {
+            Record older = new Record();
+            Assert.False(older.DeSerialize(Sample(3).Serialize()));
+            Assert.True(older.IsEmpty);
+            Assert.Null(older.Name);
+        }
+    }
+}
