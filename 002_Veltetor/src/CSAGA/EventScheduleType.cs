@@ -7,6 +7,7 @@ namespace Veltetor.CSAGA
         Gacha,
         Rescue,
         Crusade = 5,
-        PVP
+        PVP,
+        MainQuest
     }
 }

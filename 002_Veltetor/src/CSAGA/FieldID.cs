@@ -65,6 +65,7 @@ namespace Veltetor.CSAGA
         ActivityGacha = 4,
         SocialShop = 5,
         CommonShop = 6,
+        Premium = 7,
     }
     public delegate void GiftClaimDelegate(System.Collections.Generic.List<Reward> list);
     public delegate void IAPClaimDelegate(string orderId, string productId, int gem);
@@ -176,6 +177,14 @@ namespace Veltetor.CSAGA
         Schedule = 3,
         Extra = 4,
         Crusade = 5,
+        Special = 6,
+        Normal = 7,
+        Single = 8,
+        T_END_TIMEER = 9,
+        Stage = 10,
+        Rescue = 11,
+        MainQuest = 12,
+        LimitedMulti = 13,
     }
     public delegate void RandomShopPurchaseDelegate(int dropId);
     public delegate void RankingQueryDelegate(int eventId,

@@ -1,0 +1,11 @@
+namespace Veltetor.CSAGA.Calc
+{
+    public class Skill : Calculator
+    {
+        public Skill()
+        { }
+
+        public static void Setup()
+        { }
+    }
+}

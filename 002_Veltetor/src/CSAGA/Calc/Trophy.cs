@@ -1,0 +1,11 @@
+namespace Veltetor.CSAGA.Calc
+{
+    public class Trophy : Calculator
+    {
+        public Trophy()
+        { }
+
+        public static void Setup()
+        { }
+    }
+}

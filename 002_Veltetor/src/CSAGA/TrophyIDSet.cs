@@ -1,0 +1,6 @@
+namespace Veltetor.CSAGA
+{
+    public enum TrophyIDSet : int
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Veltetor
+{
+    public abstract class ConstDataObject
+    {
+        public int n_ID;
+    }
+}
