@@ -36,6 +36,7 @@ namespace Veltetor.CSAGA
         Value1 = 214,
         Value2 = 215,
         Value3 = 216,
+        Count = 217,
         // complex
         PlayerInfo = 300,
         CardInfo = 301,

@@ -2,8 +2,20 @@ using System;
 
 namespace Veltetor.CSAGA
 {
-	public abstract class LocalObject : SerializableObject
+	public abstract class LocalObject<T> : SerializableObject where T : LocalObject<T>, new()
 	{
+		private static T instance;
+
+		public static T Instance
+		{
+			get
+			{
+				if (instance == null)
+					instance = new T();
+				return instance;
+			}
+		}
+
 		internal abstract LocalKey LocalKey { get; }
 
 		public LocalObject()

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Veltetor.CSAGA;
-using Veltetor.CSAGA.Commands.Faith;
+using static Veltetor.CSAGA.Commands.Faith;
 using Veltetor.CSAGA.Internal;
 using Veltetor.CSAGA.Services;
 

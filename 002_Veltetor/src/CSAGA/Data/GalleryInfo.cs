@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Veltetor.CSAGA;
-using Veltetor.CSAGA.Commands.Gallery;
+using static Veltetor.CSAGA.Commands.Gallery;
 using Veltetor.CSAGA.Services;
 
 namespace Veltetor.CSAGA.Data
