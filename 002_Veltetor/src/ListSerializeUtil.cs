@@ -4,24 +4,26 @@ using System.Collections.Generic;
 namespace Veltetor
 {
     /// <summary>
-    /// Registry of the concrete types behind a dynamic (interface-typed) value: each registered
-    /// type gets the next id, written before the value so that the reader can build the same type.
+    /// Registry of the concrete types behind a dynamic (interface-typed) value: Initialize starts
+    /// the numbering and each registered type gets the next id, written before the value so that
+    /// the reader can build the same type. Registering the same list again gives the same ids.
     /// </summary>
     public static class ListSerializeUtil<T> where T : IDynamicSerializable
     {
-        private static Dictionary<Type, int> ids = new Dictionary<Type, int>();
-        private static List<Func<T>> creators = new List<Func<T>>();
+        private static readonly Dictionary<Type, int> ids = new Dictionary<Type, int>();
+        private static readonly Dictionary<int, Func<T>> creators = new Dictionary<int, Func<T>>();
+        private static int next;
 
         public static void Initialize()
         {
-            ids = new Dictionary<Type, int>();
-            creators = new List<Func<T>>();
+            next = 0;
         }
 
         internal static void Register<U>() where U : T, ISerializable, new()
         {
-            ids[typeof(U)] = creators.Count;
-            creators.Add(delegate { return new U(); });
+            int id = next++;
+            ids[typeof(U)] = id;
+            creators[id] = delegate { return new U(); };
         }
 
         internal static void Write(IOutput output, T val)
@@ -47,11 +49,12 @@ namespace Veltetor
             {
                 return default(T);
             }
-            if (id >= creators.Count)
+            Func<T> creator;
+            if (!creators.TryGetValue(id, out creator))
             {
                 throw new InvalidOperationException("unknown dynamic type id " + id);
             }
-            T val = creators[id]();
+            T val = creator();
             ((ISerializable)val).DeSerialize(input);
             return val;
         }
