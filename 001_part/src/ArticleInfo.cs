@@ -23,7 +23,7 @@ public class ArticleInfo : SubmitWindow {
         priceIcon.IconType = data.Origin.n_COINTYPE;
         priceIcon.Count = data.Origin.n_COIN;
         priceIcon.IconID = data.Origin.n_COINID;
-        if (data.Origin.n_TAG == GachaListTag.PREMIUM && data.Drop.n_DROP_TYPE == DropType.CARD && GameSystem.Service.CardInfo.GetLuck(data.Drop.n_DROP_ID) > 0)
+        if (data.Origin.n_TAG == GachaListTag.Premium && data.Drop.n_DROP_TYPE == DropType.Card && GameSystem.Service.CardInfo.GetLuck(data.Drop.n_DROP_ID) > 0)
         {
             priceIcon.Count = data.Origin.n_COIN2;
         }
@@ -33,13 +33,13 @@ public class ArticleInfo : SubmitWindow {
 	protected override bool OnSubmit ()
 	{
 		switch (data.Drop.n_DROP_TYPE) {
-		case DropType.CARD:
+		case DropType.Card:
 			if (!Singleton<ShopManager>.Instance.CheckCardSpace(1))
 				return true;
 			break;
-		case DropType.ITEM:
+		case DropType.Item:
 			var item = ConstData.Tables.Item[data.Drop.n_DROP_ID];
-			if (item.n_TYPE == ItemType.EQUIPMENT && !Singleton<QuestManager>.Instance.CheckEquipmentSpace(1))
+			if (item.n_TYPE == ItemType.Equipment && !Singleton<QuestManager>.Instance.CheckEquipmentSpace(1))
 				return true;
 			break;
 		}

@@ -11,8 +11,8 @@ public class ArticleList : ItemList
 	{
 		var collect = new List<RandomShopItemData>();
 		switch (tag) {
-		case GachaListTag.POINT:
-			foreach (var origin in ConstData.Tables.GachaList.Select(o => o.n_TAG == GachaListTag.COMMON)) {
+		case GachaListTag.Random:
+			foreach (var origin in ConstData.Tables.GachaList.Select(o => o.n_TAG == GachaListTag.Static)) {
 				var iDat = new RandomShopItemData{
 					Index = -1,
 					ID = origin.n_ID,
@@ -44,8 +44,8 @@ public class ArticleList : ItemList
 				collect.Add(iDat);
 			}
 			break;
-		case GachaListTag.FRIEND:
-		case GachaListTag.SOCIAL:
+		case GachaListTag.CommonShop:
+		case GachaListTag.SocialShop:
 			foreach (var origin in ConstData.Tables.GachaList.Select(o => o.n_TAG == tag)) {
 				var iDat = new RandomShopItemData{ ID = origin.n_ID, };
 				if (origin.n_TIME > 0) {
@@ -57,7 +57,7 @@ public class ArticleList : ItemList
 				}
 				iDat.Origin = origin;
 				iDat.Drop = ConstData.Tables.Drop[origin.n_GOODS];
-				if (tag == GachaListTag.SOCIAL
+				if (tag == GachaListTag.SocialShop
 					&& Singleton<Context>.Instance.SocialPurchaseList.Contains(origin.n_ID)) {
 					iDat.IsEmpty = true;
 				}

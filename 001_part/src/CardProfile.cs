@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Network = Veltetor.CSAGA.Net.Network;
 using Veltetor.CSAGA.Net;
-using ConstData = Veltetor.CSAGA.ConstData;
 using Data = Veltetor.CSAGA.Data;
 using Veltetor.CSAGA.Internal;
 
@@ -33,7 +32,7 @@ public class CardProfile : MonoBehaviour
 	public CardProfile reference;
 
 	CardData card;
-	ConstData.CardData data;
+	Veltetor.CSAGA.ConstData.CardData data;
 	public Data.CardProperty Property;
 
 	Veltetor.LiveOperationQueue opQueue = new Veltetor.LiveOperationQueue();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ConstData = Veltetor.CSAGA.ConstData;
 
 public class CardSkill : UIBase
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ConstData = Veltetor.CSAGA.ConstData;
 
 public class CardTitle : MonoBehaviour {
 	

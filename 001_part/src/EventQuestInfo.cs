@@ -46,7 +46,7 @@ public class EventQuestInfo : MonoBehaviour
             {
                 foreach (EventSchedule schedule in ConstData.Tables.EventSchedule.Select(o => o.n_TYPE == EventScheduleType.Quest))
                 {
-                    System.DateTime beginTime = Calc.Quest.ParseBeginTime(schedule.n_START_DAY, schedule.n_START_TIME);
+                    System.DateTime beginTime = Veltetor.CSAGA.Calc.Quest.ParseBeginTime(schedule.n_START_DAY, schedule.n_START_TIME);
                     System.DateTime tempEndTime = beginTime.AddMinutes(schedule.n_DURATION);
                     if (tempEndTime < GameSystem.Service.CurrentTime ||
                         beginTime > GameSystem.Service.CurrentTime ||
@@ -64,7 +64,7 @@ public class EventQuestInfo : MonoBehaviour
                 {
                     if (Context.Instance.MainQuest.IsInfinity != (schedule.n_MAIN_POINT == 0))
                         continue;
-                    System.DateTime beginTime = Calc.Quest.ParseBeginTime(schedule.n_START_DAY, schedule.n_START_TIME);
+                    System.DateTime beginTime = Veltetor.CSAGA.Calc.Quest.ParseBeginTime(schedule.n_START_DAY, schedule.n_START_TIME);
                     System.DateTime tempEndTime = beginTime.AddMinutes(schedule.n_DURATION);
                     if (tempEndTime < GameSystem.Service.CurrentTime ||
                         beginTime > GameSystem.Service.CurrentTime ||

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.UI;
-using ConstData = Veltetor.CSAGA.ConstData;
 
 public partial class FaithItemRenderer : ItemRenderer<FaithItemData>
 {

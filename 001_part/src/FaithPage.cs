@@ -5,7 +5,6 @@ using UnityEngine;
 using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.UI;
-using ConstData = Veltetor.CSAGA.ConstData;
 using MathUtils = Veltetor.MathUtils;
 using Faith = Veltetor.CSAGA.Calc.Faith;
 
@@ -24,7 +23,7 @@ public class FaithPage : Stage
 
     protected override void Initialize()
     {
-        max = Faith.MaterialCount(DateTime.MinValue, GameSystem.Service.CurrentTime);
+        max = Faith.MaterialCount(DateTime.MinValue, GameSystem.Service.CurrentTime, 0f);
         fx.Preload("BulletFX");
         GameSystem.Service.OnFaithUpdate += OnFaithUpdate;
         GameSystem.Service.OnFaithInfo += OnFaithInfo;
@@ -52,7 +51,7 @@ public class FaithPage : Stage
         {
             return;
         }
-        current = Faith.MaterialCount(GameSystem.Service.FaithInfo.ClaimTime, GameSystem.Service.CurrentTime);
+        current = Faith.MaterialCount(GameSystem.Service.FaithInfo.ClaimTime, GameSystem.Service.CurrentTime, 0f);
         float target = current / max;
         float delta = Time.deltaTime;
 

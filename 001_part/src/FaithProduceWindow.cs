@@ -3,7 +3,6 @@ using UnityEngine;
 using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.UI;
-using ConstData = Veltetor.CSAGA.ConstData;
 
 public class FaithProduceWindow : SubmitWindow
 {

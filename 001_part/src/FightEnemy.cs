@@ -107,7 +107,7 @@ public class FightEnemy : BaseUnit
 	
 	public void Init(int index, PVPMob mob, float initX)
 	{
-		CardData card = ConstData.Tables.Card [mob.CardID];
+		Veltetor.CSAGA.ConstData.CardData card = ConstData.Tables.Card [mob.CardID];
 		Index = index;
 		Side = SIDE.ENEMY;
 		MaxHp = mob.HP;

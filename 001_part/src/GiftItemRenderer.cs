@@ -30,7 +30,7 @@ public class GiftItemRenderer : ItemRenderer<GiftData>
 			description.text = data.Origin.Description;
 			icon.IconType = data.Origin.Type;
 			icon.IconID   = data.Origin.Value2;
-			if(data.Origin.Type == DropType.CARD)
+			if(data.Origin.Type == DropType.Card)
 			{
 				icon.Count = data.Origin.Value1 / 1000;
 				icon.Rare = data.Origin.Value1 % 1000 / 100;
@@ -84,11 +84,11 @@ public class GiftItemRenderer : ItemRenderer<GiftData>
 		{
 			switch(gw.Origin.Type)
 			{
-			case DropType.CARD:
+			case DropType.Card:
 				if(!Singleton<ShopManager>.Instance.CheckCardSpace(1)) return ;
 				break ;
-			case DropType.ITEM:
-				if(ConstData.Tables.Item[gw.Origin.Value2].n_TYPE == ItemType.EQUIPMENT &&	!Singleton<QuestManager>.Instance.CheckEquipmentSpace(1)) return ;
+			case DropType.Item:
+				if(ConstData.Tables.Item[gw.Origin.Value2].n_TYPE == ItemType.Equipment &&	!Singleton<QuestManager>.Instance.CheckEquipmentSpace(1)) return ;
 				break ;
 			}
 			Singleton<Context>.Instance.GiftClaimCount = 1;

@@ -203,7 +203,7 @@ public class IAPShopPage : Stage
         {
             QuestDrop.Show(new Reward
             {
-                Type = DropType.GEM,
+                Type = DropType.Gem,
                 Value1 = gem,
             });
         }

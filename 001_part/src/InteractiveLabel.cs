@@ -19,7 +19,7 @@ public class InteractiveLabel : UIBase
 
     protected override void OnChange()
     {
-        ConstData.EventShow evt = null;
+        Veltetor.CSAGA.ConstData.EventShow evt = null;
         if (EventID != 0)
         {
             evt = ConstData.Tables.EventShow[EventID];

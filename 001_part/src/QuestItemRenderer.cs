@@ -183,7 +183,7 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
         {
             Singleton<Context>.Instance.MainQuest = Singleton<QuestManager>.Instance.GetSpecial(km.ID);
             Singleton<Context>.Instance.EventScheduleID = km.EventID;
-            ConstData.EventSchedule eventInfo = ConstData.Tables.EventSchedule[km.EventID];
+            Veltetor.CSAGA.ConstData.EventSchedule eventInfo = ConstData.Tables.EventSchedule[km.EventID];
             if (eventInfo != null && (eventInfo.n_POINT > 0 || eventInfo.n_RANKING > 0))
             {
                 Singleton<Context>.Instance.IsScheduledQuest = true;

@@ -70,7 +70,7 @@ public class QuestManager : Singleton<QuestManager>
 
     public QuestInstance Generate(int questId)
     {
-        var ret = Quest.Generate(questId, 0);
+        var ret = Veltetor.CSAGA.Calc.Quest.Generate(questId, 0);
         return ret;
     }
 
@@ -145,11 +145,11 @@ public class QuestManager : Singleton<QuestManager>
         controller.OnQuestEnd += OnQuestControllerEnd;
 
         chapters = new Dictionary<QuestType, Dictionary<int, Chapter>>();
-        chapters[QuestType.Main] = new Dictionary<int, Chapter>();
-        chapters[QuestType.Challenge] = new Dictionary<int, Chapter>();
+        chapters[QuestType.Regular] = new Dictionary<int, Chapter>();
+        chapters[QuestType.Extra] = new Dictionary<int, Chapter>();
         ChaperList = new Dictionary<QuestType, List<Chapter>>();
-        ChaperList[QuestType.Main] = new List<Chapter>();
-        ChaperList[QuestType.Challenge] = new List<Chapter>();
+        ChaperList[QuestType.Regular] = new List<Chapter>();
+        ChaperList[QuestType.Extra] = new List<Chapter>();
 
         MemoryList = new List<MemoryList>();
 
@@ -163,7 +163,7 @@ public class QuestManager : Singleton<QuestManager>
         {
             Chapter chapter = null;
             Dictionary<int, QuestList> group = null;
-            if (row.n_QUEST_TYPE == QuestType.Main || row.n_QUEST_TYPE == QuestType.Challenge)
+            if (row.n_QUEST_TYPE == QuestType.Regular || row.n_QUEST_TYPE == QuestType.Extra)
             {
                 if (!chapters[row.n_QUEST_TYPE].TryGetValue(row.n_CHAPTER, out chapter))
                 {
@@ -214,11 +214,11 @@ public class QuestManager : Singleton<QuestManager>
         foreach (var row in ConstData.Tables.Interactive.Select(o => o.n_RECALL != 0))
         {
             Chapter chapter;
-            if (chapters[QuestType.Main].TryGetValue(row.n_RECALL, out chapter))
+            if (chapters[QuestType.Regular].TryGetValue(row.n_RECALL, out chapter))
             {
                 chapter.MemoryList.Add(row);
             }
-            else if (chapters[QuestType.Challenge].TryGetValue(row.n_RECALL, out chapter))
+            else if (chapters[QuestType.Extra].TryGetValue(row.n_RECALL, out chapter))
             {
                 chapter.MemoryList.Add(row);
             }
@@ -422,9 +422,9 @@ public class QuestManager : Singleton<QuestManager>
     {
         // Restores the difficulty of the last Challenge quest played. An unknown quest row leaves
         // Difficulty unchanged.
-        if (Context.Instance.QuestType == QuestType.Challenge)
+        if (Context.Instance.QuestType == QuestType.Extra)
         {
-            var questId = Context.Instance.QuestCache.GetLastQuestID(QuestType.Challenge);
+            var questId = Context.Instance.QuestCache.GetLastQuestID(QuestType.Extra);
             var row = ConstData.Tables.QuestDesign[questId];
             if (row != null)
             {

@@ -101,7 +101,7 @@ public class QuestPage : Stage
         if (Singleton<Context>.Instance.TriggerQuestID > 0)
         {
             MessageBoxContext msgbox = MessageBox.Show(ConstData.GetSubQuestName(Singleton<Context>.Instance.TriggerQuestID));
-            msgbox.title = ConstData.GetSystemText(Veltetor.CSAGA.SystemTextID.TipPrompt);
+            msgbox.title = ConstData.GetSystemText(SystemTextID.TipPrompt);
             Singleton<Context>.Instance.TriggerQuestID = 0;
         }
         int next = EMPTY;

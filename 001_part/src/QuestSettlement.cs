@@ -63,7 +63,7 @@ public class QuestSettlement : Stage
 			{
 				data.Origin = GameSystem.Service.CardInfo[s];
 				cardsDic.Add(s,data);
-                CardData cd = ConstData.Tables.Card[((CardObj)data.Origin).ID];
+                Veltetor.CSAGA.ConstData.CardData cd = ConstData.Tables.Card[((CardObj)data.Origin).ID];
                 if (cd.n_GIFT != 0)
                 {
                     haveGiftCards.Add(s);

@@ -13,7 +13,7 @@ public class RankingList : Stage
     protected override void Initialize()
     {
         var schedule = ConstData.Tables.EventSchedule[Context.Instance.EventScheduleID];
-        isPVP = schedule != null && schedule.n_TYPE == EventScheduleType.PVP_ELIMINATION;
+        isPVP = schedule != null && schedule.n_TYPE == EventScheduleType.PVP;
         if (Context.Instance.StageID == StageID.RankingSelf)
         {
             titleTextID = SystemTextID.GUI_RANKING_TOP10;

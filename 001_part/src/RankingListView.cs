@@ -77,7 +77,7 @@ public class RankingListView : View
         }
 
         var schedule = ConstData.Tables.EventSchedule[Context.Instance.EventScheduleID];
-        isPVP = schedule != null && schedule.n_TYPE == EventScheduleType.PVP_ELIMINATION;
+        isPVP = schedule != null && schedule.n_TYPE == EventScheduleType.PVP;
         int rankingType = 0;
         if (Context.Instance.RankingTag == TAG.MyRanking)
         {

@@ -10,7 +10,7 @@ public class ScoreRewardView : RewardListView
         EventSchedule schedule = ConstData.Tables.EventSchedule[eventId];
         if (schedule != null)
         {
-            bool isPVP = schedule.n_TYPE == Veltetor.CSAGA.EventScheduleType.PVP_ELIMINATION;
+            bool isPVP = schedule.n_TYPE == Veltetor.CSAGA.EventScheduleType.PVP;
             List<RewardData> list = new List<RewardData>();
             foreach (Trophy itr in ConstData.Tables.Trophy.Select(o => { return (int)o.n_IDSET == schedule.n_POINT; }))
             {

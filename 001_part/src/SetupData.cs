@@ -28,7 +28,7 @@ public class SetupData
     {
         get
         {
-            if (Origin != null) return Origin.n_FUNCTION;
+            if (Origin != null) return (SetupFunction)Origin.n_FUNCTION;
             if (Interactive != null) return SetupFunction.UNLOCK_MEMORY;
             return SetupFunction.NONE;
         }

@@ -133,7 +133,7 @@ public class SetupPage : Stage
 
         foreach (var item in ConstData.Tables.Setup.Select())
         {
-            if (item.n_FUNCTION == SetupFunction.HIDDEN) continue;
+            if ((SetupFunction)item.n_FUNCTION == SetupFunction.HIDDEN) continue;
 
             Add(root, item);
         }

@@ -306,7 +306,7 @@ namespace Veltetor.CSAGA.Data
                     // Several PVP rows can map to the same quest. The existing entry is replaced
                     // when it has ended, or when the new one began later and has already begun.
                     // Non-PVP rows use Add, which throws if two of them give the same quest ID.
-                    if (schedule.n_TYPE == ConstData.EventScheduleType.PVP)
+                    if (schedule.n_TYPE == EventScheduleType.PVP)
                     {
                         LimitedQuest exist = result.SafeGetValue<int, LimitedQuest>(info.QuestID);
                         if (exist != null)
@@ -325,7 +325,7 @@ namespace Veltetor.CSAGA.Data
                     {
                         result.Add(info.QuestID, info);
                     }
-                    if (schedule.n_TYPE == ConstData.EventScheduleType.Crusade)
+                    if (schedule.n_TYPE == EventScheduleType.Crusade)
                     {
                         info.IsCrusade = true;
                         this.Crusade.Candidates.Add(info.QuestID);
@@ -336,7 +336,7 @@ namespace Veltetor.CSAGA.Data
                             this.Crusade.BeginTime = beginTime;
                         }
                     }
-                    if (schedule.n_TYPE == ConstData.EventScheduleType.PVP)
+                    if (schedule.n_TYPE == EventScheduleType.PVP)
                     {
                         info.IsPVP = true;
                     }
@@ -434,7 +434,7 @@ namespace Veltetor.CSAGA.Data
                 {
                     continue;
                 }
-                if (questDesgin.n_QUEST_TYPE == ConstData.QuestType.Schedule)
+                if (questDesgin.n_QUEST_TYPE == QuestType.Schedule)
                 {
                     this.schedule[item.QuestID] = limitedInfo;
                     this.timestamp = DateTime.MinValue;
