@@ -166,6 +166,9 @@ namespace Veltetor.CSAGA
         CounterType = 23,
         BPConsumed = 24,
         BPUpdateTime = 25,
+        TalkPoint = 26,
+        QuestCount = 27,
+        CrusadePoint = 28,
     }
     public delegate void PurchaseDelegate(ArticleID id);
     public delegate void QuestBeginDelegate(QuestInstance quest);

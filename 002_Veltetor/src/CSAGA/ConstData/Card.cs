@@ -11,6 +11,9 @@ namespace Veltetor.CSAGA.ConstData
         public int n_LEADER_SKILL;
         public int[] n_SKILL;
         public string s_FILENAME;
+        public int n_HP;
+        public int n_ATK;
+        public int n_REV;
     }
 
     public class CardText : ConstDataObject
@@ -26,6 +29,9 @@ namespace Veltetor.CSAGA.ConstData
         public int n_PVP_REVLUCK;
         public int n_PVP_ATK;
         public int n_PVP_ATKLUCK;
+        public int n_EXP;
+        public int n_RATE;
+        public int n_LV_MAX;
     }
 
     public class Awaken : ConstDataObject
@@ -52,6 +58,10 @@ namespace Veltetor.CSAGA.ConstData
         public int n_LUCK_DROP;
         public int n_FOLLOW;
         public int n_BONUS_POINT;
+        public int n_EXP;
+        public int n_HP_PLUS;
+        public int n_ATK_PLUS;
+        public int n_REV_PLUS;
     }
 
     public class Skill : ConstDataObject
