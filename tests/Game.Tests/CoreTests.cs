@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Veltetor;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Commands;
 using Xunit;
 
 namespace Game.Tests
@@ -77,6 +79,49 @@ namespace Game.Tests
             Assert.False(older.DeSerialize(Sample(3).Serialize()));
             Assert.True(older.IsEmpty);
             Assert.Null(older.Name);
+        }
+
+        [Fact]
+        public void RequestCommandRoundTripsThroughSerializer()
+        {
+            Serializer serializer = new Serializer();
+            RandomShop.PurchaseRequest request = new RandomShop.PurchaseRequest();
+            request.Index = 2;
+            request.ID = 1301;
+
+            ICommand copy = serializer.DeSerialize(serializer.Serialize(request));
+
+            RandomShop.PurchaseRequest back = Assert.IsType<RandomShop.PurchaseRequest>(copy);
+            Assert.Equal(2, back.Index);
+            Assert.Equal(1301, back.ID);
+        }
+
+        [Fact]
+        public void ResponseCarriesDynamicSyncList()
+        {
+            Serializer serializer = new Serializer();
+            PropertyDiff diff = new PropertyDiff();
+            diff.Add(PropertyID.Gem, 50, 45);
+            diff.Add(PropertyID.Gem, 45, 40);
+            SyncPlayer player = new SyncPlayer();
+            player.Diff = diff;
+            SyncRescue rescue = new SyncRescue();
+            rescue.Count = 3;
+            rescue.UpdateTime = new DateTime(2026, 12, 18, 9, 30, 0, DateTimeKind.Utc);
+            Gacha.DrawResponse response = new Gacha.DrawResponse();
+            response.List = new List<ISyncData> { player, null, rescue };
+
+            Gacha.DrawResponse back = (Gacha.DrawResponse)serializer.DeSerialize(serializer.Serialize(response));
+
+            Assert.Equal(3, back.List.Count);
+            KeyValuePair<PropertyID, ValuePair> gem = Assert.Single(Assert.IsType<SyncPlayer>(back.List[0]).Diff.Select());
+            Assert.Equal(PropertyID.Gem, gem.Key);
+            Assert.Equal(50, gem.Value.OriginValue);
+            Assert.Equal(-10, gem.Value.Diff);
+            Assert.Null(back.List[1]);
+            SyncRescue rescueBack = Assert.IsType<SyncRescue>(back.List[2]);
+            Assert.Equal(3, rescueBack.Count);
+            Assert.Equal(rescue.UpdateTime, rescueBack.UpdateTime);
         }
     }
 }
