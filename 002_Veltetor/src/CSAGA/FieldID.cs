@@ -36,6 +36,7 @@ namespace Veltetor.CSAGA
         Value1 = 214,
         Value2 = 215,
         Value3 = 216,
+        Count = 217,
         // complex
         PlayerInfo = 300,
         CardInfo = 301,
@@ -65,6 +66,7 @@ namespace Veltetor.CSAGA
         ActivityGacha = 4,
         SocialShop = 5,
         CommonShop = 6,
+        Premium = 7,
     }
     public delegate void GiftClaimDelegate(System.Collections.Generic.List<Reward> list);
     public delegate void IAPClaimDelegate(string orderId, string productId, int gem);
@@ -164,6 +166,9 @@ namespace Veltetor.CSAGA
         CounterType = 23,
         BPConsumed = 24,
         BPUpdateTime = 25,
+        TalkPoint = 26,
+        QuestCount = 27,
+        CrusadePoint = 28,
     }
     public delegate void PurchaseDelegate(ArticleID id);
     public delegate void QuestBeginDelegate(QuestInstance quest);
@@ -176,6 +181,14 @@ namespace Veltetor.CSAGA
         Schedule = 3,
         Extra = 4,
         Crusade = 5,
+        Special = 6,
+        Normal = 7,
+        Single = 8,
+        T_END_TIMEER = 9,
+        Stage = 10,
+        Rescue = 11,
+        MainQuest = 12,
+        LimitedMulti = 13,
     }
     public delegate void RandomShopPurchaseDelegate(int dropId);
     public delegate void RankingQueryDelegate(int eventId,
