@@ -1,0 +1,9 @@
+namespace Veltetor.Net
+{
+    public class HttpRequest
+    {
+        public int ID;
+        public string Session;
+        public byte[] Data;
+    }
+}

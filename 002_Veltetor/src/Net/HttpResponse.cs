@@ -1,0 +1,9 @@
+namespace Veltetor.Net
+{
+    public class HttpResponse
+    {
+        public HttpRequest Request;
+        public byte[] Data;
+        public string Error;
+    }
+}

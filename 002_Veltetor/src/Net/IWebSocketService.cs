@@ -1,0 +1,6 @@
+namespace Veltetor.Net
+{
+    public interface IWebSocketService
+    {
+    }
+}
