@@ -13,7 +13,7 @@ namespace UnityEngine
             get
             {
                 Component component = this as Component;
-                if (component != null && component.gameObject != null)
+                if (!ReferenceEquals(component, null) && !ReferenceEquals(component.gameObject, null))
                 {
                     return component.gameObject.name;
                 }
@@ -22,7 +22,7 @@ namespace UnityEngine
             set
             {
                 Component component = this as Component;
-                if (component != null && component.gameObject != null)
+                if (!ReferenceEquals(component, null) && !ReferenceEquals(component.gameObject, null))
                 {
                     component.gameObject.name = value;
                     return;
@@ -80,11 +80,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return base.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
         }
     }
 }
