@@ -75,14 +75,22 @@ namespace Veltetor.CSAGA
 
     public class SyncItem : ISyncData
     {
+        public List<Internal.ItemObj> List;
+
         public SyncType Type
         {
             get { return SyncType.Runtime; }
         }
 
-        public void Serialize(IOutput output) { }
+        public void Serialize(IOutput output)
+        {
+            output.Write(List);
+        }
 
-        public void DeSerialize(IInput input) { }
+        public void DeSerialize(IInput input)
+        {
+            List = input.ReadList<Internal.ItemObj>();
+        }
     }
 
     public class SyncEquipment : ISyncData

@@ -1,13 +1,32 @@
+using Veltetor.CSAGA.Data;
+using System.Collections.Generic;
 namespace Veltetor.CSAGA.Commands
 {
     public static class PVP
     {
         public class InfoRequest : CSAGACommand { }
-        public class InfoResponse : CSAGACommand { }
-        public class UpdateRequest : CSAGACommand { }
-        public class UpdateResponse : CSAGACommand { }
-        public class QueryRequest : CSAGACommand { }
-        public class QueryResponse : CSAGACommand { }
+        public class InfoResponse : CSAGACommand
+        {
+            public string PVPInfo;
+        }
+        public class UpdateRequest : CSAGACommand
+        {
+            public List<PVPWave> List;
+        }
+        public class UpdateResponse : CSAGACommand
+        {
+            public string PVPInfo;
+        }
+        public class QueryRequest : CSAGACommand
+        {
+            public bool Flag;
+            public long Ticket;
+        }
+        public class QueryResponse : CSAGACommand
+        {
+            public List<PVPPlayer> List;
+            public PVPPlayer Value;
+        }
         public class RerollSkillRequest : CSAGACommand { }
         public class RerollSkillResponse : CSAGACommand { }
         public class HistoryRequest : CSAGACommand { }

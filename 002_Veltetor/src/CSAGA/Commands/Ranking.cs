@@ -1,10 +1,23 @@
+using Veltetor.CSAGA.Data;
+using System.Collections.Generic;
 namespace Veltetor.CSAGA.Commands
 {
     public static class Ranking
     {
         public class InfoRequest : CSAGACommand { }
-        public class InfoResponse : CSAGACommand { }
-        public class QueryRequest : CSAGACommand { }
-        public class QueryResponse : CSAGACommand { }
+        public class InfoResponse : CSAGACommand
+        {
+            public string RankingInfo;
+        }
+        public class QueryRequest : CSAGACommand
+        {
+            public int ID;
+            public int Category;
+        }
+        public class QueryResponse : CSAGACommand
+        {
+            public int ID;
+            public List<RankingPlayer> List;
+        }
     }
 }

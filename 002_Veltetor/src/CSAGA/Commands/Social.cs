@@ -1,20 +1,43 @@
+using Veltetor.CSAGA.Data;
+using System;
+using System.Collections.Generic;
 namespace Veltetor.CSAGA.Commands
 {
     public static class Social
     {
-        public class QueryRankRequest : CSAGACommand { }
-        public class QueryRankResponse : CSAGACommand { }
+        public class QueryRankRequest : CSAGACommand
+        {
+            public List<string> List;
+        }
+        public class QueryRankResponse : CSAGACommand
+        {
+            public List<SocialPlayer> List;
+        }
         public class InfoRequest : CSAGACommand { }
         public class InfoResponse : CSAGACommand { }
-        public class QueryRequest : CSAGACommand { }
-        public class QueryResponse : CSAGACommand { }
+        public class QueryRequest : CSAGACommand
+        {
+            public List<string> List;
+        }
+        public class QueryResponse : CSAGACommand
+        {
+            public List<string> List;
+            public List<string> Value;
+            public DateTime Timestamp;
+        }
         public class RandomRequest : CSAGACommand { }
-        public class RandomResponse : CSAGACommand { }
+        public class RandomResponse : CSAGACommand
+        {
+            public List<string> List;
+        }
         public class AddRequest : CSAGACommand { }
         public class AddResponse : CSAGACommand { }
         public class RemoveRequest : CSAGACommand { }
         public class RemoveResponse : CSAGACommand { }
         public class PurchaseHistoryRequest : CSAGACommand { }
-        public class PurchaseHistoryResponse : CSAGACommand { }
+        public class PurchaseHistoryResponse : CSAGACommand
+        {
+            public List<ISyncData> List;
+        }
     }
 }

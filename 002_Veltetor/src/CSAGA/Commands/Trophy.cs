@@ -3,6 +3,9 @@ namespace Veltetor.CSAGA.Commands
     public static class Trophy
     {
         public class InfoRequest : CSAGACommand { }
-        public class InfoResponse : CSAGACommand { }
+        public class InfoResponse : CSAGACommand
+        {
+            public string TrophyInfo;
+        }
     }
 }

@@ -1,0 +1,204 @@
+// Stand-in for the game's server: quests. The quest is generated at its begin with the project's
+// quest rules and settled at its end: clear flags, challenges, exp, drops and triggered quests.
+using System;
+using System.Collections.Generic;
+using Veltetor;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.ConstData;
+using Veltetor.CSAGA.Data;
+using Veltetor.CSAGA.Internal;
+using Commands = Veltetor.CSAGA.Commands;
+
+namespace GameServer
+{
+    public partial class Game
+    {
+        private const int ExpPerQuestLevel = 10;
+        private const int LimitedQuestDays = 1;
+        private const int PVPWinPoint = 10;
+
+        void RegisterQuest()
+        {
+            Register<Commands.Quest.BeginRequest>(BeginQuest);
+            Register<Commands.Quest.EndRequest>(EndQuest);
+            Register<Commands.Quest.QueryCrusadeRequest>(QueryCrusade);
+        }
+
+        QuestInstance Generate(Account account, int questId, int luck)
+        {
+            QuestDesign design = Tables.Instance.QuestDesign[questId];
+            if (design == null)
+            {
+                throw new GameError(ErrorCode.QuestNotExists);
+            }
+            if (design.n_PRE_QUEST != 0 && !account.IsCleared(design.n_PRE_QUEST))
+            {
+                throw new GameError(ErrorCode.QuestIllegal);
+            }
+            QuestInstance quest = Veltetor.CSAGA.Calc.Quest.Generate(questId, luck);
+            if (quest == null)
+            {
+                throw new GameError(ErrorCode.QuestNotExists);
+            }
+            quest.Serial = NextSerial();
+            account.CurrentQuest = quest;
+            account.CurrentMembers = new List<long>();
+            account.CurrentTicket = 0;
+            return quest;
+        }
+
+        /// <summary>
+        /// The team must be the player's own cards; the leader's luck decides the chance of the
+        /// luck drop.
+        /// </summary>
+        ICommand BeginQuest(Account account, Commands.Quest.BeginRequest cmd)
+        {
+            List<Card> members = new List<Card>();
+            foreach (long serial in cmd.List != null ? cmd.List : new List<long>())
+            {
+                if (serial != 0)
+                {
+                    members.Add(FindCard(account, serial));
+                }
+            }
+            if (members.Count == 0)
+            {
+                throw new GameError(ErrorCode.CardIllegal);
+            }
+            if (cmd.Ticket != 0 && FindOpponent(account, cmd.Ticket) == null)
+            {
+                throw new GameError(ErrorCode.PVPQuestInvalid);
+            }
+            PlayerData luck = Tables.Instance.Player[members[0].Luck];
+            QuestInstance quest = Generate(account, cmd.ID, luck != null ? luck.n_LUCK_DROP : 0);
+            foreach (Card card in members)
+            {
+                account.CurrentMembers.Add(card.Serial.Value);
+            }
+            account.CurrentTicket = cmd.Ticket;
+            return new Commands.Quest.BeginResponse() { QuestInfo = quest, List = new List<ISyncData>() };
+        }
+
+        ICommand EndQuest(Account account, Commands.Quest.EndRequest cmd)
+        {
+            QuestInstance quest = account.CurrentQuest;
+            if (quest == null || quest.Serial != cmd.Serial)
+            {
+                throw new GameError(ErrorCode.QuestNotMatch);
+            }
+            account.CurrentQuest = null;
+            QuestDesign design = Tables.Instance.QuestDesign[quest.QuestID];
+            Changes changes = new Changes(account);
+            List<int> drops = new List<int>();
+            int point = 0;
+            if (cmd.IsSucc)
+            {
+                QuestState state = account.GetQuest(quest.QuestID);
+                if (state == null)
+                {
+                    state = new QuestState();
+                    state.QuestID = quest.QuestID;
+                    state.Complex = new ComplexI32();
+                    account.Quests.Add(state);
+                }
+                state.IsCleared = true;
+                state.LastPlayTime = Now;
+                state.Complex.Value |= 1 | ChallengeFlags(quest.QuestID, cmd.List);
+                SyncQuest sync = new SyncQuest();
+                sync.QuestID = quest.QuestID;
+                sync.Complex = state.Complex.Value;
+                changes.Add(sync);
+
+                int exp = design.n_LEVEL * ExpPerQuestLevel;
+                changes.AddProperty(PropertyID.Exp, exp);
+                foreach (long serial in account.CurrentMembers)
+                {
+                    Card card = account.Cards[serial];
+                    if (card != null)
+                    {
+                        changes.SetCard(card, PropertyID.Exp, card.Exp + exp);
+                    }
+                }
+                foreach (int drop in new int[] { quest.Drop, quest.LuckDrop })
+                {
+                    if (drop != 0)
+                    {
+                        drops.Add(drop);
+                        GrantDrop(account, changes, drop);
+                    }
+                }
+                int limited = Veltetor.CSAGA.Calc.Quest.TriggerLimited(quest.QuestID);
+                if (limited != 0)
+                {
+                    LimitedQuestObj obj = new LimitedQuestObj();
+                    obj.QuestID = limited;
+                    obj.EndTime = Now.AddDays(LimitedQuestDays);
+                    SyncLimitedQuest sync2 = new SyncLimitedQuest();
+                    sync2.List = new List<LimitedQuestObj>();
+                    sync2.List.Add(obj);
+                    changes.Add(sync2);
+                }
+                point = design.n_POINT;
+                if (account.DailyPointDate != Now.Date)
+                {
+                    account.DailyPointDate = Now.Date;
+                    account.DailyPoint = 0;
+                }
+                account.DailyPoint += point;
+                AddEventPoint(account, CurrentEvent(EventScheduleType.Quest, design.n_MAIN_QUEST), point);
+                if (account.CurrentTicket != 0)
+                {
+                    WinPVP(account, account.CurrentTicket);
+                }
+            }
+            else if (account.CurrentTicket != 0)
+            {
+                LosePVP(account, account.CurrentTicket);
+            }
+            Commands.Quest.EndResponse res = new Commands.Quest.EndResponse();
+            res.IsSucc = cmd.IsSucc;
+            res.Value = drops;
+            res.List = changes.ToList();
+            res.PurchaseInfo = account.EncodePurchase();
+            res.Value1 = point;
+            res.Value2 = quest.Discover;
+            res.Value3 = account.DailyPoint;
+            res.Category = RescueState.None;
+            return res;
+        }
+
+        /// <summary>
+        /// Challenge i of a quest (in table order) is bit i + 1; the client reports each met
+        /// challenge as its length, its ID and the values that met it.
+        /// </summary>
+        int ChallengeFlags(int questId, List<int> values)
+        {
+            List<int> met = new List<int>();
+            for (int i = 0; values != null && i < values.Count; i += values[i] + 1)
+            {
+                if (values[i] > 0 && i + 1 < values.Count)
+                {
+                    met.Add(values[i + 1]);
+                }
+            }
+            int flags = 0;
+            int index = 0;
+            foreach (Challenge challenge in Tables.Instance.Challenge.Select(o => o.n_STAGEID == questId))
+            {
+                if (met.Contains(challenge.n_ID))
+                {
+                    flags |= 1 << (index + 1);
+                }
+                ++index;
+            }
+            return flags;
+        }
+
+        ICommand QueryCrusade(Account account, Commands.Quest.QueryCrusadeRequest cmd)
+        {
+            Crusade crusade = new Crusade();
+            crusade.Discover = account.Discover;
+            return new Commands.Quest.QueryCrusadeResponse() { Crusade = crusade.Serialize() };
+        }
+    }
+}

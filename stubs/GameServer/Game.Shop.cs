@@ -1,0 +1,303 @@
+// Stand-in for the game's server: gifts, trophies, gacha, gem purchases, the random shop and
+// store (IAP) products.
+using System;
+using System.Collections.Generic;
+using Veltetor;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.ConstData;
+using Veltetor.CSAGA.Data;
+using Commands = Veltetor.CSAGA.Commands;
+
+namespace GameServer
+{
+    public partial class Game
+    {
+        private const int ChargeTalkPoint = 10;
+        private const int ChargeQuestCount = 1;
+
+        void RegisterShop()
+        {
+            Register<Commands.Gift.ClaimRequest>(GiftClaim);
+            Register<Commands.Trophy.InfoRequest>(TrophyInfo);
+            Register<Commands.Gacha.DrawRequest>(GachaDraw);
+            Register<Commands.Purchase.ArticleRequest>(Purchase);
+            Register<Commands.RandomShop.InfoRequest>(RandomShopInfo);
+            Register<Commands.RandomShop.PurchaseRequest>(RandomShopPurchase);
+            Register<Commands.IAP.InfoRequest>(IAPInfo);
+            Register<Commands.IAP.ClaimRequest>(IAPClaim);
+        }
+
+        ICommand GiftClaim(Account account, Commands.Gift.ClaimRequest cmd)
+        {
+            Gift gift = account.Gifts.List.Find(o => o.Serial == cmd.Serial);
+            if (gift == null)
+            {
+                throw new GameError(ErrorCode.GiftUnknown);
+            }
+            if (gift.Type == DropType.Card)
+            {
+                CheckCardSpace(account, Math.Max(1, gift.Value1 / 1000));
+            }
+            Changes changes = new Changes(account);
+            Grant(account, changes, gift.Type, gift.Value1, gift.Value2);
+            account.Gifts.List.Remove(gift);
+            Reward reward = new Reward();
+            reward.Type = gift.Type;
+            reward.Value1 = gift.Value1;
+            reward.Value2 = gift.Value2;
+            Commands.Gift.ClaimResponse res = new Commands.Gift.ClaimResponse();
+            res.Serial = gift.Serial;
+            res.PurchaseInfo = account.EncodePurchase();
+            res.List = changes.ToList();
+            res.Value = new List<Reward>();
+            res.Value.Add(reward);
+            return res;
+        }
+
+        /// <summary>
+        /// Each trophy group pursues its first trophy not yet reached; progress is the number of
+        /// quests the player has cleared.
+        /// </summary>
+        ICommand TrophyInfo(Account account, Commands.Trophy.InfoRequest cmd)
+        {
+            int cleared = account.Quests.FindAll(o => o.IsCleared).Count;
+            Dictionary<int, Veltetor.CSAGA.Data.Trophy> list = new Dictionary<int, Veltetor.CSAGA.Data.Trophy>();
+            foreach (Veltetor.CSAGA.ConstData.Trophy row in Tables.Instance.Trophy.Select())
+            {
+                int group = (int)row.n_IDSET;
+                Veltetor.CSAGA.Data.Trophy trophy;
+                if (!list.TryGetValue(group, out trophy))
+                {
+                    trophy = new Veltetor.CSAGA.Data.Trophy();
+                    trophy.Group = group;
+                    trophy.Current = row.n_ID;
+                    trophy.Progress = cleared;
+                    trophy.UpdateTime = Now;
+                    list.Add(group, trophy);
+                }
+                else if (Tables.Instance.Trophy[trophy.Current].n_EFFECT[0] <= cleared)
+                {
+                    trophy.Current = row.n_ID;
+                }
+            }
+            TrophyInfo info = new TrophyInfo();
+            info.List = list;
+            return new Commands.Trophy.InfoResponse() { TrophyInfo = info.Serialize() };
+        }
+
+        /// <summary>
+        /// The gacha list row names the price; the gacha schedule picks the drop group, whose
+        /// weights pick the card. The first draw marks the first gacha done.
+        /// </summary>
+        ICommand GachaDraw(Account account, Commands.Gacha.DrawRequest cmd)
+        {
+            GachaList row = Tables.Instance.GachaList[cmd.ID];
+            if (row == null)
+            {
+                throw new GameError(ErrorCode.GachaIllegal);
+            }
+            int group = Veltetor.CSAGA.Calc.Gacha.GetGachaSchdule().GetGachaID(cmd.ID, Now);
+            if (group == 0)
+            {
+                throw new GameError(ErrorCode.GachaIllegal);
+            }
+            CheckCardSpace(account, 1);
+            Changes changes = new Changes(account);
+            Pay(account, changes, row.n_COINTYPE, row.n_COIN, row.n_COINID);
+            int drop = Veltetor.CSAGA.Calc.Drop.Next(group);
+            if (drop == 0)
+            {
+                throw new GameError(ErrorCode.GachaIllegal);
+            }
+            GrantDrop(account, changes, drop);
+            changes.SetProperty(PropertyID.Complex, account[PropertyID.Complex] | 1);
+            return new Commands.Gacha.DrawResponse() { PurchaseInfo = account.EncodePurchase(), List = changes.ToList() };
+        }
+
+        /// <summary>
+        /// Gem articles: each has its price in the tables and its effect; the purchase count of an
+        /// expansion is capped by its limit.
+        /// </summary>
+        ICommand Purchase(Account account, Commands.Purchase.ArticleRequest cmd)
+        {
+            Tables tables = Tables.Instance;
+            Changes changes = new Changes(account);
+            int cost;
+            switch (cmd.ID)
+            {
+                case ArticleID.CardSpace:
+                    if (tables.CardSpaceCalc.Count(Purchased(account, cmd.ID)) >= tables.CardSpaceCalc.Limit)
+                    {
+                        throw new GameError(ErrorCode.ArticleOverflow);
+                    }
+                    cost = tables.CardSpaceCost;
+                    break;
+                case ArticleID.RandomShopSlot:
+                    if (tables.RandomShopSlotCalc.Count(Purchased(account, cmd.ID)) >= tables.RandomShopSlotCalc.Limit)
+                    {
+                        throw new GameError(ErrorCode.ArticleOverflow);
+                    }
+                    cost = tables.RandomShopSlotCalc.Cost;
+                    break;
+                case ArticleID.Continue:
+                    cost = tables.ContinueCost;
+                    break;
+                case ArticleID.ChargeTalkPoint:
+                    cost = tables.ChargeTPCost;
+                    break;
+                case ArticleID.ChargeQuestCount:
+                    cost = tables.ChargeQuestCost;
+                    break;
+                case ArticleID.ChargeRescuePoint:
+                    cost = tables.ChargeRescueCost;
+                    break;
+                case ArticleID.ChargeCrusadePoint:
+                    cost = tables.ChargeCrusadeCost;
+                    break;
+                default:
+                    throw new GameError(ErrorCode.ArticleNotAvailable);
+            }
+            Pay(account, changes, DropType.Gem, cost, 0);
+            account.Purchases[(int)cmd.ID] = Purchased(account, cmd.ID) + 1;
+            switch (cmd.ID)
+            {
+                case ArticleID.RandomShopSlot:
+                    RefreshRandomShop(account, false);
+                    break;
+                case ArticleID.ChargeTalkPoint:
+                    changes.AddProperty(PropertyID.TalkPoint, ChargeTalkPoint);
+                    break;
+                case ArticleID.ChargeQuestCount:
+                    changes.AddProperty(PropertyID.QuestCount, ChargeQuestCount);
+                    break;
+                case ArticleID.ChargeRescuePoint:
+                    SyncRescue rescue = new SyncRescue();
+                    rescue.Count = tables.HelpMax * tables.HelpScale;
+                    rescue.UpdateTime = Now;
+                    changes.Add(rescue);
+                    break;
+            }
+            return new Commands.Purchase.ArticleResponse() { ID = cmd.ID, PurchaseInfo = account.EncodePurchase(), List = changes.ToList() };
+        }
+
+        /// <summary>
+        /// Fills the random shop's slots with articles of the random list, drawn anew.
+        /// </summary>
+        void RefreshRandomShop(Account account, bool redraw)
+        {
+            List<int> articles = new List<int>();
+            foreach (GachaList row in Tables.Instance.GachaList.Select(o => o.n_TAG == GachaListTag.Random))
+            {
+                articles.Add(row.n_ID);
+            }
+            int count = Tables.Instance.RandomShopSlotCalc.Count(Purchased(account, ArticleID.RandomShopSlot));
+            if (redraw)
+            {
+                account.RandomShop.List.Clear();
+                account.RandomShop.State.Clear();
+            }
+            while (articles.Count > 0 && account.RandomShop.List.Count < count)
+            {
+                account.RandomShop.List.Add(articles[random.Next(articles.Count)]);
+                account.RandomShop.State.Add(false);
+            }
+        }
+
+        void RefreshRandomShop(Account account)
+        {
+            RefreshRandomShop(account, true);
+        }
+
+        /// <summary>
+        /// With the refresh flag the shop is drawn anew for one refresh item.
+        /// </summary>
+        ICommand RandomShopInfo(Account account, Commands.RandomShop.InfoRequest cmd)
+        {
+            Changes changes = new Changes(account);
+            if (cmd.Flag)
+            {
+                Pay(account, changes, DropType.Item, 1, Tables.Instance.RandomShopRefreshItemID);
+                RefreshRandomShop(account);
+            }
+            return new Commands.RandomShop.InfoResponse() { RandomShopInfo = account.RandomShop.Serialize(), List = changes.ToList() };
+        }
+
+        /// <summary>
+        /// Buys a shop article: a random shop slot (index 0 and up) or an article of the regular
+        /// lists (index -1). Articles of the social list are sold once a day.
+        /// </summary>
+        ICommand RandomShopPurchase(Account account, Commands.RandomShop.PurchaseRequest cmd)
+        {
+            GachaList row = Tables.Instance.GachaList[cmd.ID];
+            if (row == null)
+            {
+                throw new GameError(ErrorCode.ArticleNotAvailable);
+            }
+            if (cmd.Index >= 0)
+            {
+                if (cmd.Index >= account.RandomShop.List.Count || account.RandomShop.List[cmd.Index] != cmd.ID || account.RandomShop.State[cmd.Index])
+                {
+                    throw new GameError(ErrorCode.ArticleNotAvailable);
+                }
+            }
+            else if (row.n_TAG == GachaListTag.Random)
+            {
+                throw new GameError(ErrorCode.ArticleNotAvailable);
+            }
+            DateTime last;
+            if (row.n_TAG == GachaListTag.SocialShop && account.SocialPurchases.TryGetValue(row.n_ID, out last) && last >= Now.Date)
+            {
+                throw new GameError(ErrorCode.ArticleNotAvailable);
+            }
+            Changes changes = new Changes(account);
+            Pay(account, changes, row.n_COINTYPE, row.n_COIN, row.n_COINID);
+            GrantDrop(account, changes, row.n_GOODS);
+            if (cmd.Index >= 0)
+            {
+                account.RandomShop.State[cmd.Index] = true;
+            }
+            if (row.n_TAG == GachaListTag.SocialShop)
+            {
+                account.SocialPurchases[row.n_ID] = Now;
+                SyncSocialPurchase sync = new SyncSocialPurchase();
+                sync.AricleID = row.n_ID;
+                sync.Timestamp = Now;
+                changes.Add(sync);
+            }
+            Commands.RandomShop.PurchaseResponse res = new Commands.RandomShop.PurchaseResponse();
+            res.ID = row.n_GOODS;
+            res.RandomShopInfo = account.RandomShop.Serialize();
+            res.PurchaseInfo = account.EncodePurchase();
+            res.List = changes.ToList();
+            return res;
+        }
+
+        /// <summary>
+        /// The store products are the gem articles of the store's list (gacha list rows paid in
+        /// real money); their price and bonus come from the row.
+        /// </summary>
+        ICommand IAPInfo(Account account, Commands.IAP.InfoRequest cmd)
+        {
+            IAPInfo info = new IAPInfo();
+            foreach (GachaList row in Tables.Instance.GachaList.Select(o => o.n_TAG == GachaListTag.CommonShop && o.n_COINTYPE == DropType.None))
+            {
+                IAPProduct product = new IAPProduct();
+                product.ProductID = "gem" + row.n_ID;
+                product.ProductName = row.n_COIN2 + " Gem";
+                product.Price = row.n_COIN.ToString();
+                product.Bonus = row.n_COIN2;
+                info.List.Add(product);
+            }
+            return new Commands.IAP.InfoResponse() { IAPInfo = info.Serialize() };
+        }
+
+        /// <summary>
+        /// A store receipt cannot be verified here (no store answers this server), so every claim
+        /// is refused.
+        /// </summary>
+        ICommand IAPClaim(Account account, Commands.IAP.ClaimRequest cmd)
+        {
+            throw new GameError(ErrorCode.IAPIllegal);
+        }
+    }
+}

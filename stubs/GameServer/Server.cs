@@ -1,0 +1,88 @@
+// Stand-in for the game's server: the HTTP endpoint that hands each request to the game rules.
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+
+namespace GameServer
+{
+    public class Server
+    {
+        private HttpListener listener = new HttpListener();
+        private Thread thread;
+        private Game game;
+
+        public Server(string url, string dataPath)
+        {
+            listener.Prefixes.Add(url);
+            game = new Game(dataPath);
+        }
+
+        public Game Game
+        {
+            get { return game; }
+        }
+
+        public static string DefaultDataPath
+        {
+            get
+            {
+                string dir = AppContext.BaseDirectory;
+                while (dir != null)
+                {
+                    string path = Path.Combine(dir, "001_part", "StreamingAssets", "ConstData");
+                    if (Directory.Exists(path))
+                    {
+                        return path;
+                    }
+                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+                }
+                return Path.Combine("001_part", "StreamingAssets", "ConstData");
+            }
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            thread = new Thread(Loop);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void Stop()
+        {
+            listener.Close();
+        }
+
+        void Loop()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                Handle(context);
+            }
+        }
+
+        void Handle(HttpListenerContext context)
+        {
+            byte[] answer;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                context.Request.InputStream.CopyTo(ms);
+                answer = game.Handle(context.Request.QueryString["session"], ms.ToArray());
+            }
+            context.Response.ContentType = "application/octet-stream";
+            context.Response.ContentLength64 = answer.Length;
+            context.Response.OutputStream.Write(answer, 0, answer.Length);
+            context.Response.Close();
+        }
+    }
+}
