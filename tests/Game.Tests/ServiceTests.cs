@@ -43,6 +43,15 @@ namespace Game.Tests
             public void Read(params string[] args) { }
         }
 
+        class Result : IQuestResult
+        {
+            public bool IsFinish { get; set; }
+            public IQuest Quest { get; set; }
+            public List<IQuestEventResult> Results { get { return new List<IQuestEventResult>(); } }
+            public void Serialize(IOutput output) { }
+            public void DeSerialize(IInput input) { }
+        }
+
         GameServer.Server server;
         List<ErrorCode> errors = new List<ErrorCode>();
 
@@ -121,6 +130,106 @@ namespace Game.Tests
             GameService again = Connect(device);
             Assert.True(again.PlayerInfo.IsAvailable);
             Assert.Equal(service.CardInfo.List.Count, again.CardInfo.List.Count);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void GiftClaimRemovesTheGiftAndGrantsItsReward()
+        {
+            GameService service = NewPlayer("Alice");
+            Gift gift = service.GiftInfo.List.Find(o => o.Type == DropType.Item);
+            int before = service.ItemInfo.Count(gift.Value2);
+            List<Reward> rewards = null;
+            service.OnGiftClaim += delegate(List<Reward> list) { rewards = list; };
+            service.GiftClaim(gift.Serial);
+            Assert.True(Wait(delegate { return rewards != null; }));
+            Assert.DoesNotContain(service.GiftInfo.List, o => o.Serial == gift.Serial);
+            Assert.Equal(before + gift.Value1, service.ItemInfo.Count(gift.Value2));
+            Assert.Equal(gift.Value2, rewards[0].Value2);
+
+            service.GiftClaim(gift.Serial);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.GiftUnknown, errors[0]);
+        }
+
+        [Fact]
+        public void QuestBeginGeneratesTheQuestAndQuestEndSettlesIt()
+        {
+            GameService service = NewPlayer("Alice");
+            QuestInstance quest = null;
+            service.OnQuestBegin += delegate(QuestInstance q) { quest = q; };
+            service.BeginQuest(1001, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return quest != null; }));
+            Assert.Equal(1001, quest.QuestID);
+            Assert.Equal(3, quest.Events.Count);
+            Assert.Same(quest, service.QuestInfo.Current);
+            Assert.False(service.QuestInfo[1001].IsCleared);
+
+            QuestSettlement settlement = null;
+            service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
+            int exp = service.PlayerInfo[PropertyID.Exp];
+            service.SetChallenge(new int[] { 1, 3 });
+            service.EndQuest(new Result() { IsFinish = true }, new List<int>());
+            Assert.True(Wait(delegate { return settlement != null; }));
+            Assert.True(settlement.IsSucc);
+            Assert.True(service.QuestInfo[1001].IsCleared);
+            Assert.True(service.PlayerInfo[PropertyID.Exp] > exp);
+            Assert.Contains(quest.Drop, settlement.Drops);
+
+            service.EndQuest();
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.QuestNotMatch, errors[0]);
+        }
+
+        [Fact]
+        public void PurchaseWithoutEnoughGemsAnswersGemNotEnough()
+        {
+            GameService service = NewPlayer("Alice");
+            int purchases = 0;
+            service.OnPurchase += delegate(ArticleID id) { ++purchases; };
+            int count = service.PurchaseInfo.Gem / Global.Tables.CardSpaceCost;
+            for (int i = 0; i <= count; ++i)
+            {
+                service.Purchase(ArticleID.CardSpace, 0);
+            }
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.GemNotEnough, errors[0]);
+            Assert.Equal(count, purchases);
+            Assert.Equal(count, service.PurchaseInfo.Count(ArticleID.CardSpace));
+            Assert.True(service.PurchaseInfo.Gem < Global.Tables.CardSpaceCost);
+        }
+
+        [Fact]
+        public void TwoPlayersSeeEachOtherInSocialAndRankingQueries()
+        {
+            GameService alice = NewPlayer("Alice");
+            GameService bob = NewPlayer("Bob");
+            List<string> random = null;
+            alice.OnSocialRandomQuery += delegate(List<string> ids) { random = ids; };
+            alice.SocialRandomQuery();
+            Assert.True(Wait(delegate { return random != null; }));
+            Assert.Contains(bob.Profile.PublicID, random);
+
+            bool queried = false;
+            alice.OnSocialQuery += delegate { queried = true; };
+            alice.SocialQuery(new List<string>() { bob.Profile.PublicID });
+            Assert.True(Wait(delegate { return queried; }));
+            Assert.Equal("Bob", alice.SocialInfo[bob.Profile.PublicID].Name);
+
+            foreach (GameService service in new GameService[] { alice, bob })
+            {
+                QuestSettlement settlement = null;
+                service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
+                service.OnQuestBegin += delegate(QuestInstance q) { service.EndQuest(new Result() { IsFinish = true }, new List<int>()); };
+                service.BeginQuest(2001, service.TeamInfo[0].Members, false, 0, null);
+                Assert.True(Wait(delegate { return settlement != null; }));
+            }
+            List<RankingPlayer> players = null;
+            bob.OnRankingQuery += delegate(int eventId, List<RankingPlayer> list) { players = list; };
+            bob.RankingQuery(1, 0);
+            Assert.True(Wait(delegate { return players != null; }));
+            Assert.Equal(2, players.Count);
+            Assert.Contains(players, o => o.PublicID == alice.Profile.PublicID);
             Assert.Empty(errors);
         }
     }
