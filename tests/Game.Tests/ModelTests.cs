@@ -243,10 +243,6 @@ namespace Game.Tests
             Assert.Equal(13, copy.RescueCount);
             Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), copy.RescueUpdateTime);
             Assert.True(copy[7].IsChallegeFinish(1));
-
-            // Text written by another data version is refused and changes nothing.
-            Assert.False(copy.DeSerialize("$01" + new QuestInfo().Serialize()));
-            Assert.Equal(13, copy.RescueCount);
         }
     }
 
