@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
@@ -88,16 +89,31 @@ namespace Game.Tests
             return true;
         }
 
-        GameService Connect(Device device)
+        GameService Connect(ISystemServiceProvider device)
         {
             GameService service = new GameService(device);
             service.Enable();
+            Login(service);
+            return service;
+        }
+
+        void Login(GameService service)
+        {
             service.OnError += delegate(ErrorCode code, string message, ErrorLevel level) { errors.Add(code); };
             bool login = false;
             service.OnLogin += delegate(double timeDiff) { login = true; };
             service.Login("Test", "2.1.2", string.Empty, Serial.Empty);
             Assert.True(Wait(delegate { return login; }), string.Join(",", errors));
-            return service;
+        }
+
+        static GameService RestartGameSystem()
+        {
+            IEnumerator restart = GameSystem.Restart();
+            while (restart.MoveNext())
+            {
+            }
+            GameSystem.EnableService();
+            return GameSystem.Service;
         }
 
         GameService NewPlayer(string name)
@@ -113,8 +129,9 @@ namespace Game.Tests
         [Fact]
         public void NewDeviceFindsNoPlayerAndCreatesOneWithStartingCards()
         {
-            Device device = new Device();
-            GameService service = Connect(device);
+            GameService service = RestartGameSystem();
+            Assert.True(GameSystem.IsAvailable);
+            Login(service);
             Assert.False(service.PlayerInfo.IsAvailable);
             Assert.False(string.IsNullOrEmpty(service.Profile.PublicID));
 
@@ -127,8 +144,11 @@ namespace Game.Tests
             Assert.NotEmpty(service.CardInfo.List);
             Assert.Equal(service.CardInfo.List[0].Serial, service.TeamInfo[0].Members[0]);
 
-            GameService again = Connect(device);
+            GameService again = RestartGameSystem();
+            Assert.False(service.IsEnabled);
+            Login(again);
             Assert.True(again.PlayerInfo.IsAvailable);
+            Assert.Equal(service.Profile.PublicID, again.Profile.PublicID);
             Assert.Equal(service.CardInfo.List.Count, again.CardInfo.List.Count);
             Assert.Empty(errors);
         }

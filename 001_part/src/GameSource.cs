@@ -1,0 +1,7 @@
+namespace Veltetor.CSAGA.GameSource
+{
+    // The namespace the icon, clip and coroutine helpers import.
+    internal static class GameSource
+    {
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using Veltetor.CSAGA.Services;
+
+public static class GameSystem
+{
+    private static GameService service;
+
+    public static GameService Service
+    {
+        get { return service; }
+    }
+
+    public static bool IsAvailable
+    {
+        get { return service != null && service.IsEnabled; }
+    }
+
+    public static IEnumerator Restart()
+    {
+        if (service != null)
+        {
+            service.Dispose();
+            service = null;
+        }
+        service = new GameService(new SystemServiceProvider());
+        yield break;
+    }
+
+    public static void EnableService()
+    {
+        service.Enable();
+    }
+}
