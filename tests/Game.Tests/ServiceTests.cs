@@ -252,5 +252,63 @@ namespace Game.Tests
             Assert.Contains(players, o => o.PublicID == alice.Profile.PublicID);
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void CardOperationsComeBackAsCardChanges()
+        {
+            GameService service = NewPlayer("Alice");
+            Card card = service.CardInfo.List[0];
+            CardOpertaionType type = CardOpertaionType.Enhance;
+            SyncCard changes = null;
+            service.OnCardOperate += delegate(CardOpertaionType t, SyncCard c, PropertyDiff p) { type = t; changes = c; };
+            service.CardLock(new List<Serial>() { card.Serial }, new List<Serial>());
+            Assert.True(Wait(delegate { return changes != null; }));
+            Assert.Equal(CardOpertaionType.Lock, type);
+            Assert.Equal(card.Serial.Value, changes.UpdateList[0].Serial);
+            Assert.Equal(1, card[PropertyID.Complex] & 1);
+
+            service.CardLuck(card.Serial);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.ItemNotEnough, errors[0]);
+            Assert.Equal(0, card.Luck);
+        }
+
+        [Fact]
+        public void GachaDrawPaysGemsAndAddsTheDrawnCard()
+        {
+            GameService service = NewPlayer("Alice");
+            int gem = service.PurchaseInfo.Gem;
+            int count = service.CardInfo.List.Count;
+            SyncCard drawn = null;
+            service.OnGachaDraw += delegate(SyncCard c) { drawn = c; };
+            service.GachaDraw(1);
+            Assert.True(Wait(delegate { return drawn != null; }));
+            Assert.Single(drawn.AddList);
+            Assert.Equal(count + 1, service.CardInfo.List.Count);
+            Assert.NotNull(service.CardInfo[drawn.AddList[0].Serial]);
+            Assert.Equal(gem - Global.Tables.GachaList[1].n_COIN, service.PurchaseInfo.Gem);
+            Assert.True(service.PlayerInfo.IsFirstGachaDone);
+        }
+
+        [Fact]
+        public void PVPOpponentsAreTheOtherPlayersWithDefenceWaves()
+        {
+            GameService alice = NewPlayer("Alice");
+            GameService bob = NewPlayer("Bob");
+            bool updated = false;
+            bob.OnPVPUpdate += delegate { updated = true; };
+            Assert.True(bob.PVPInit());
+            Assert.True(Wait(delegate { return updated; }));
+            Assert.NotNull(bob.PVPInfo.Boss);
+
+            bool queried = false;
+            alice.OnPVPQuery += delegate { queried = true; };
+            alice.PVPQuery(false);
+            Assert.True(Wait(delegate { return queried; }));
+            PVPPlayer opponent = new List<PVPPlayer>(alice.PVPInfo.Players).Find(o => o.Name == "Bob");
+            Assert.NotNull(opponent);
+            Assert.Equal(bob.PVPInfo.Boss.ID, opponent.Boss.ID);
+            Assert.Empty(errors);
+        }
     }
 }
