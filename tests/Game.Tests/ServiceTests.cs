@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
@@ -88,16 +89,31 @@ namespace Game.Tests
             return true;
         }
 
-        GameService Connect(Device device)
+        GameService Connect(ISystemServiceProvider device)
         {
             GameService service = new GameService(device);
             service.Enable();
+            Login(service);
+            return service;
+        }
+
+        void Login(GameService service)
+        {
             service.OnError += delegate(ErrorCode code, string message, ErrorLevel level) { errors.Add(code); };
             bool login = false;
             service.OnLogin += delegate(double timeDiff) { login = true; };
             service.Login("Test", "2.1.2", string.Empty, Serial.Empty);
             Assert.True(Wait(delegate { return login; }), string.Join(",", errors));
-            return service;
+        }
+
+        static GameService RestartGameSystem()
+        {
+            IEnumerator restart = GameSystem.Restart();
+            while (restart.MoveNext())
+            {
+            }
+            GameSystem.EnableService();
+            return GameSystem.Service;
         }
 
         GameService NewPlayer(string name)
@@ -113,8 +129,9 @@ namespace Game.Tests
         [Fact]
         public void NewDeviceFindsNoPlayerAndCreatesOneWithStartingCards()
         {
-            Device device = new Device();
-            GameService service = Connect(device);
+            GameService service = RestartGameSystem();
+            Assert.True(GameSystem.IsAvailable);
+            Login(service);
             Assert.False(service.PlayerInfo.IsAvailable);
             Assert.False(string.IsNullOrEmpty(service.Profile.PublicID));
 
@@ -127,8 +144,11 @@ namespace Game.Tests
             Assert.NotEmpty(service.CardInfo.List);
             Assert.Equal(service.CardInfo.List[0].Serial, service.TeamInfo[0].Members[0]);
 
-            GameService again = Connect(device);
+            GameService again = RestartGameSystem();
+            Assert.False(service.IsEnabled);
+            Login(again);
             Assert.True(again.PlayerInfo.IsAvailable);
+            Assert.Equal(service.Profile.PublicID, again.Profile.PublicID);
             Assert.Equal(service.CardInfo.List.Count, again.CardInfo.List.Count);
             Assert.Empty(errors);
         }
@@ -230,6 +250,64 @@ namespace Game.Tests
             Assert.True(Wait(delegate { return players != null; }));
             Assert.Equal(2, players.Count);
             Assert.Contains(players, o => o.PublicID == alice.Profile.PublicID);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void CardOperationsComeBackAsCardChanges()
+        {
+            GameService service = NewPlayer("Alice");
+            Card card = service.CardInfo.List[0];
+            CardOpertaionType type = CardOpertaionType.Enhance;
+            SyncCard changes = null;
+            service.OnCardOperate += delegate(CardOpertaionType t, SyncCard c, PropertyDiff p) { type = t; changes = c; };
+            service.CardLock(new List<Serial>() { card.Serial }, new List<Serial>());
+            Assert.True(Wait(delegate { return changes != null; }));
+            Assert.Equal(CardOpertaionType.Lock, type);
+            Assert.Equal(card.Serial.Value, changes.UpdateList[0].Serial);
+            Assert.Equal(1, card[PropertyID.Complex] & 1);
+
+            service.CardLuck(card.Serial);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.ItemNotEnough, errors[0]);
+            Assert.Equal(0, card.Luck);
+        }
+
+        [Fact]
+        public void GachaDrawPaysGemsAndAddsTheDrawnCard()
+        {
+            GameService service = NewPlayer("Alice");
+            int gem = service.PurchaseInfo.Gem;
+            int count = service.CardInfo.List.Count;
+            SyncCard drawn = null;
+            service.OnGachaDraw += delegate(SyncCard c) { drawn = c; };
+            service.GachaDraw(1);
+            Assert.True(Wait(delegate { return drawn != null; }));
+            Assert.Single(drawn.AddList);
+            Assert.Equal(count + 1, service.CardInfo.List.Count);
+            Assert.NotNull(service.CardInfo[drawn.AddList[0].Serial]);
+            Assert.Equal(gem - Global.Tables.GachaList[1].n_COIN, service.PurchaseInfo.Gem);
+            Assert.True(service.PlayerInfo.IsFirstGachaDone);
+        }
+
+        [Fact]
+        public void PVPOpponentsAreTheOtherPlayersWithDefenceWaves()
+        {
+            GameService alice = NewPlayer("Alice");
+            GameService bob = NewPlayer("Bob");
+            bool updated = false;
+            bob.OnPVPUpdate += delegate { updated = true; };
+            Assert.True(bob.PVPInit());
+            Assert.True(Wait(delegate { return updated; }));
+            Assert.NotNull(bob.PVPInfo.Boss);
+
+            bool queried = false;
+            alice.OnPVPQuery += delegate { queried = true; };
+            alice.PVPQuery(false);
+            Assert.True(Wait(delegate { return queried; }));
+            PVPPlayer opponent = new List<PVPPlayer>(alice.PVPInfo.Players).Find(o => o.Name == "Bob");
+            Assert.NotNull(opponent);
+            Assert.Equal(bob.PVPInfo.Boss.ID, opponent.Boss.ID);
             Assert.Empty(errors);
         }
     }
