@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
@@ -43,6 +44,15 @@ namespace Game.Tests
             public void Read(params string[] args) { }
         }
 
+        class Result : IQuestResult
+        {
+            public bool IsFinish { get; set; }
+            public IQuest Quest { get; set; }
+            public List<IQuestEventResult> Results { get { return new List<IQuestEventResult>(); } }
+            public void Serialize(IOutput output) { }
+            public void DeSerialize(IInput input) { }
+        }
+
         GameServer.Server server;
         List<ErrorCode> errors = new List<ErrorCode>();
 
@@ -79,16 +89,31 @@ namespace Game.Tests
             return true;
         }
 
-        GameService Connect(Device device)
+        GameService Connect(ISystemServiceProvider device)
         {
             GameService service = new GameService(device);
             service.Enable();
+            Login(service);
+            return service;
+        }
+
+        void Login(GameService service)
+        {
             service.OnError += delegate(ErrorCode code, string message, ErrorLevel level) { errors.Add(code); };
             bool login = false;
             service.OnLogin += delegate(double timeDiff) { login = true; };
             service.Login("Test", "2.1.2", string.Empty, Serial.Empty);
             Assert.True(Wait(delegate { return login; }), string.Join(",", errors));
-            return service;
+        }
+
+        static GameService RestartGameSystem()
+        {
+            IEnumerator restart = GameSystem.Restart();
+            while (restart.MoveNext())
+            {
+            }
+            GameSystem.EnableService();
+            return GameSystem.Service;
         }
 
         GameService NewPlayer(string name)
@@ -104,8 +129,9 @@ namespace Game.Tests
         [Fact]
         public void NewDeviceFindsNoPlayerAndCreatesOneWithStartingCards()
         {
-            Device device = new Device();
-            GameService service = Connect(device);
+            GameService service = RestartGameSystem();
+            Assert.True(GameSystem.IsAvailable);
+            Login(service);
             Assert.False(service.PlayerInfo.IsAvailable);
             Assert.False(string.IsNullOrEmpty(service.Profile.PublicID));
 
@@ -118,9 +144,170 @@ namespace Game.Tests
             Assert.NotEmpty(service.CardInfo.List);
             Assert.Equal(service.CardInfo.List[0].Serial, service.TeamInfo[0].Members[0]);
 
-            GameService again = Connect(device);
+            GameService again = RestartGameSystem();
+            Assert.False(service.IsEnabled);
+            Login(again);
             Assert.True(again.PlayerInfo.IsAvailable);
+            Assert.Equal(service.Profile.PublicID, again.Profile.PublicID);
             Assert.Equal(service.CardInfo.List.Count, again.CardInfo.List.Count);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void GiftClaimRemovesTheGiftAndGrantsItsReward()
+        {
+            GameService service = NewPlayer("Alice");
+            Gift gift = service.GiftInfo.List.Find(o => o.Type == DropType.Item);
+            int before = service.ItemInfo.Count(gift.Value2);
+            List<Reward> rewards = null;
+            service.OnGiftClaim += delegate(List<Reward> list) { rewards = list; };
+            service.GiftClaim(gift.Serial);
+            Assert.True(Wait(delegate { return rewards != null; }));
+            Assert.DoesNotContain(service.GiftInfo.List, o => o.Serial == gift.Serial);
+            Assert.Equal(before + gift.Value1, service.ItemInfo.Count(gift.Value2));
+            Assert.Equal(gift.Value2, rewards[0].Value2);
+
+            service.GiftClaim(gift.Serial);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.GiftUnknown, errors[0]);
+        }
+
+        [Fact]
+        public void QuestBeginGeneratesTheQuestAndQuestEndSettlesIt()
+        {
+            GameService service = NewPlayer("Alice");
+            QuestInstance quest = null;
+            service.OnQuestBegin += delegate(QuestInstance q) { quest = q; };
+            service.BeginQuest(1001, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return quest != null; }));
+            Assert.Equal(1001, quest.QuestID);
+            Assert.Equal(3, quest.Events.Count);
+            Assert.Same(quest, service.QuestInfo.Current);
+            Assert.False(service.QuestInfo[1001].IsCleared);
+
+            QuestSettlement settlement = null;
+            service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
+            int exp = service.PlayerInfo[PropertyID.Exp];
+            service.SetChallenge(new int[] { 1, 3 });
+            service.EndQuest(new Result() { IsFinish = true }, new List<int>());
+            Assert.True(Wait(delegate { return settlement != null; }));
+            Assert.True(settlement.IsSucc);
+            Assert.True(service.QuestInfo[1001].IsCleared);
+            Assert.True(service.PlayerInfo[PropertyID.Exp] > exp);
+            Assert.Contains(quest.Drop, settlement.Drops);
+
+            service.EndQuest();
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.QuestNotMatch, errors[0]);
+        }
+
+        [Fact]
+        public void PurchaseWithoutEnoughGemsAnswersGemNotEnough()
+        {
+            GameService service = NewPlayer("Alice");
+            int purchases = 0;
+            service.OnPurchase += delegate(ArticleID id) { ++purchases; };
+            int count = service.PurchaseInfo.Gem / Global.Tables.CardSpaceCost;
+            for (int i = 0; i <= count; ++i)
+            {
+                service.Purchase(ArticleID.CardSpace, 0);
+            }
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.GemNotEnough, errors[0]);
+            Assert.Equal(count, purchases);
+            Assert.Equal(count, service.PurchaseInfo.Count(ArticleID.CardSpace));
+            Assert.True(service.PurchaseInfo.Gem < Global.Tables.CardSpaceCost);
+        }
+
+        [Fact]
+        public void TwoPlayersSeeEachOtherInSocialAndRankingQueries()
+        {
+            GameService alice = NewPlayer("Alice");
+            GameService bob = NewPlayer("Bob");
+            List<string> random = null;
+            alice.OnSocialRandomQuery += delegate(List<string> ids) { random = ids; };
+            alice.SocialRandomQuery();
+            Assert.True(Wait(delegate { return random != null; }));
+            Assert.Contains(bob.Profile.PublicID, random);
+
+            bool queried = false;
+            alice.OnSocialQuery += delegate { queried = true; };
+            alice.SocialQuery(new List<string>() { bob.Profile.PublicID });
+            Assert.True(Wait(delegate { return queried; }));
+            Assert.Equal("Bob", alice.SocialInfo[bob.Profile.PublicID].Name);
+
+            foreach (GameService service in new GameService[] { alice, bob })
+            {
+                QuestSettlement settlement = null;
+                service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
+                service.OnQuestBegin += delegate(QuestInstance q) { service.EndQuest(new Result() { IsFinish = true }, new List<int>()); };
+                service.BeginQuest(2001, service.TeamInfo[0].Members, false, 0, null);
+                Assert.True(Wait(delegate { return settlement != null; }));
+            }
+            List<RankingPlayer> players = null;
+            bob.OnRankingQuery += delegate(int eventId, List<RankingPlayer> list) { players = list; };
+            bob.RankingQuery(1, 0);
+            Assert.True(Wait(delegate { return players != null; }));
+            Assert.Equal(2, players.Count);
+            Assert.Contains(players, o => o.PublicID == alice.Profile.PublicID);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void CardOperationsComeBackAsCardChanges()
+        {
+            GameService service = NewPlayer("Alice");
+            Card card = service.CardInfo.List[0];
+            CardOpertaionType type = CardOpertaionType.Enhance;
+            SyncCard changes = null;
+            service.OnCardOperate += delegate(CardOpertaionType t, SyncCard c, PropertyDiff p) { type = t; changes = c; };
+            service.CardLock(new List<Serial>() { card.Serial }, new List<Serial>());
+            Assert.True(Wait(delegate { return changes != null; }));
+            Assert.Equal(CardOpertaionType.Lock, type);
+            Assert.Equal(card.Serial.Value, changes.UpdateList[0].Serial);
+            Assert.Equal(1, card[PropertyID.Complex] & 1);
+
+            service.CardLuck(card.Serial);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.ItemNotEnough, errors[0]);
+            Assert.Equal(0, card.Luck);
+        }
+
+        [Fact]
+        public void GachaDrawPaysGemsAndAddsTheDrawnCard()
+        {
+            GameService service = NewPlayer("Alice");
+            int gem = service.PurchaseInfo.Gem;
+            int count = service.CardInfo.List.Count;
+            SyncCard drawn = null;
+            service.OnGachaDraw += delegate(SyncCard c) { drawn = c; };
+            service.GachaDraw(1);
+            Assert.True(Wait(delegate { return drawn != null; }));
+            Assert.Single(drawn.AddList);
+            Assert.Equal(count + 1, service.CardInfo.List.Count);
+            Assert.NotNull(service.CardInfo[drawn.AddList[0].Serial]);
+            Assert.Equal(gem - Global.Tables.GachaList[1].n_COIN, service.PurchaseInfo.Gem);
+            Assert.True(service.PlayerInfo.IsFirstGachaDone);
+        }
+
+        [Fact]
+        public void PVPOpponentsAreTheOtherPlayersWithDefenceWaves()
+        {
+            GameService alice = NewPlayer("Alice");
+            GameService bob = NewPlayer("Bob");
+            bool updated = false;
+            bob.OnPVPUpdate += delegate { updated = true; };
+            Assert.True(bob.PVPInit());
+            Assert.True(Wait(delegate { return updated; }));
+            Assert.NotNull(bob.PVPInfo.Boss);
+
+            bool queried = false;
+            alice.OnPVPQuery += delegate { queried = true; };
+            alice.PVPQuery(false);
+            Assert.True(Wait(delegate { return queried; }));
+            PVPPlayer opponent = new List<PVPPlayer>(alice.PVPInfo.Players).Find(o => o.Name == "Bob");
+            Assert.NotNull(opponent);
+            Assert.Equal(bob.PVPInfo.Boss.ID, opponent.Boss.ID);
             Assert.Empty(errors);
         }
     }
