@@ -44,6 +44,7 @@ namespace GameServer
         public int DailyPoint;
         public DateTime DailyPointDate;
         public int Discover;
+        public int GalleryCount;
 
         public int this[PropertyID id]
         {

@@ -18,6 +18,7 @@ namespace GameServer
             Register<Commands.Player.NameRequest>(Rename);
             Register<Commands.ReportRequest>(Report);
             Register<Commands.RestoreRequest>(Restore);
+            Register<Commands.Gallery.SyncRequest>(GallerySync);
         }
 
         ICommand Create(Commands.Account.CreateRequest cmd)
@@ -179,6 +180,12 @@ namespace GameServer
                 }
             }
             return new Commands.RestoreResponse();
+        }
+
+        ICommand GallerySync(Account account, Commands.Gallery.SyncRequest cmd)
+        {
+            account.GalleryCount = Math.Max(account.GalleryCount, cmd.Count);
+            return new Commands.Gallery.SyncResponse();
         }
     }
 }

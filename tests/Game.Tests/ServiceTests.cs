@@ -288,6 +288,8 @@ namespace Game.Tests
             Assert.NotNull(service.CardInfo[drawn.AddList[0].Serial]);
             Assert.Equal(gem - Global.Tables.GachaList[1].n_COIN, service.PurchaseInfo.Gem);
             Assert.True(service.PlayerInfo.IsFirstGachaDone);
+            Assert.True(Wait(delegate { return LocalObject<GalleryInfo>.Instance.List.Contains(drawn.AddList[0].ID) && !LocalObject<GalleryInfo>.Instance.HasNewData; }));
+            Assert.Empty(errors);
         }
 
         [Fact]

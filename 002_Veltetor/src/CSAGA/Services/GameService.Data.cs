@@ -159,6 +159,7 @@ namespace Veltetor.CSAGA.Services
                     card.Serial = obj.Serial;
                     card.list = obj.list;
                     CardInfo.List.Add(card);
+                    LocalObject<GalleryInfo>.Instance.Add(card.ID);
                 }
             }
             if (data.UpdateList != null)

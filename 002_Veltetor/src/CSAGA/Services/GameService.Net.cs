@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using Veltetor.CSAGA.Data;
 using Veltetor.Net;
 
 namespace Veltetor.CSAGA.Services
@@ -59,16 +60,28 @@ namespace Veltetor.CSAGA.Services
             }
         }
 
+        /// <summary>
+        /// Lets the local objects that collect changes send them.
+        /// </summary>
         public void TriggerEvent()
         {
+            LocalObject<GalleryInfo>.Instance.TriggerEvent();
         }
 
+        /// <summary>
+        /// Queues the command. A request whose provider went away with its scene is sent again
+        /// through the provider that replaced it.
+        /// </summary>
         public void SendCommand(ICommand cmd)
         {
             queue.Enqueue(cmd);
             if (pending == null)
             {
                 SendNext();
+            }
+            else if (!ReferenceEquals(provider.GetHttpServiceProvider(), http))
+            {
+                Post();
             }
         }
 
@@ -83,8 +96,13 @@ namespace Veltetor.CSAGA.Services
             {
                 OnBusy(true);
             }
+            Post();
+        }
+
+        void Post()
+        {
             IHttpServiceProvider current = provider.GetHttpServiceProvider();
-            if (current != http)
+            if (!ReferenceEquals(current, http))
             {
                 if (http != null)
                 {
@@ -118,9 +136,13 @@ namespace Veltetor.CSAGA.Services
                 {
                     SendNext();
                 }
-                else if (OnBusy != null)
+                else
                 {
-                    OnBusy(false);
+                    TriggerEvent();
+                    if (pending == null && OnBusy != null)
+                    {
+                        OnBusy(false);
+                    }
                 }
             }
         }
