@@ -318,6 +318,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TrophiesAndFaithComeBack()
+        {
+            GameService service = NewPlayer("Alice");
+            bool trophies = false;
+            bool faith = false;
+            service.OnTrophyList += delegate { trophies = true; };
+            service.OnFaithInfo += delegate { faith = true; };
+            service.TrophyList();
+            service.GetFaithInfo();
+            Assert.True(Wait(delegate { return trophies && faith; }));
+            Assert.NotEmpty(service.TrophyInfo.List);
+
+            service.FaithClaim();
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.FaithEmpty, errors[0]);
+        }
+
+        [Fact]
         public void CardOperationsComeBackAsCardChanges()
         {
             GameService service = NewPlayer("Alice");
