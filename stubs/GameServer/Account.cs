@@ -25,6 +25,7 @@ namespace GameServer
         public ItemInfo Items = new ItemInfo();
         public EquipmentInfo Equipments = new EquipmentInfo();
         public List<QuestState> Quests = new List<QuestState>();
+        public Dictionary<int, LimitedQuestObj> Limited = new Dictionary<int, LimitedQuestObj>();
         public Dictionary<int, int> Purchases = new Dictionary<int, int>();
         public int Gem;
         public GiftInfo Gifts = new GiftInfo();

@@ -5,6 +5,7 @@ using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
+using Veltetor.CSAGA.Internal;
 using Commands = Veltetor.CSAGA.Commands;
 
 namespace GameServer
@@ -91,6 +92,14 @@ namespace GameServer
                 res.RandomShopInfo = account.RandomShop.Serialize();
                 res.TacticsInfo = account.Tactics.Serialize();
                 res.SocialInfo = EncodeSocial(account);
+                res.List = new List<ISyncData>();
+                foreach (LimitedQuestObj limited in account.Limited.Values)
+                {
+                    if (limited.EndTime > Now)
+                    {
+                        res.List.Add(SyncOf(limited));
+                    }
+                }
             }
             return res;
         }

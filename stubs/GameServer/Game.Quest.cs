@@ -69,6 +69,11 @@ namespace GameServer
             {
                 throw new GameError(ErrorCode.PVPQuestInvalid);
             }
+            QuestDesign design = Tables.Instance.QuestDesign[cmd.ID];
+            if (design != null && design.n_COUNT > 0 && GetLimited(account, design).PlayCount >= design.n_COUNT / 10)
+            {
+                throw new GameError(ErrorCode.QuestExhausted);
+            }
             PlayerData luck = Tables.Instance.Player[members[0].Luck];
             QuestInstance quest = Generate(account, cmd.ID, luck != null ? luck.n_LUCK_DROP : 0);
             foreach (Card card in members)
@@ -91,6 +96,12 @@ namespace GameServer
             Changes changes = new Changes(account);
             List<int> drops = new List<int>();
             int point = 0;
+            if (design.n_COUNT > 0)
+            {
+                LimitedQuestObj played = GetLimited(account, design);
+                ++played.PlayCount;
+                changes.Add(SyncOf(played));
+            }
             if (cmd.IsSucc)
             {
                 QuestState state = account.GetQuest(quest.QuestID);
@@ -133,10 +144,8 @@ namespace GameServer
                     LimitedQuestObj obj = new LimitedQuestObj();
                     obj.QuestID = limited;
                     obj.EndTime = Now.AddDays(LimitedQuestDays);
-                    SyncLimitedQuest sync2 = new SyncLimitedQuest();
-                    sync2.List = new List<LimitedQuestObj>();
-                    sync2.List.Add(obj);
-                    changes.Add(sync2);
+                    account.Limited[limited] = obj;
+                    changes.Add(SyncOf(obj));
                 }
                 point = design.n_POINT;
                 if (account.DailyPointDate != Now.Date)
@@ -165,6 +174,31 @@ namespace GameServer
             res.Value3 = account.DailyPoint;
             res.Category = RescueState.None;
             return res;
+        }
+
+        /// <summary>
+        /// The play record of a quest with a play limit: a triggered quest keeps its own; an event
+        /// quest's record lasts as long as its event runs today.
+        /// </summary>
+        LimitedQuestObj GetLimited(Account account, QuestDesign design)
+        {
+            LimitedQuestObj obj;
+            if (!account.Limited.TryGetValue(design.n_ID, out obj) || obj.EndTime <= Now)
+            {
+                obj = new LimitedQuestObj();
+                obj.QuestID = design.n_ID;
+                obj.EndTime = EventEnd(design.n_MAIN_QUEST);
+                account.Limited[design.n_ID] = obj;
+            }
+            return obj;
+        }
+
+        static SyncLimitedQuest SyncOf(LimitedQuestObj obj)
+        {
+            SyncLimitedQuest sync = new SyncLimitedQuest();
+            sync.List = new List<LimitedQuestObj>();
+            sync.List.Add(obj);
+            return sync;
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
+using Veltetor.CSAGA.Internal;
 using Commands = Veltetor.CSAGA.Commands;
 
 namespace GameServer
@@ -13,7 +14,6 @@ namespace GameServer
     public partial class Game
     {
         private const int ChargeTalkPoint = 10;
-        private const int ChargeQuestCount = 1;
 
         void RegisterShop()
         {
@@ -146,6 +146,11 @@ namespace GameServer
                     cost = tables.ChargeTPCost;
                     break;
                 case ArticleID.ChargeQuestCount:
+                case ArticleID.PlayCountLimitedSingleQuestRestore:
+                    if (tables.QuestDesign[cmd.Value] == null)
+                    {
+                        throw new GameError(ErrorCode.QuestNotExists);
+                    }
                     cost = tables.ChargeQuestCost;
                     break;
                 case ArticleID.ChargeRescuePoint:
@@ -168,7 +173,14 @@ namespace GameServer
                     changes.AddProperty(PropertyID.TalkPoint, ChargeTalkPoint);
                     break;
                 case ArticleID.ChargeQuestCount:
-                    changes.AddProperty(PropertyID.QuestCount, ChargeQuestCount);
+                case ArticleID.PlayCountLimitedSingleQuestRestore:
+                    QuestDesign design = tables.QuestDesign[cmd.Value];
+                    if (design != null && design.n_COUNT > 0)
+                    {
+                        LimitedQuestObj limited = GetLimited(account, design);
+                        limited.PlayCount = 0;
+                        changes.Add(SyncOf(limited));
+                    }
                     break;
                 case ArticleID.ChargeRescuePoint:
                     SyncRescue rescue = new SyncRescue();

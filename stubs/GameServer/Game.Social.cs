@@ -55,6 +55,23 @@ namespace GameServer
             return 0;
         }
 
+        /// <summary>
+        /// When the running event of that main quest ends; the end of today when none runs.
+        /// </summary>
+        DateTime EventEnd(int mainQuestId)
+        {
+            foreach (EventSchedule schedule in Tables.Instance.EventSchedule.Select(o => o.n_QUESTID == mainQuestId))
+            {
+                DateTime begin = DateTime.MinValue;
+                DateTime end = DateTime.MinValue;
+                if (Veltetor.CSAGA.Calc.Quest.ParseSchedulePeriod(schedule, Now, ref begin, ref end) && begin <= Now && Now < end)
+                {
+                    return end;
+                }
+            }
+            return Now.Date.AddDays(1);
+        }
+
         void AddEventPoint(Account account, int eventId, int point)
         {
             if (eventId == 0 || point == 0)

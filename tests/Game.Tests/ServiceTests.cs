@@ -202,6 +202,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayLimitedQuestIsExhaustedUntilItsCountIsCharged()
+        {
+            GameService service = NewPlayer("Alice");
+            QuestSettlement settlement = null;
+            bool begun = false;
+            service.OnQuestBegin += delegate(QuestInstance q) { begun = true; };
+            service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
+            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return begun; }));
+            service.EndQuest(new Result() { IsFinish = true }, new List<int>());
+            Assert.True(Wait(delegate { return settlement != null; }));
+            Assert.Equal(1, service.QuestInfo.GetLimited(2201).PlayCount);
+
+            begun = false;
+            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.QuestExhausted, errors[0]);
+
+            service.Purchase(ArticleID.ChargeQuestCount, 2201);
+            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return begun; }));
+            Assert.Equal(0, service.QuestInfo.GetLimited(2201).PlayCount);
+        }
+
+        [Fact]
         public void PurchaseWithoutEnoughGemsAnswersGemNotEnough()
         {
             GameService service = NewPlayer("Alice");

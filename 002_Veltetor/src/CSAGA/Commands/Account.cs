@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+
 namespace Veltetor.CSAGA.Commands
 {
     public static class Account
@@ -37,6 +39,7 @@ namespace Veltetor.CSAGA.Commands
             public string RandomShopInfo;
             public string TacticsInfo;
             public string SocialInfo;
+            public List<ISyncData> List;
         }
         public class InitRequest : CSAGACommand { }
         public class InitResponse : CSAGACommand { }

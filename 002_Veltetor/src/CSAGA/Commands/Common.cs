@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+
 namespace Veltetor.CSAGA.Commands
 {
     public class InvalidOperation : CSAGACommand

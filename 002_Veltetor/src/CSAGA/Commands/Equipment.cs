@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+
 namespace Veltetor.CSAGA.Commands
 {
     public static class Equipment

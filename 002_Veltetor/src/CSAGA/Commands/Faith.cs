@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+
 namespace Veltetor.CSAGA.Commands
 {
     public static class Faith

@@ -1,5 +1,6 @@
-using Veltetor.CSAGA.Data;
 using System.Collections.Generic;
+using Veltetor.CSAGA.Data;
+
 namespace Veltetor.CSAGA.Commands
 {
     public static class PVP

@@ -1,6 +1,7 @@
-using Veltetor.CSAGA.Data;
 using System;
 using System.Collections.Generic;
+using Veltetor.CSAGA.Data;
+
 namespace Veltetor.CSAGA.Commands
 {
     public static class Social

@@ -118,6 +118,7 @@ namespace Veltetor.CSAGA.Services
             ApplyInfo(RandomShopInfo, cmd.RandomShopInfo);
             ApplyInfo(TacticsInfo, cmd.TacticsInfo);
             ApplyInfo(SocialInfo, cmd.SocialInfo);
+            ApplySync(cmd.List);
             SetupTeams();
             if (OnLogin != null)
             {
