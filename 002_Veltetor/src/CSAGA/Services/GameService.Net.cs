@@ -43,16 +43,9 @@ namespace Veltetor.CSAGA.Services
             get { return isEnabled; }
         }
 
-        /// <summary>
-        /// Commands sent before this wait until the service is enabled.
-        /// </summary>
         public void Enable()
         {
             isEnabled = true;
-            if (pending == null && queue.Count > 0)
-            {
-                SendNext();
-            }
         }
 
         public void Dispose()
@@ -82,10 +75,6 @@ namespace Veltetor.CSAGA.Services
         public void SendCommand(ICommand cmd)
         {
             queue.Enqueue(cmd);
-            if (!isEnabled)
-            {
-                return;
-            }
             if (pending == null)
             {
                 SendNext();
