@@ -147,6 +147,9 @@ namespace GameServer
             return new Commands.Card.EventResponse() { QuestInfo = quest, List = new Changes(account).ToList() };
         }
 
+        /// <summary>
+        /// Sold equipment gives its item row's exp gain in crystals.
+        /// </summary>
         ICommand EquipmentSell(Account account, Commands.Equipment.SellRequest cmd)
         {
             Changes changes = new Changes(account);
@@ -159,7 +162,7 @@ namespace GameServer
                 }
                 changes.DeleteEquipment(equipment);
                 Veltetor.CSAGA.ConstData.Item item = Tables.Instance.Item[equipment.ID];
-                changes.AddProperty(PropertyID.Coin, item != null ? item.n_EXP_GAIN : 0);
+                changes.AddProperty(PropertyID.Crystal, item != null ? item.n_EXP_GAIN : 0);
             }
             return new Commands.Equipment.SellResponse() { List = changes.ToList() };
         }

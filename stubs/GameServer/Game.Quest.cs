@@ -14,6 +14,8 @@ namespace GameServer
     public partial class Game
     {
         private const int ExpPerQuestLevel = 10;
+        private const int CrystalPerQuestLevel = 5;
+        private const int KizunaPerQuest = 10;
         private const int LimitedQuestDays = 1;
         private const int PVPWinPoint = 10;
 
@@ -84,6 +86,11 @@ namespace GameServer
             return new Commands.Quest.BeginResponse() { QuestInfo = quest, List = new List<ISyncData>() };
         }
 
+        /// <summary>
+        /// A cleared quest gives the player exp and crystals and each member card exp and kizuna
+        /// by the quest's level, its drops, its challenge flags, a chance of a triggered quest and
+        /// its event points; every play counts toward a play limit.
+        /// </summary>
         ICommand EndQuest(Account account, Commands.Quest.EndRequest cmd)
         {
             QuestInstance quest = account.CurrentQuest;
@@ -122,12 +129,14 @@ namespace GameServer
 
                 int exp = design.n_LEVEL * ExpPerQuestLevel;
                 changes.AddProperty(PropertyID.Exp, exp);
+                changes.AddProperty(PropertyID.Crystal, design.n_LEVEL * CrystalPerQuestLevel);
                 foreach (long serial in account.CurrentMembers)
                 {
                     Card card = account.Cards[serial];
                     if (card != null)
                     {
                         changes.SetCard(card, PropertyID.Exp, card.Exp + exp);
+                        changes.SetCard(card, PropertyID.Kizuna, card.Kizuna + KizunaPerQuest);
                     }
                 }
                 foreach (int drop in new int[] { quest.Drop, quest.LuckDrop })
