@@ -15,6 +15,41 @@ using Xunit;
 
 namespace Game.Tests
 {
+    // The stand-in game server in this process on a free loopback port, set as the program's
+    // server address.
+    public static class TestServer
+    {
+        public static GameServer.Server Start()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string url = "http://127.0.0.1:" + port + "/";
+            GameServer.Server server = new GameServer.Server(url, GameServer.Server.DefaultDataPath);
+            server.Start();
+            AppContext.SetData("ServerURL", url);
+            return server;
+        }
+
+        // Runs frames until the condition holds; the answers travel in real time, so the limit
+        // is ten real seconds.
+        public static bool Wait(Func<bool> condition)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > 10)
+                {
+                    return false;
+                }
+                UnityEngine.Player.RunFrame();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+    }
+
     // The game service against the stand-in server, both in this process; requests go through
     // HttpServiceProvider and WWW while the engine loop runs.
     public class ServiceTests : IDisposable
@@ -59,14 +94,7 @@ namespace Game.Tests
         public ServiceTests()
         {
             TestLoop.Start();
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string url = "http://127.0.0.1:" + port + "/";
-            server = new GameServer.Server(url, GameServer.Server.DefaultDataPath);
-            server.Start();
-            AppContext.SetData("ServerURL", url);
+            server = TestServer.Start();
         }
 
         public void Dispose()
@@ -76,17 +104,7 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> condition)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > 10)
-                {
-                    return false;
-                }
-                UnityEngine.Player.RunFrame();
-                Thread.Sleep(1);
-            }
-            return true;
+            return TestServer.Wait(condition);
         }
 
         GameService Connect(ISystemServiceProvider device)
