@@ -161,6 +161,8 @@ namespace Game.Tests
             Assert.Equal("Alice", service.PlayerInfo.Name);
             Assert.NotEmpty(service.CardInfo.List);
             Assert.Equal(service.CardInfo.List[0].Serial, service.TeamInfo[0].Members[0]);
+            service.TeamSelect(2);
+            service.TeamInfo.ApplyChange();
 
             GameService again = RestartGameSystem();
             Assert.False(service.IsEnabled);
@@ -168,6 +170,7 @@ namespace Game.Tests
             Assert.True(again.PlayerInfo.IsAvailable);
             Assert.Equal(service.Profile.PublicID, again.Profile.PublicID);
             Assert.Equal(service.CardInfo.List.Count, again.CardInfo.List.Count);
+            Assert.Equal(2, again.TeamInfo.Selection);
             Assert.Empty(errors);
         }
 
