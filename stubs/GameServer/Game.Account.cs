@@ -5,6 +5,7 @@ using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
+using Veltetor.CSAGA.Internal;
 using Commands = Veltetor.CSAGA.Commands;
 
 namespace GameServer
@@ -18,6 +19,7 @@ namespace GameServer
             Register<Commands.Player.NameRequest>(Rename);
             Register<Commands.ReportRequest>(Report);
             Register<Commands.RestoreRequest>(Restore);
+            Register<Commands.Gallery.SyncRequest>(GallerySync);
         }
 
         ICommand Create(Commands.Account.CreateRequest cmd)
@@ -90,6 +92,14 @@ namespace GameServer
                 res.RandomShopInfo = account.RandomShop.Serialize();
                 res.TacticsInfo = account.Tactics.Serialize();
                 res.SocialInfo = EncodeSocial(account);
+                res.List = new List<ISyncData>();
+                foreach (LimitedQuestObj limited in account.Limited.Values)
+                {
+                    if (limited.EndTime > Now)
+                    {
+                        res.List.Add(SyncOf(limited));
+                    }
+                }
             }
             return res;
         }
@@ -179,6 +189,12 @@ namespace GameServer
                 }
             }
             return new Commands.RestoreResponse();
+        }
+
+        ICommand GallerySync(Account account, Commands.Gallery.SyncRequest cmd)
+        {
+            account.GalleryCount = Math.Max(account.GalleryCount, cmd.Count);
+            return new Commands.Gallery.SyncResponse();
         }
     }
 }

@@ -15,6 +15,41 @@ using Xunit;
 
 namespace Game.Tests
 {
+    // The stand-in game server in this process on a free loopback port, set as the program's
+    // server address.
+    public static class TestServer
+    {
+        public static GameServer.Server Start()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string url = "http://127.0.0.1:" + port + "/";
+            GameServer.Server server = new GameServer.Server(url, GameServer.Server.DefaultDataPath);
+            server.Start();
+            AppContext.SetData("ServerURL", url);
+            return server;
+        }
+
+        // Runs frames until the condition holds; the answers travel in real time, so the limit
+        // is ten real seconds.
+        public static bool Wait(Func<bool> condition)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > 10)
+                {
+                    return false;
+                }
+                UnityEngine.Player.RunFrame();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+    }
+
     // The game service against the stand-in server, both in this process; requests go through
     // HttpServiceProvider and WWW while the engine loop runs.
     public class ServiceTests : IDisposable
@@ -59,14 +94,7 @@ namespace Game.Tests
         public ServiceTests()
         {
             TestLoop.Start();
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string url = "http://127.0.0.1:" + port + "/";
-            server = new GameServer.Server(url, GameServer.Server.DefaultDataPath);
-            server.Start();
-            AppContext.SetData("ServerURL", url);
+            server = TestServer.Start();
         }
 
         public void Dispose()
@@ -76,17 +104,7 @@ namespace Game.Tests
 
         static bool Wait(Func<bool> condition)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > 10)
-                {
-                    return false;
-                }
-                UnityEngine.Player.RunFrame();
-                Thread.Sleep(1);
-            }
-            return true;
+            return TestServer.Wait(condition);
         }
 
         GameService Connect(ISystemServiceProvider device)
@@ -143,6 +161,8 @@ namespace Game.Tests
             Assert.Equal("Alice", service.PlayerInfo.Name);
             Assert.NotEmpty(service.CardInfo.List);
             Assert.Equal(service.CardInfo.List[0].Serial, service.TeamInfo[0].Members[0]);
+            service.TeamSelect(2);
+            service.TeamInfo.ApplyChange();
 
             GameService again = RestartGameSystem();
             Assert.False(service.IsEnabled);
@@ -150,6 +170,7 @@ namespace Game.Tests
             Assert.True(again.PlayerInfo.IsAvailable);
             Assert.Equal(service.Profile.PublicID, again.Profile.PublicID);
             Assert.Equal(service.CardInfo.List.Count, again.CardInfo.List.Count);
+            Assert.Equal(2, again.TeamInfo.Selection);
             Assert.Empty(errors);
         }
 
@@ -199,6 +220,31 @@ namespace Game.Tests
             service.EndQuest();
             Assert.True(Wait(delegate { return errors.Count > 0; }));
             Assert.Equal(ErrorCode.QuestNotMatch, errors[0]);
+        }
+
+        [Fact]
+        public void PlayLimitedQuestIsExhaustedUntilItsCountIsCharged()
+        {
+            GameService service = NewPlayer("Alice");
+            QuestSettlement settlement = null;
+            bool begun = false;
+            service.OnQuestBegin += delegate(QuestInstance q) { begun = true; };
+            service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
+            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return begun; }));
+            service.EndQuest(new Result() { IsFinish = true }, new List<int>());
+            Assert.True(Wait(delegate { return settlement != null; }));
+            Assert.Equal(1, service.QuestInfo.GetLimited(2201).PlayCount);
+
+            begun = false;
+            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.QuestExhausted, errors[0]);
+
+            service.Purchase(ArticleID.ChargeQuestCount, 2201);
+            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
+            Assert.True(Wait(delegate { return begun; }));
+            Assert.Equal(0, service.QuestInfo.GetLimited(2201).PlayCount);
         }
 
         [Fact]
@@ -254,6 +300,88 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NameEditPublishAndReportComeBack()
+        {
+            GameService service = NewPlayer("Alice");
+            string transfer = null;
+            ReportType report = ReportType.Error;
+            service.OnAccountPublish += delegate(string token) { transfer = token; };
+            service.OnReport += delegate(ReportType type) { report = type; };
+            service.PlayerNameEdit("Alicia");
+            service.AccountPublish();
+            service.Report(ReportType.Debug, "text");
+            Assert.True(Wait(delegate { return transfer != null && report == ReportType.Debug; }));
+            Assert.Equal("Alicia", service.PlayerInfo.Name);
+            Assert.StartsWith(service.Profile.PublicID, transfer);
+            Assert.Empty(errors);
+        }
+
+        void ClaimGift(GameService service, DropType type)
+        {
+            Gift gift = service.GiftInfo.List.Find(o => o.Type == type);
+            bool claimed = false;
+            GiftClaimDelegate handler = delegate(List<Reward> list) { claimed = true; };
+            service.OnGiftClaim += handler;
+            service.GiftClaim(gift.Serial);
+            Assert.True(Wait(delegate { return claimed; }));
+            service.OnGiftClaim -= handler;
+        }
+
+        [Fact]
+        public void ShopArticleIsPaidInItsCurrencyAndGivesItsDrop()
+        {
+            GameService service = NewPlayer("Alice");
+            int drop = 0;
+            service.OnRandomShopPurchase += delegate(int dropId) { drop = dropId; };
+            service.RandomShopPurchase(-1, 41);
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.CoinNotEnough, errors[0]);
+
+            ClaimGift(service, DropType.Coin);
+            int coin = service.PlayerInfo[PropertyID.Coin];
+            service.RandomShopPurchase(-1, 41);
+            Assert.True(Wait(delegate { return drop != 0; }));
+            Assert.Equal(Global.Tables.GachaList[41].n_GOODS, drop);
+            Assert.Equal(coin - Global.Tables.GachaList[41].n_COIN, service.PlayerInfo[PropertyID.Coin]);
+            Assert.Equal(Global.Tables.Drop[drop].n_COUNT, service.ItemInfo.Count(Global.Tables.Drop[drop].n_DROP_ID));
+        }
+
+        [Fact]
+        public void TacticsAreLearnedForTheirMaterials()
+        {
+            GameService service = NewPlayer("Alice");
+            ClaimGift(service, DropType.Item);
+            Veltetor.CSAGA.ConstData.Tactics tactics = Global.Tables.Tactics[1];
+            int count = service.ItemInfo.Count(tactics.n_MATERIAL[0]);
+            int learned = 0;
+            service.OnTacticsEnable += delegate(int id) { learned = id; };
+            service.TacticsEnable(1);
+            Assert.True(Wait(delegate { return learned != 0; }));
+            Assert.Equal(1, learned);
+            Assert.Contains(1, service.TacticsInfo.List);
+            Assert.Equal(count - tactics.n_COUNT[0], service.ItemInfo.Count(tactics.n_MATERIAL[0]));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TrophiesAndFaithComeBack()
+        {
+            GameService service = NewPlayer("Alice");
+            bool trophies = false;
+            bool faith = false;
+            service.OnTrophyList += delegate { trophies = true; };
+            service.OnFaithInfo += delegate { faith = true; };
+            service.TrophyList();
+            service.GetFaithInfo();
+            Assert.True(Wait(delegate { return trophies && faith; }));
+            Assert.NotEmpty(service.TrophyInfo.List);
+
+            service.FaithClaim();
+            Assert.True(Wait(delegate { return errors.Count > 0; }));
+            Assert.Equal(ErrorCode.FaithEmpty, errors[0]);
+        }
+
+        [Fact]
         public void CardOperationsComeBackAsCardChanges()
         {
             GameService service = NewPlayer("Alice");
@@ -288,6 +416,8 @@ namespace Game.Tests
             Assert.NotNull(service.CardInfo[drawn.AddList[0].Serial]);
             Assert.Equal(gem - Global.Tables.GachaList[1].n_COIN, service.PurchaseInfo.Gem);
             Assert.True(service.PlayerInfo.IsFirstGachaDone);
+            Assert.True(Wait(delegate { return LocalObject<GalleryInfo>.Instance.List.Contains(drawn.AddList[0].ID) && !LocalObject<GalleryInfo>.Instance.HasNewData; }));
+            Assert.Empty(errors);
         }
 
         [Fact]
