@@ -15,6 +15,7 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
                 {
                     GameObject obj = new GameObject(typeof(T).Name);
                     instance = obj.AddComponent<T>();
+                    DontDestroyOnLoad(obj);
                 }
             }
             return instance;

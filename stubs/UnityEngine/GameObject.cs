@@ -9,6 +9,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf = true;
         internal bool live;
+        internal bool keepOnLoad;
         internal bool activeSent;
         private Transform transformComponent;
 

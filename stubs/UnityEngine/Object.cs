@@ -36,6 +36,11 @@ namespace UnityEngine
             Player.Destroy(obj);
         }
 
+        public static void DontDestroyOnLoad(Object target)
+        {
+            Player.DontDestroyOnLoad(target);
+        }
+
         public static Object Instantiate(Object original)
         {
             return Player.Instantiate(original);

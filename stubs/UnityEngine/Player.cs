@@ -436,6 +436,17 @@ namespace UnityEngine
             return go != null ? FindComponent(go, type) : null;
         }
 
+        internal static void DontDestroyOnLoad(Object target)
+        {
+            Component component = target as Component;
+            GameObject go = component != null ? component.gameObject : target as GameObject;
+            while (go.transform.parent != null)
+            {
+                go = go.transform.parent.gameObject;
+            }
+            go.keepOnLoad = true;
+        }
+
         private static void LoadPendingLevel()
         {
             if (pendingLevel < 0)
@@ -447,7 +458,7 @@ namespace UnityEngine
             ProcessDestroys();
             foreach (GameObject go in objects.ToArray())
             {
-                if (go.transform.parent == null)
+                if (go.transform.parent == null && !go.keepOnLoad)
                 {
                     DestroyNow(go);
                 }

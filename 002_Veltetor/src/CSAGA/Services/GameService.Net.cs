@@ -69,8 +69,7 @@ namespace Veltetor.CSAGA.Services
         }
 
         /// <summary>
-        /// Queues the command. A request whose provider went away with its scene is sent again
-        /// through the provider that replaced it.
+        /// Queues the command; it is sent when the commands before it are answered.
         /// </summary>
         public void SendCommand(ICommand cmd)
         {
@@ -78,10 +77,6 @@ namespace Veltetor.CSAGA.Services
             if (pending == null)
             {
                 SendNext();
-            }
-            else if (!ReferenceEquals(provider.GetHttpServiceProvider(), http))
-            {
-                Post();
             }
         }
 
