@@ -5,10 +5,7 @@ namespace Veltetor.CSAGA.Commands
     public static class Gift
     {
         public class InfoRequest : CSAGACommand { }
-        public class InfoResponse : CSAGACommand
-        {
-            public string GiftInfo;
-        }
+        public class InfoResponse : CSAGACommand { }
         public class ClaimRequest : CSAGACommand
         {
             public long Serial;
