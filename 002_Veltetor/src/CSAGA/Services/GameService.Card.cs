@@ -78,7 +78,6 @@ namespace Veltetor.CSAGA.Services
             Register<Commands.Card.AwakenResponse>(delegate(Commands.Card.AwakenResponse cmd) { OnCardResponse(CardOpertaionType.Awaken, cmd.List); });
             Register<Commands.Card.LuckResponse>(delegate(Commands.Card.LuckResponse cmd) { OnCardResponse(CardOpertaionType.Luck, cmd.List); });
             Register<Commands.Card.LockResponse>(delegate(Commands.Card.LockResponse cmd) { OnCardResponse(CardOpertaionType.Lock, cmd.List); });
-            Register<Commands.Card.HeaderResponse>(delegate(Commands.Card.HeaderResponse cmd) { });
             Register<Commands.Equipment.SellResponse>(OnEquipmentSellResponse);
         }
 
