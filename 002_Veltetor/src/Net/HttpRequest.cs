@@ -2,7 +2,6 @@ namespace Veltetor.Net
 {
     public class HttpRequest
     {
-        public int ID;
         public string Session;
         public byte[] Data;
     }

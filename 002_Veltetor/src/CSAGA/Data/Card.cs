@@ -45,7 +45,6 @@ namespace Veltetor.CSAGA.Data
         public int Kizuna
         {
             get { return this[PropertyID.Kizuna]; }
-            set { this[PropertyID.Kizuna] = value; }
         }
 
         public int SlotCount

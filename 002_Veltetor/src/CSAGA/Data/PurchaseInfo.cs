@@ -1,5 +1,5 @@
 /*
- * How often each article was bought, and the gems bought with real money.
+ * How often each article was bought, and the gems the player holds.
  */
 using System.Collections.Generic;
 

@@ -19,7 +19,6 @@ namespace Veltetor.CSAGA.Services
         private Queue<ICommand> queue = new Queue<ICommand>();
         private Dictionary<Type, Action<ICommand>> handlers = new Dictionary<Type, Action<ICommand>>();
         private HttpRequest pending;
-        private int requestID;
         private string session;
         private bool isEnabled;
 
@@ -84,7 +83,6 @@ namespace Veltetor.CSAGA.Services
         {
             ICommand cmd = queue.Dequeue();
             pending = new HttpRequest();
-            pending.ID = ++requestID;
             pending.Session = session;
             pending.Data = serializer.Serialize(cmd);
             if (OnBusy != null)
