@@ -29,7 +29,7 @@ public class ArticleList : ItemList
 				iDat.Drop = ConstData.Tables.Drop[origin.n_GOODS];
 				collect.Add(iDat);
 			}
-			int x = ConstData.Tables.RandomShopSlotCalc.Count(GameSystem.Service.PurchaseInfo.Count(ArticleID.RANDOM_SHOP));
+			int x = ConstData.Tables.RandomShopSlotCalc.Count(GameSystem.Service.PurchaseInfo.Count(ArticleID.RandomShopSlot));
 			for (int i = 0; i < x; ++i) {
 				int r = GameSystem.Service.RandomShopInfo.List[i];
 				var origin = ConstData.Tables.GachaList[r];

@@ -106,10 +106,10 @@ public class QuestSettlement : Stage
 			{
 				switch(pair.Key)
 				{
-				case PropertyID.EXP:
+				case PropertyID.Exp:
 					gainExp = pair.Value;
 					break;
-				case PropertyID.CRYSTAL:
+				case PropertyID.Crystal:
 					gainCrystal = pair.Value;
 					break;
 				}
@@ -126,10 +126,10 @@ public class QuestSettlement : Stage
 					{
 						switch(pair.Key)
 						{
-						case PropertyID.EXP:
+						case PropertyID.Exp:
 							data.Exp = pair.Value;
 							break;
-                        case PropertyID.KIZUNA:
+                        case PropertyID.Kizuna:
                             data.Kizuna = pair.Value;
                             break;
 						}	
@@ -147,7 +147,7 @@ public class QuestSettlement : Stage
 		}
 		else
 		{
-			expProgress.value = PlayerUIUtils.GetRankExpProgress(GameSystem.Service.PlayerInfo[PropertyID.EXP]);
+			expProgress.value = PlayerUIUtils.GetRankExpProgress(GameSystem.Service.PlayerInfo[PropertyID.Exp]);
 		}
 
 		if(settlement.Point != 0)

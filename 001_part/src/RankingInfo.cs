@@ -95,7 +95,7 @@ public partial class RankingInfo : MonoBehaviour
 
 	void OnPurchase(ArticleID id)
 	{
-		if(id == ArticleID.CRUSADE_POINT && !isSummary)
+		if(id == ArticleID.ChargeCrusadePoint && !isSummary)
 		{
 			UpdateCrusade();
 		}
@@ -103,7 +103,7 @@ public partial class RankingInfo : MonoBehaviour
 
 	void OnPropertyChange (PlayerInfo sender, PropertyID id, int oldValue, int newValue)
 	{
-		if(id == PropertyID.CRUSADE_POINT && !isSummary)
+		if(id == PropertyID.CrusadePoint && !isSummary)
 		{
 			rank.text = GameSystem.Service.QuestInfo.Crusade.Discover.ToString();
 		}

@@ -64,22 +64,22 @@ public class SocialPage : Stage
         
         lstFollow = GameSystem.Service.SocialInfo.List;
 
-        Relation queryRelation = Relation.NONE;
+        Relation queryRelation = Relation.None;
         switch (Singleton<Context>.Instance.SocialAction)
         {
             case SocialMenuData.SOCIAL_ACTION.FOLLOW_LIST:
             case SocialMenuData.SOCIAL_ACTION.CHOOSE_COMRADE:
-                queryRelation = Relation.FOLLOW;
+                queryRelation = Relation.Follow;
                 break;
             case SocialMenuData.SOCIAL_ACTION.FANS_LIST:
-                queryRelation = Relation.FAN;
+                queryRelation = Relation.Fans;
                 break;
         }
 
         for (int i=0; i<lstFollow.Count; i++)
         {
             Fellow temp = lstFollow[i];
-            if (temp.Relation == queryRelation || temp.Relation == Relation.MUTUAL)
+            if (temp.Relation == queryRelation || temp.Relation == Relation.CrossFollow)
             {
                 if (!lstId.Contains(temp.PublicID))
                 {
