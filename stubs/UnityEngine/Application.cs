@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        IPhonePlayer = 8,
-        Android = 11,
         LinuxPlayer = 13
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop, plus the host's hooks (scenes, prefabs, frames, text screen, typed input).
+// Stand-in for the Unity engine: the player loop, plus the host's hooks (scenes, frames, text screen, typed input).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,12 +13,11 @@ namespace UnityEngine
     public static class Player
     {
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private const float FrameTime = 1f / 30f;
         private static readonly string[] StateMembers = { "text", "value", "spriteName", "isEnabled" };
 
-        public static float FrameTime = 1f / 30f;
         public static bool RealPace;
         public static string PlayerPrefsPath = PlayerPrefs.DefaultPath;
-        public static string DeviceId;
 
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -26,7 +25,6 @@ namespace UnityEngine
         private static readonly List<List<GameObject>> loading = new List<List<GameObject>>();
         private static readonly Dictionary<int, Action> sceneBuilders = new Dictionary<int, Action>();
         private static readonly Dictionary<int, string> sceneNames = new Dictionary<int, string>();
-        private static readonly Dictionary<string, Action<GameObject>> prefabBuilders = new Dictionary<string, Action<GameObject>>();
         private static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         private static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -58,12 +56,6 @@ namespace UnityEngine
             sceneBuilders[index] = build;
         }
 
-        public static void RegisterPrefab(string path, Action<GameObject> build)
-        {
-            prefabBuilders[path] = build;
-            assets.Remove(path);
-        }
-
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
@@ -79,7 +71,6 @@ namespace UnityEngine
             loading.Clear();
             sceneBuilders.Clear();
             sceneNames.Clear();
-            prefabBuilders.Clear();
             assets.Clear();
             loadedLevel = -1;
             pendingLevel = -1;
@@ -399,20 +390,11 @@ namespace UnityEngine
             if (!assets.TryGetValue(path, out asset))
             {
                 string name = path.Substring(path.LastIndexOf('/') + 1);
-                Action<GameObject> build;
-                bool prefab = prefabBuilders.TryGetValue(path, out build);
-                if (prefab || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
+                if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 {
                     loading.Add(new List<GameObject>());
                     GameObject root = new GameObject(name);
-                    if (prefab)
-                    {
-                        build(root);
-                    }
-                    else
-                    {
-                        AddComponent(root, type);
-                    }
+                    AddComponent(root, type);
                     FillFields(loading[loading.Count - 1].ToArray());
                     loading.RemoveAt(loading.Count - 1);
                     asset = root;

@@ -176,10 +176,6 @@ namespace UnityEngine
         {
             get
             {
-                if (Player.DeviceId != null)
-                {
-                    return Player.DeviceId;
-                }
                 string path = Player.PlayerPrefsPath + ".device";
                 if (!File.Exists(path))
                 {

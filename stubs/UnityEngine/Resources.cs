@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: assets loaded by path (registered prefabs, blank art).
+// Stand-in for the Unity engine: assets loaded by path (blank art and scripts).
 using System;
 
 namespace UnityEngine

@@ -86,18 +86,10 @@ namespace UnityEngine
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
-
-        public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
     }
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
         public float w;
 
         public static Quaternion identity
