@@ -14,13 +14,12 @@ namespace GameServer
 
         public Server(string url, string dataPath)
         {
+            if (!new Uri(url).IsLoopback)
+            {
+                throw new ArgumentException("The server listens only on a loopback address: " + url);
+            }
             listener.Prefixes.Add(url);
             game = new Game(dataPath);
-        }
-
-        public Game Game
-        {
-            get { return game; }
         }
 
         public static string DefaultDataPath

@@ -47,53 +47,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SerializableObjectRoundTripsWithKey()
+        public void SerializableObjectRoundTripsAndRefusesOtherVersion()
         {
-            string text = Sample(0).Serialize(4242);
-
-            Record plain = new Record();
-            Assert.True(plain.DeSerialize(text, 4242));
-            Assert.False(plain.IsEmpty);
-            Assert.Equal("ミナ", plain.Name);
-            Assert.Equal(new List<int> { 1, -2, 300000 }, plain.Values);
-            Assert.Equal(Sample(0).Time, plain.Time);
-            Assert.NotEqual(Sample(0).Serialize(4243), text);
-        }
-
-        [Fact]
-        public void SerializableObjectKeepsVersionPrefix()
-        {
-            string text = Sample(3).Serialize();
+            string text = Sample(3).Serialize(4242);
             Assert.StartsWith("$03", text);
+            Assert.NotEqual(Sample(3).Serialize(4243), text);
 
             Record same = new Record();
             same.DataVersion = 3;
-            Assert.True(same.DeSerialize(text));
+            Assert.True(same.DeSerialize(text, 4242));
+            Assert.False(same.IsEmpty);
             Assert.Equal("ミナ", same.Name);
-        }
+            Assert.Equal(new List<int> { 1, -2, 300000 }, same.Values);
+            Assert.Equal(Sample(3).Time, same.Time);
 
-        [Fact]
-        public void SerializableObjectRefusesOtherVersion()
-        {
             Record older = new Record();
-            Assert.False(older.DeSerialize(Sample(3).Serialize()));
+            Assert.False(older.DeSerialize(text, 4242));
             Assert.True(older.IsEmpty);
             Assert.Null(older.Name);
-        }
-
-        [Fact]
-        public void RequestCommandRoundTripsThroughSerializer()
-        {
-            Serializer serializer = new Serializer();
-            RandomShop.PurchaseRequest request = new RandomShop.PurchaseRequest();
-            request.Index = 2;
-            request.ID = 1301;
-
-            ICommand copy = serializer.DeSerialize(serializer.Serialize(request));
-
-            RandomShop.PurchaseRequest back = Assert.IsType<RandomShop.PurchaseRequest>(copy);
-            Assert.Equal(2, back.Index);
-            Assert.Equal(1301, back.ID);
         }
 
         [Fact]

@@ -22,7 +22,10 @@ namespace Game.Tests
         public event Action<byte[]> OnReadEnd;
         public event Action<HttpResponse> OnResponse;
 
-        public IHttpServiceProvider GetHttpServiceProvider() { return this; }
+        public IHttpServiceProvider GetHttpServiceProvider()
+        {
+            return this;
+        }
 
         public void SendRequest(HttpRequest req)
         {
@@ -30,12 +33,31 @@ namespace Game.Tests
             OnResponse(new HttpResponse { Request = req, Error = "offline" });
         }
 
-        public IWebSocketService CreateWebSocketService() { return null; }
-        public void CleanNotification() { }
-        public void AddNotification(string message, DateTime time, int number) { }
-        public void SaveLocalData(string key, string value) { Store[key] = value; }
-        public void SaveLocalData(string key, int value) { }
-        public void SaveLocalData(string key, float value) { }
+        public IWebSocketService CreateWebSocketService()
+        {
+            return null;
+        }
+
+        public void CleanNotification()
+        {
+        }
+
+        public void AddNotification(string message, DateTime time, int number)
+        {
+        }
+
+        public void SaveLocalData(string key, string value)
+        {
+            Store[key] = value;
+        }
+
+        public void SaveLocalData(string key, int value)
+        {
+        }
+
+        public void SaveLocalData(string key, float value)
+        {
+        }
 
         public string LoadString(string key)
         {
@@ -44,15 +66,57 @@ namespace Game.Tests
             return value;
         }
 
-        public int LoadInt(string key) { return 0; }
-        public float LoadFloat(string key) { return 0; }
-        public void ClearLocalData(string key) { Store.Remove(key); }
-        public void ClearLocalData() { Store.Clear(); }
-        public void ShowLog(int priority, string log) { }
-        public string UUID { get { return "uuid"; } }
-        public string DeviceID { get { return "device"; } }
-        public string IAPName { get { return "store"; } }
-        public void Read(params string[] args) { }
+        public int LoadInt(string key)
+        {
+            return 0;
+        }
+
+        public float LoadFloat(string key)
+        {
+            return 0;
+        }
+
+        public void ClearLocalData(string key)
+        {
+            Store.Remove(key);
+        }
+
+        public void ClearLocalData()
+        {
+            Store.Clear();
+        }
+
+        public void ShowLog(int priority, string log)
+        {
+        }
+
+        public string UUID
+        {
+            get
+            {
+                return "uuid";
+            }
+        }
+
+        public string DeviceID
+        {
+            get
+            {
+                return "device";
+            }
+        }
+
+        public string IAPName
+        {
+            get
+            {
+                return "store";
+            }
+        }
+
+        public void Read(params string[] args)
+        {
+        }
     }
 
     static class ModelWorld
@@ -219,30 +283,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChallengeFlagsAccumulate()
+        public void ChallengeFlagsAccumulateAndRoundTripThroughItsText()
         {
             ModelWorld.Start();
             QuestInfo info = new QuestInfo();
             info.ApplyChange(new SyncQuest { QuestID = 7, Complex = 2 });
             info.ApplyChange(new SyncQuest { QuestID = 7, Complex = 8 });
-            QuestState state = info[7];
-            Assert.True(state.IsChallegeFinish(0));
-            Assert.False(state.IsChallegeFinish(1));
-            Assert.True(state.IsChallegeFinish(2));
-            Assert.True(state[3]);
-        }
-
-        [Fact]
-        public void RoundTripsThroughItsText()
-        {
-            ModelWorld.Start();
-            QuestInfo info = new QuestInfo();
-            info.ApplyChange(new SyncQuest { QuestID = 7, Complex = 6 });
             info.ApplyChange(new SyncRescue { Count = 13, UpdateTime = new DateTime(2026, 1, 2, 3, 4, 5) });
             QuestInfo copy = ModelWorld.Copy(info);
             Assert.Equal(13, copy.RescueCount);
             Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), copy.RescueUpdateTime);
-            Assert.True(copy[7].IsChallegeFinish(1));
+            QuestState state = copy[7];
+            Assert.True(state.IsChallegeFinish(0));
+            Assert.False(state.IsChallegeFinish(1));
+            Assert.True(state.IsChallegeFinish(2));
+            Assert.True(state[3]);
         }
     }
 

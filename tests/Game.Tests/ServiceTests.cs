@@ -60,32 +60,117 @@ namespace Game.Tests
 
             public event Action<byte[]> OnReadEnd;
 
-            public IHttpServiceProvider GetHttpServiceProvider() { return Singleton<HttpServiceProvider>.Instance; }
-            public IWebSocketService CreateWebSocketService() { return null; }
-            public void CleanNotification() { }
-            public void AddNotification(string message, DateTime time, int number) { }
-            public void SaveLocalData(string key, string value) { Data[key] = value; }
-            public void SaveLocalData(string key, int value) { Data[key] = value.ToString(); }
-            public void SaveLocalData(string key, float value) { Data[key] = value.ToString(); }
-            public string LoadString(string key) { string value; return Data.TryGetValue(key, out value) ? value : string.Empty; }
-            public int LoadInt(string key) { return 0; }
-            public float LoadFloat(string key) { return 0; }
-            public void ClearLocalData(string key) { Data.Remove(key); }
-            public void ClearLocalData() { Data.Clear(); }
-            public void ShowLog(int priority, string log) { }
-            public string UUID { get { return Guid.NewGuid().ToString(); } }
-            public string DeviceID { get { return "test-device"; } }
-            public string IAPName { get { return "test"; } }
-            public void Read(params string[] args) { }
+            public IHttpServiceProvider GetHttpServiceProvider()
+            {
+                return Singleton<HttpServiceProvider>.Instance;
+            }
+
+            public IWebSocketService CreateWebSocketService()
+            {
+                return null;
+            }
+
+            public void CleanNotification()
+            {
+            }
+
+            public void AddNotification(string message, DateTime time, int number)
+            {
+            }
+
+            public void SaveLocalData(string key, string value)
+            {
+                Data[key] = value;
+            }
+
+            public void SaveLocalData(string key, int value)
+            {
+                Data[key] = value.ToString();
+            }
+
+            public void SaveLocalData(string key, float value)
+            {
+                Data[key] = value.ToString();
+            }
+
+            public string LoadString(string key)
+            {
+                string value;
+                return Data.TryGetValue(key, out value) ? value : string.Empty;
+            }
+
+            public int LoadInt(string key)
+            {
+                return 0;
+            }
+
+            public float LoadFloat(string key)
+            {
+                return 0;
+            }
+
+            public void ClearLocalData(string key)
+            {
+                Data.Remove(key);
+            }
+
+            public void ClearLocalData()
+            {
+                Data.Clear();
+            }
+
+            public void ShowLog(int priority, string log)
+            {
+            }
+
+            public string UUID
+            {
+                get
+                {
+                    return Guid.NewGuid().ToString();
+                }
+            }
+
+            public string DeviceID
+            {
+                get
+                {
+                    return "test-device";
+                }
+            }
+
+            public string IAPName
+            {
+                get
+                {
+                    return "test";
+                }
+            }
+
+            public void Read(params string[] args)
+            {
+            }
         }
 
         class Result : IQuestResult
         {
             public bool IsFinish { get; set; }
             public IQuest Quest { get; set; }
-            public List<IQuestEventResult> Results { get { return new List<IQuestEventResult>(); } }
-            public void Serialize(IOutput output) { }
-            public void DeSerialize(IInput input) { }
+            public List<IQuestEventResult> Results
+            {
+                get
+                {
+                    return new List<IQuestEventResult>();
+                }
+            }
+
+            public void Serialize(IOutput output)
+            {
+            }
+
+            public void DeSerialize(IInput input)
+            {
+            }
         }
 
         GameServer.Server server;
