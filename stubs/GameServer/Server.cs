@@ -66,7 +66,14 @@ namespace GameServer
                 {
                     return;
                 }
-                Handle(context);
+                try
+                {
+                    Handle(context);
+                }
+                catch (Exception)
+                {
+                    // The server stopped or the client left while answering: that answer is dropped.
+                }
             }
         }
 
