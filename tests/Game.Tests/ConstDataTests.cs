@@ -15,7 +15,7 @@ using Tables = Veltetor.CSAGA.ConstData.Tables;
 
 namespace Game.Tests
 {
-    // Rule jobs C02-C08 on the shipped design data.
+    // The design rules (Calc) on the shipped design data.
     public class ConstDataTests
     {
         private static Tables Load()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Runs the engine stand-in's loop in simulated time, with the host's own scenes and prefabs.
+    // Runs the engine stand-in's loop in simulated time, with the host's own scenes.
     public static class TestLoop
     {
         public static void Start()
