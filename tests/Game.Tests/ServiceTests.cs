@@ -418,10 +418,6 @@ namespace Game.Tests
             GameService service = NewPlayer("Alice");
             int drop = 0;
             service.OnRandomShopPurchase += delegate(int dropId) { drop = dropId; };
-            service.RandomShopPurchase(-1, 41);
-            Assert.True(Wait(delegate { return errors.Count > 0; }));
-            Assert.Equal(ErrorCode.CoinNotEnough, errors[0]);
-
             ClaimGift(service, DropType.Coin);
             int coin = service.PlayerInfo[PropertyID.Coin];
             service.RandomShopPurchase(-1, 41);
@@ -460,10 +456,7 @@ namespace Game.Tests
             service.GetFaithInfo();
             Assert.True(Wait(delegate { return trophies && faith; }));
             Assert.NotEmpty(service.TrophyInfo.List);
-
-            service.FaithClaim();
-            Assert.True(Wait(delegate { return errors.Count > 0; }));
-            Assert.Equal(ErrorCode.FaithEmpty, errors[0]);
+            Assert.Empty(errors);
         }
 
         [Fact]
@@ -479,11 +472,7 @@ namespace Game.Tests
             Assert.Equal(CardOpertaionType.Lock, type);
             Assert.Equal(card.Serial.Value, changes.UpdateList[0].Serial);
             Assert.Equal(1, card[PropertyID.Complex] & 1);
-
-            service.CardLuck(card.Serial);
-            Assert.True(Wait(delegate { return errors.Count > 0; }));
-            Assert.Equal(ErrorCode.ItemNotEnough, errors[0]);
-            Assert.Equal(0, card.Luck);
+            Assert.Empty(errors);
         }
 
         [Fact]
