@@ -1,5 +1,4 @@
-// Stand-in for the game's server: card operations (awaken, luck, lock, favourite, card events)
-// and equipment sale.
+// Stand-in for the game's server: card operations (awaken, luck, lock, favourite, card events) and equipment sale.
 using System;
 using System.Collections.Generic;
 using Veltetor;

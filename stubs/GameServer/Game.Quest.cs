@@ -1,5 +1,4 @@
-// Stand-in for the game's server: quests. The quest is generated at its begin with the project's
-// quest rules and settled at its end: clear flags, challenges, exp, drops and triggered quests.
+// Stand-in for the game's server: quests, generated at their begin with the project's quest rules and settled at their end.
 using System;
 using System.Collections.Generic;
 using Veltetor;

@@ -1,5 +1,4 @@
-// Stand-in for the game's server: gifts, trophies, gacha, gem purchases, the random shop and
-// store (IAP) products.
+// Stand-in for the game's server: gifts, trophies, gacha, gem purchases, the random shop and store (IAP) products.
 using System;
 using System.Collections.Generic;
 using Veltetor;

@@ -1,5 +1,4 @@
-// Stand-in for the game's server: what players share (rankings, friends, PVP), answered from the
-// other players on this server, and the slower systems (faith production, tactics).
+// Stand-in for the game's server: rankings, friends and PVP among this server's players; faith production and tactics.
 using System;
 using System.Collections.Generic;
 using Veltetor;

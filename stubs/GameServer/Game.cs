@@ -1,5 +1,4 @@
-// Stand-in for the game's server: decodes each request, runs it against the player's state and
-// the design tables, and encodes the answer.
+// Stand-in for the game's server: decodes each request, runs it on the player's state and the tables, encodes the answer.
 using System;
 using System.Collections.Generic;
 using Veltetor;

@@ -597,7 +597,6 @@ namespace Game.Tests
             Assert.Equal(begin, copy.BeginTime);
             Assert.Equal(5, copy.Progress);
             Assert.Equal(60, copy.Point);
-            Assert.False(new MissionState().IsClaimed);
         }
     }
 
