@@ -68,6 +68,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RequestCommandRoundTripsThroughSerializer()
+        {
+            Serializer serializer = new Serializer();
+            RandomShop.PurchaseRequest request = new RandomShop.PurchaseRequest();
+            request.Index = 2;
+            request.ID = 1301;
+
+            ICommand copy = serializer.DeSerialize(serializer.Serialize(request));
+
+            RandomShop.PurchaseRequest back = Assert.IsType<RandomShop.PurchaseRequest>(copy);
+            Assert.Equal(2, back.Index);
+            Assert.Equal(1301, back.ID);
+        }
+
+        [Fact]
         public void ResponseCarriesDynamicSyncList()
         {
             Serializer serializer = new Serializer();
