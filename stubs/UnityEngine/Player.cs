@@ -161,6 +161,11 @@ namespace UnityEngine
             {
                 return false;
             }
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled)
+            {
+                return false;
+            }
             foreach (Component component in go.components.ToArray())
             {
                 Send(component, "OnClick");
