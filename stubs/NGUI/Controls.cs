@@ -82,6 +82,11 @@ public class UIEventListener : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
     public bool value;
+
+    void OnClick()
+    {
+        value = !value;
+    }
 }
 
 public class UIInput : MonoBehaviour
