@@ -210,3 +210,100 @@ public class TweenColor : UITweener
         return comp;
     }
 }
+
+public class TweenX : UITweener
+{
+    public float from;
+    public float to;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        Vector3 pos = transform.localPosition;
+        transform.localPosition = new Vector3(from + (to - from) * factor, pos.y, pos.z);
+    }
+
+    public static TweenX Begin(GameObject go, float duration, float x)
+    {
+        TweenX comp = UITweener.Begin<TweenX>(go, duration);
+        comp.from = comp.transform.localPosition.x;
+        comp.to = x;
+
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}
+
+public class TweenY : UITweener
+{
+    public float from;
+    public float to;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        Vector3 pos = transform.localPosition;
+        transform.localPosition = new Vector3(pos.x, from + (to - from) * factor, pos.z);
+    }
+
+    public static TweenY Begin(GameObject go, float duration, float y)
+    {
+        TweenY comp = UITweener.Begin<TweenY>(go, duration);
+        comp.from = comp.transform.localPosition.y;
+        comp.to = y;
+
+        if (duration <= 0f)
+        {
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
+}
+
+// Turns a spinner round the clock; with nothing drawn, the angle is only kept.
+public class TweenClock : UITweener
+{
+    public float from;
+    public float to;
+    public float angle;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        angle = from + (to - from) * factor;
+    }
+
+    public static TweenClock Begin(GameObject go, float duration, float angle)
+    {
+        TweenClock comp = UITweener.Begin<TweenClock>(go, duration);
+        comp.from = comp.angle;
+        comp.to = angle;
+        return comp;
+    }
+}
+
+// Tweens a plain number and hands each new value to OnValueChanged.
+public class TweenFloatValue : UITweener
+{
+    public float from;
+    public float to;
+    public Action<float> OnValueChanged;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        if (OnValueChanged != null)
+        {
+            OnValueChanged(from + (to - from) * factor);
+        }
+    }
+
+    public static TweenFloatValue Begin(GameObject go, float duration, float to)
+    {
+        TweenFloatValue comp = UITweener.Begin<TweenFloatValue>(go, duration);
+        comp.from = 0f;
+        comp.to = to;
+        return comp;
+    }
+}
