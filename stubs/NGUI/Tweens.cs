@@ -227,12 +227,6 @@ public class TweenX : UITweener
         TweenX comp = UITweener.Begin<TweenX>(go, duration);
         comp.from = comp.transform.localPosition.x;
         comp.to = x;
-
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
         return comp;
     }
 }
@@ -253,12 +247,6 @@ public class TweenY : UITweener
         TweenY comp = UITweener.Begin<TweenY>(go, duration);
         comp.from = comp.transform.localPosition.y;
         comp.to = y;
-
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
         return comp;
     }
 }
@@ -266,28 +254,25 @@ public class TweenY : UITweener
 // Turns a spinner round the clock; with nothing drawn, the angle is only kept.
 public class TweenClock : UITweener
 {
-    public float from;
     public float to;
     public float angle;
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        angle = from + (to - from) * factor;
+        angle = to * factor;
     }
 
     public static TweenClock Begin(GameObject go, float duration, float angle)
     {
         TweenClock comp = UITweener.Begin<TweenClock>(go, duration);
-        comp.from = comp.angle;
         comp.to = angle;
         return comp;
     }
 }
 
-// Tweens a plain number and hands each new value to OnValueChanged.
+// Tweens a plain number from 0 and hands each new value to OnValueChanged.
 public class TweenFloatValue : UITweener
 {
-    public float from;
     public float to;
     public Action<float> OnValueChanged;
 
@@ -295,14 +280,13 @@ public class TweenFloatValue : UITweener
     {
         if (OnValueChanged != null)
         {
-            OnValueChanged(from + (to - from) * factor);
+            OnValueChanged(to * factor);
         }
     }
 
     public static TweenFloatValue Begin(GameObject go, float duration, float to)
     {
         TweenFloatValue comp = UITweener.Begin<TweenFloatValue>(go, duration);
-        comp.from = 0f;
         comp.to = to;
         return comp;
     }
