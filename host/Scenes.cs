@@ -9,6 +9,9 @@ namespace Host
     {
         private static readonly Assembly game = Assembly.Load("Game");
 
+        private static readonly string[] MenuStages = { "Home", "QuestNavigator", "CardTeam", "Card", "CommonShop", "SocialShop", "IAPShop", "Gift", "Others" };
+        private static readonly string[] HomeStages = { "QuestNavigator", "PVP", "CardTeam", "Card", "Equipment", "CommonShop", "RandomShop", "SocialShop", "IAPShop", "Gift", "Trophy", "Faith", "Tactic", "SocialList", "Gallery", "Item", "Others" };
+
         public static void Register()
         {
             Player.RegisterScene(0, "StartScene", delegate
@@ -17,19 +20,128 @@ namespace Host
             });
             Player.RegisterScene(1, "PreloadScene", delegate
             {
+                GameObject essentials = new GameObject("Essentials");
+                Component holder = Script(essentials, "Essentials");
+                foreach (string manager in new string[] { "StageManager", "UIManager", "ResourceManager", "PatchManager", "SoundManager" })
+                {
+                    Script(essentials, manager);
+                }
+                Set(holder, "sceneTranslation", Resources.Load<GameObject>("Common/SceneTransition"));
+                Set(holder, "loading", Resources.Load<GameObject>("Common/Loading"));
                 Component preload = Script(new GameObject("Preload"), "Preload");
-                Component title = Script(new GameObject("Title"), "Title");
-                Link(preload, "title", title);
+                Set(preload, "title", Script(new GameObject("Title"), "Title"));
             });
+            Player.RegisterScene(2, "GameScene", delegate
+            {
+                Script(new GameObject("Report"), "Report");
+            });
+            Player.RegisterScene(3, "QuestScene", delegate
+            {
+                Script(new GameObject("Report"), "Report");
+                Script(new GameObject("Quest"), "Quest");
+                Script(new GameObject("Game"), "Game");
+            });
+
+            Prefab("Common/MessageBox", "MessageBox");
+            Prefab("Common/ReportMessageBox", "MessageBox");
+            Prefab("PreloadScene/UserTreaty", "MessageBox");
+            Prefab("PreloadScene/CreatePlayerMessageBox", "CreatePlayerMessageBox");
+            Prefab("Common/Connecting", "UIWidget");
+            Prefab("Common/Loading", "UIWidget");
+            Prefab("Common/SceneTransition", "UIWidget", "SceneTransition");
+            Prefab("Common/DownloadProgress", "DownloadProgress");
+            Prefab("Common/Headline", "Headline");
+            Player.RegisterPrefab("Common/Menu", delegate(GameObject root)
+            {
+                Buttons(root, MenuStages);
+            });
+
+            Player.RegisterPrefab("GameScene/Home", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Buttons(root, HomeStages);
+            });
+            Stage("Card", null);
+            Stage("CardEquipment", "CardEquipment");
+            Stage("CardInfo", "CardInfo");
+            Stage("CardTeamMemberBatchSelect", "CardTeamMemberBatchSelectPage");
+            Stage("CardTeamMemberSelect", null);
+            Stage("Equipment", "Equipment");
+            Stage("EventPlayer", "EventPlayer");
+            Stage("EventQuestList", null);
+            Stage("FirstGacha", "FirstGacha");
+            Stage("GachaDrawAnimation", "GachaDrawAnimation");
+            Stage("Gallery", null);
+            Stage("Gift", "Gift");
+            Stage("Item", null);
+            Stage("Setup", "SetupPage");
+            Stage("PVP", "PVPPage");
+            Stage("PointReward", "RankScoreReward");
+            Stage("Quest", "QuestPage");
+            Stage("QuestList", null);
+            Stage("QuestSettlement", "QuestSettlement");
+            Stage("RandomShop", null);
+            Stage("SocialPage", "SocialPage");
+            Stage("RankingList", "RankingList");
+            Stage("SocialMenu", null);
+            Stage("QuestNavigator", "QuestNavigator");
+            Stage("CardTeam", "CardTeam");
+            Stage("CardAwakenConfirm", "CardAwakenConfirm");
+            Stage("CommonShop", "CommonShop");
+            Stage("SocialShop", "SocialShop");
+            Stage("IAPShop", "IAPShopPage");
+            Stage("Trophy", "TrophyPage");
+            Stage("RankingReward", "RankingReward");
+            Stage("Tactic", "TacticStage");
+            Stage("Faith", "FaithPage");
+            Stage("EpisodeReplay", "EpisodeReplay");
+        }
+
+        // A stage prefab: its class where the code has one, else a blank page.
+        private static void Stage(string name, string typeName)
+        {
+            if (typeName != null)
+            {
+                Prefab("GameScene/" + name, "UIWidget", typeName);
+            }
+            else
+            {
+                Prefab("GameScene/" + name, "UIWidget");
+            }
+        }
+
+        private static void Prefab(string path, params string[] typeNames)
+        {
+            Player.RegisterPrefab(path, delegate(GameObject root)
+            {
+                foreach (string typeName in typeNames)
+                {
+                    Script(root, typeName);
+                }
+            });
+        }
+
+        // One button per stage, each a SwitchStage with its StageID.
+        private static void Buttons(GameObject root, string[] stages)
+        {
+            foreach (string stage in stages)
+            {
+                GameObject button = new GameObject(stage);
+                button.transform.parent = root.transform;
+                Script(button, "UIButton");
+                Set(Script(button, "UILabel"), "text", stage);
+                Component switcher = Script(button, "SwitchStage");
+                Set(switcher, "stageId", Enum.Parse(switcher.GetType().GetField("stageId").FieldType, stage));
+            }
         }
 
         private static Component Script(GameObject go, string typeName)
         {
-            Type type = game.GetType(typeName);
+            Type type = game.GetType(typeName) ?? typeof(UIWidget).Assembly.GetType(typeName);
             return type != null ? go.AddComponent(type) : null;
         }
 
-        private static void Link(Component owner, string field, Component value)
+        private static void Set(Component owner, string field, object value)
         {
             if (owner != null && value != null)
             {

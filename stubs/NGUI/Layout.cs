@@ -66,29 +66,3 @@ public class UITable : MonoBehaviour
         }
     }
 }
-
-// Centers the scroll view it sits in on this child, then reports it through onCenter.
-public class UICenterOnChildLite : MonoBehaviour
-{
-    public UIEventListener.VoidDelegate onCenter;
-
-    public void Recenter()
-    {
-        UIScrollView view = NGUITools.FindInParents<UIScrollView>(gameObject);
-        if (view != null)
-        {
-            float x = 0f;
-            float y = 0f;
-            for (Transform t = transform; t != view.transform; t = t.parent)
-            {
-                x += t.localPosition.x;
-                y += t.localPosition.y;
-            }
-            view.transform.localPosition = new Vector3(-x, -y, view.transform.localPosition.z);
-        }
-        if (onCenter != null)
-        {
-            onCenter(gameObject);
-        }
-    }
-}

@@ -26,6 +26,7 @@ namespace UnityEngine
         private static readonly Dictionary<int, Action> sceneBuilders = new Dictionary<int, Action>();
         private static readonly Dictionary<int, string> sceneNames = new Dictionary<int, string>();
         private static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Action<GameObject>> prefabBuilders = new Dictionary<string, Action<GameObject>>();
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         private static readonly Stopwatch clock = Stopwatch.StartNew();
         private static int loadedLevel = -1;
@@ -56,6 +57,12 @@ namespace UnityEngine
             sceneBuilders[index] = build;
         }
 
+        // A prefab is a path whose builder puts the scripts on the prefab's root object.
+        public static void RegisterPrefab(string path, Action<GameObject> build)
+        {
+            prefabBuilders[path] = build;
+        }
+
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
@@ -72,6 +79,7 @@ namespace UnityEngine
             sceneBuilders.Clear();
             sceneNames.Clear();
             assets.Clear();
+            prefabBuilders.Clear();
             loadedLevel = -1;
             pendingLevel = -1;
             Application.logCallback = null;
@@ -395,7 +403,17 @@ namespace UnityEngine
             if (!assets.TryGetValue(path, out asset))
             {
                 string name = path.Substring(path.LastIndexOf('/') + 1);
-                if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+                Action<GameObject> build;
+                if (prefabBuilders.TryGetValue(path, out build))
+                {
+                    loading.Add(new List<GameObject>());
+                    GameObject root = new GameObject(name);
+                    build(root);
+                    FillFields(loading[loading.Count - 1].ToArray());
+                    loading.RemoveAt(loading.Count - 1);
+                    asset = root;
+                }
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 {
                     loading.Add(new List<GameObject>());
                     GameObject root = new GameObject(name);
@@ -454,6 +472,14 @@ namespace UnityEngine
             loading.Add(new List<GameObject>());
             sceneBuilders[index]();
             EndLoading(true);
+            foreach (MonoBehaviour behaviour in Behaviours())
+            {
+                MethodInfo method = FindMessage(behaviour.GetType(), "OnLevelWasLoaded", typeof(int));
+                if (method != null && !behaviour.destroyed)
+                {
+                    method.Invoke(behaviour, new object[] { index });
+                }
+            }
         }
 
         private static void EndLoading(bool fill)
@@ -876,6 +902,19 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException);
             }
+        }
+
+        private static MethodInfo FindMessage(Type type, string message, Type argument)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                MethodInfo method = t.GetMethod(message, AnyInstance, null, new Type[] { argument }, null);
+                if (method != null)
+                {
+                    return method;
+                }
+            }
+            return null;
         }
 
         private static MethodInfo FindMessage(Type type, string message)

@@ -205,6 +205,7 @@ namespace Veltetor.CSAGA
     {
         Error = 1,
         Debug = 2,
+        UserReport = 3,
     }
     public enum RescueState : int
     {
