@@ -27,7 +27,7 @@ public class CharHealCommand : IFightCommand
         for (int i = 0; i < JITLeaderSkillList.Count; i++)
         {
             Skill skillData = JITLeaderSkillList[i];
-            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.LEADER_SKILL_3)
+            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACTIVE_SKILL)
             {
                 if (skillData.n_TARGET_X == 0 || (skillData.n_TARGET_X & (int)attacker.Element) > 0)
                     if (skillData.n_TARGET_Y == 0 || (skillData.n_TARGET_Y & attacker.Type) > 0)
@@ -47,7 +47,7 @@ public class CharHealCommand : IFightCommand
         {
             Skill skillData = attacker.PassiveSkillList[i];
 
-            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ENEMY_HP_PERCENT)
+            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.HEAL_HP)
             {
                 if (percent >= skillData.n_TRIGGER_X && percent <= skillData.n_TRIGGER_Y
                     && MathUtils.Random.Next(0, 100) < skillData.n_TRIGGER_RATE)
@@ -62,7 +62,7 @@ public class CharHealCommand : IFightCommand
                 }
             }
 
-            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.CD_ACTIVE_SKILL)
+            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACT_ITEM)
             {
                 if ((skillData.n_TRIGGER_X & (int)TriggerType) > 0
                     && ActionLV >= (int)(skillData.n_TRIGGER_Y / 10f) && ActionLV <= skillData.n_TRIGGER_Y % 10
@@ -75,7 +75,7 @@ public class CharHealCommand : IFightCommand
                 }
             }
 
-            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.COMBO)
+            if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACT_COMBO)
             {
                 if (skillData.n_TRIGGER_X == (int)TriggerType
                     && attacker.ActionLogList.Count > 1
@@ -88,7 +88,7 @@ public class CharHealCommand : IFightCommand
                 }
             }
 
-            if (multip > 0 && skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.PLAYER_HP_PERCENT)
+            if (multip > 0 && skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ATTACK_HP)
             {
                 if (percent >= skillData.n_TRIGGER_X && percent <= skillData.n_TRIGGER_Y
                     && MathUtils.Random.Next(0, 100) < skillData.n_TRIGGER_RATE)
@@ -195,7 +195,7 @@ public class CharSkillCommand : IFightCommand
                 {
                     Skill skillData2 = attacker.PassiveSkillList[i];
 
-                    if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ENEMY_HP_PERCENT)
+                    if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.HEAL_HP)
                     {
                         if (percent >= skillData2.n_TRIGGER_X && percent <= skillData2.n_TRIGGER_Y
                             && MathUtils.Random.Next(0, 100) < skillData2.n_TRIGGER_RATE)
@@ -206,7 +206,7 @@ public class CharSkillCommand : IFightCommand
                                 lstFXCure.Add(skillData2);
                         }
                     }
-                    if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.PLAYER_HP_PERCENT)
+                    if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ATTACK_HP)
                     {
                         if (percent >= skillData2.n_TRIGGER_X && percent <= skillData2.n_TRIGGER_Y
                             && MathUtils.Random.Next(0, 100) < skillData2.n_TRIGGER_RATE)
@@ -220,7 +220,7 @@ public class CharSkillCommand : IFightCommand
 
                     if (!isActiveSkill)
                     {
-                        if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.CD_ACTIVE_SKILL)
+                        if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACT_ITEM)
                         {
                             if ((skillData2.n_TRIGGER_X & (int)TriggerType) > 0
                                 && ActionLV >= (int)(skillData2.n_TRIGGER_Y / 10f) && ActionLV <= skillData2.n_TRIGGER_Y % 10
@@ -231,7 +231,7 @@ public class CharSkillCommand : IFightCommand
                             }
                         }
 
-                        if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.COMBO)
+                        if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACT_COMBO)
                         {
                             if (skillData2.n_TRIGGER_X == (int)TriggerType
                                 && attacker.ActionLogList.Count > 1
@@ -282,7 +282,7 @@ public class CharSkillCommand : IFightCommand
                 for (int i = 0; i < targetList.Count; i++)
                 {
                     FightEnemy tempEnemy = targetList[i];
-                    if (tempEnemy == null || tempEnemy.LifeStatus != FightEnemy.EnemyLifeStatus.Alive)
+                    if (tempEnemy == null || tempEnemy.LifeStatus != FightEnemy.LIFE_STATUS.LIVE)
                         continue;
                     DamageCalculator DamageCal = new DamageCalculator(skillData, attacker, tempEnemy, ActionLV);
                     DamageResult damage;
@@ -329,7 +329,7 @@ public class CharSkillCommand : IFightCommand
                 for (int i = 0; i < JITLeaderSkillList.Count; i++)
                 {
                     Skill skillData2 = JITLeaderSkillList[i];
-                    if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.LEADER_SKILL_3)
+                    if (skillData2.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACTIVE_SKILL)
                     {
                         if (skillData2.n_TARGET_X == 0 || (skillData2.n_TARGET_X & (int)attacker.Element) > 0)
                             if (skillData2.n_TARGET_Y == 0 || (skillData2.n_TARGET_Y & attacker.Type) > 0)

@@ -830,7 +830,7 @@ public class FightManager {
 		List<FightEnemy> list = new List<FightEnemy>();
 		foreach (FightEnemy item in EnemyDict.Values) {
 			// With ignoreDead set, only enemies whose LifeStatus is NORMAL are kept.
-			if (!ignoreDead || item.LifeStatus == BaseUnit.LIFE.NORMAL) {
+			if (!ignoreDead || item.LifeStatus == FightEnemy.LIFE_STATUS.LIVE) {
 				list.Add(item);
 			}
 		}
@@ -848,14 +848,14 @@ public class FightManager {
 		List<BaseUnit> list = new List<BaseUnit>();
 		// ignoreDead filters only the enemy side. Allies are always returned, because they share
 		// one HP pool and have no life state of their own here.
-		if (side == BaseUnit.SIDE.PLAYER) {
+		if (side == BaseUnit.SIDE.ALLY) {
 			foreach (FightUnit item in UnitDict.Values) {
 				list.Add(item);
 			}
 		}
 		else {
 			foreach (FightEnemy item in EnemyDict.Values) {
-				if (!ignoreDead || item.LifeStatus == BaseUnit.LIFE.NORMAL) {
+				if (!ignoreDead || item.LifeStatus == FightEnemy.LIFE_STATUS.LIVE) {
 					list.Add(item);
 				}
 			}
@@ -887,13 +887,13 @@ public class FightManager {
 		// Keeps the chosen target while it is alive. Otherwise it falls back to the first living
 		// enemy in dictionary order.
 		FightEnemy target = GetEnemy(TargetIndex);
-		if (target != null && target.LifeStatus == BaseUnit.LIFE.NORMAL) {
+		if (target != null && target.LifeStatus == FightEnemy.LIFE_STATUS.LIVE) {
 			return target;
 		}
 
 		foreach (FightEnemy item in EnemyDict.Values) {
 			target = item;
-			if (item.LifeStatus == BaseUnit.LIFE.NORMAL) {
+			if (item.LifeStatus == FightEnemy.LIFE_STATUS.LIVE) {
 				return item;
 			}
 		}
@@ -937,7 +937,7 @@ public class FightManager {
 			// a win.
 			bool has = true;
 			foreach (FightEnemy item in EnemyDict.Values) {
-				if (item.LifeStatus == BaseUnit.LIFE.NORMAL) {
+				if (item.LifeStatus == FightEnemy.LIFE_STATUS.LIVE) {
 					has = false;
 					break;
 				}
@@ -1109,7 +1109,7 @@ public class FightManager {
 	/// <param name="charId"></param>
 	public void ActiveSkill(int charId) {
 		FightUnit unit = GetUnit(charId);
-		SendCommand(new CharSkillCommand(unit, true));
+		SendCommand(new CharSkillCommand(unit, true, 1, ActItem.ACT_TYPE.Useless));
 	}
 
 	/// <summary>
@@ -1196,7 +1196,7 @@ public class FightManager {
 	public void AddBuff(BaseUnit.SIDE side, int index, Buff b) {
 		Dictionary<int, Buff> dict;
 		BaseUnit unit;
-		if (side == BaseUnit.SIDE.PLAYER) {
+		if (side == BaseUnit.SIDE.ALLY) {
 			dict = PlayerBuffDict;
 			unit = GetUnit(index);
 		}
@@ -1223,7 +1223,7 @@ public class FightManager {
 			// Any other buff goes onto the unit at index, and only player units can then set off
 			// passive skills tied to that BuffID.
 			unit.AddBuff(b);
-			if (side == BaseUnit.SIDE.PLAYER) {
+			if (side == BaseUnit.SIDE.ALLY) {
 				TriggerPassiveSkillByBuff(index, b.BuffID);
 			}
 			playManager.UpdateBuffIconByChar(unit.Side, unit.Index);

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+// An item on the fight board: its type names the action of its column's card, its level the
+// action's strength. A tap (OnClick) uses it.
+public class ActItem : MonoBehaviour
+{
+	public enum ACT_TYPE
+	{
+		Useless = 0,
+		Attack = 1,
+		Heal = 2,
+		Skill = 4,
+		PowerUp = 8,
+		Poison = 16,
+		Active = 32,
+	}
+
+	public ACT_TYPE Type;
+	public int Level;
+	public int Column;
+	// seconds on the board, and seconds it stays locked
+	public float Age;
+	public float LockTime;
+	public DashBoard board;
+	public UILabel label;
+
+	public void Set(ACT_TYPE type, int level)
+	{
+		Type = type;
+		Level = level;
+		Age = 0;
+		LockTime = 0;
+		label.text = type + " " + level;
+	}
+
+	void OnClick()
+	{
+		board.Use(this);
+	}
+}

@@ -1,0 +1,5 @@
+// One fight action: FightManager.SendCommand runs it at once.
+public interface IFightCommand
+{
+	void Execute();
+}
