@@ -28,8 +28,6 @@ public class ActItem : MonoBehaviour
 	{
 		Type = type;
 		Level = level;
-		Age = 0;
-		LockTime = 0;
 		label.text = type + " " + level;
 	}
 

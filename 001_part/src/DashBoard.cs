@@ -49,6 +49,8 @@ public class DashBoard : MonoBehaviour
 	void Draw(ActItem item)
 	{
 		item.Set(drawTypes[MathUtils.Random.Next(0, drawTypes.Length)], MathUtils.Random.Next(1, maxLv + 1));
+		item.Age = 0;
+		item.LockTime = 0;
 	}
 
 	public void Use(ActItem item)

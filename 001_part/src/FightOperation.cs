@@ -313,6 +313,8 @@ public class EnemyHitOperation : FightOperation
 			return;
 		}
 		enemy.AddHp(-damage);
+		if (Fight.QTEMode && enemy.LifeStatus == FightEnemy.LIFE_STATUS.DEAD)
+			Fight.QTEClear = !Fight.QTEShield;
 	}
 }
 

@@ -104,7 +104,7 @@ public class FightPlayManager : MonoBehaviour
 	{
 	}
 
-	// the QTE wave ends at its enemy's turn: cleared unless a QTE shield stands
+	// the QTE wave ends at its enemy's turn or when its enemy falls: cleared unless a QTE shield stands
 	public void QTEResultPlay()
 	{
 		FightStop();
