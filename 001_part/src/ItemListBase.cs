@@ -124,6 +124,41 @@ public abstract class ItemListBase : UIBase
     }
 }
 
+public abstract class ItemRenderer : UIBase
+{
+    private int index;
+
+    public ItemListBase Owner { get; set; }
+
+    public int Index
+    {
+        get { return index; }
+        set
+        {
+            index = value;
+            if (OnIndexChange(value))
+            {
+                ApplyChange();
+            }
+        }
+    }
+
+    protected abstract bool OnIndexChange(int newIndex);
+
+    protected override void OnStart()
+    {
+        if (Owner != null)
+        {
+            Owner.OnItemRendererStart(this);
+        }
+    }
+
+    protected override void OnChange()
+    {
+        ApplyChange();
+    }
+}
+
 public abstract class ItemRenderer<T> : ItemRenderer where T : class
 {
     protected T data;

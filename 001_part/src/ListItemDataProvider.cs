@@ -1,6 +1,17 @@
 using System;
 using System.Collections.Generic;
 
+public interface IItemDataProvider
+{
+    int Count { get; }
+    event Action OnChange;
+}
+
+public interface IItemDataProvider<T> : IItemDataProvider
+{
+    T this[int index] { get; }
+}
+
 public class ListItemDataProvider<T> : IItemDataProvider<T>
 {
     protected List<T> list;

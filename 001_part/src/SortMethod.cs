@@ -256,3 +256,24 @@ public static class EquipmentSortMethod
 		return rhs.Origin.Chg.CompareTo(lhs.Origin.Chg);
     }
 }
+
+public enum SortMethod
+{
+	Serial,
+	Rare,
+	Kizuna,
+	Type,
+	Group,
+	LV,
+	HP,
+	Atk,
+	Rev,
+	Chg,
+	Luck,
+	ID,
+	Counter01,
+	Counter02,
+	Counter04,
+	Counter08,
+	Counter16,
+}

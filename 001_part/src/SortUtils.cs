@@ -17,3 +17,9 @@ public static class SortUtils
 		}
 	}
 }
+
+public enum SortTarget
+{
+	Card,
+	Equipment,
+}

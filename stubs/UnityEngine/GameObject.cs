@@ -102,5 +102,13 @@ namespace UnityEngine
                 Collect(child.gameObject, found, false);
             }
         }
+
+        public void SendMessage(string methodName)
+        {
+            foreach (Component component in components.ToArray())
+            {
+                Player.Send(component, methodName);
+            }
+        }
     }
 }

@@ -852,7 +852,7 @@ namespace UnityEngine
             }
         }
 
-        private static void Send(Component component, string message)
+        internal static void Send(Component component, string message)
         {
             MethodInfo method = FindMessage(component.GetType(), message);
             if (method == null)

@@ -90,6 +90,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
+        public float z;
         public float w;
 
         public static Quaternion identity

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.ConstData;
+
+public class CardPageData
+{
+    public StageID StageID;
+    public SystemTextID TextID;
+}
+
+public class CardTeamData
+{
+    public int Index;
+}
+
+// A shop article: a random shop slot (Index >= 0) or a fixed article of the gacha list.
+public class RandomShopItemData
+{
+    public int Index;
+    public int ID;
+    public GachaList Origin;
+    public Drop Drop;
+    public bool IsEmpty;
+    public bool IsRegular;
+    public DateTime EndTime;
+}
+
+public class RewardData
+{
+    public Trophy TrophyConstObj;
+    public bool IsPVPReward;
+}

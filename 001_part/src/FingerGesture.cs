@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// Reports a drag longer than minDistance, on release, as a swipe.
+public class FingerGesture : MonoBehaviour
+{
+    public class GestureData
+    {
+        public Vector2 SwipDirection;
+    }
+
+    public float minDistance = 50f;
+    public List<EventDelegate> onSwip = new List<EventDelegate>();
+
+    Vector2 drag;
+
+    public GestureData Data { get; private set; }
+
+    void OnPress(bool isPressed)
+    {
+        if (isPressed)
+        {
+            drag = Vector2.zero;
+        }
+        else if (Mathf.Abs(drag.x) >= minDistance || Mathf.Abs(drag.y) >= minDistance)
+        {
+            Data = new GestureData { SwipDirection = drag };
+            EventDelegate.Execute(onSwip);
+        }
+    }
+
+    void OnDrag(Vector2 delta)
+    {
+        drag.x += delta.x;
+        drag.y += delta.y;
+    }
+}

@@ -1,0 +1,8 @@
+// Opens the detail window of an item.
+public static class ItemInfo
+{
+    public static void Show(int itemId)
+    {
+        Message.Send(MessageID.ShowMessageBox, MessageBoxContext.Create("Common/ItemInfo", itemId));
+    }
+}

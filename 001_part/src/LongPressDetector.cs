@@ -1,0 +1,23 @@
+using UnityEngine;
+
+// Sends OnLongPress to its object when a press is held for the duration.
+public class LongPressDetector : MonoBehaviour
+{
+    public float duration = 1f;
+
+    float pressTime = -1f;
+
+    void OnPress(bool isPressed)
+    {
+        pressTime = isPressed ? Time.realtimeSinceStartup : -1f;
+    }
+
+    void Update()
+    {
+        if (pressTime >= 0f && Time.realtimeSinceStartup - pressTime >= duration)
+        {
+            pressTime = -1f;
+            gameObject.SendMessage("OnLongPress");
+        }
+    }
+}

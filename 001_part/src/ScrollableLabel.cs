@@ -1,0 +1,21 @@
+using UnityEngine;
+
+// A label for long texts that scrolls inside its panel.
+public class ScrollableLabel : MonoBehaviour
+{
+    public UILabel label;
+    public UIScrollView scrollView;
+
+    string text;
+
+    public string Text
+    {
+        set { text = value; }
+    }
+
+    public void ApplyChange()
+    {
+        label.text = text;
+        scrollView.ResetPosition();
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+// A label showing a system text.
+public class SystemTextLabel : MonoBehaviour
+{
+    public SystemTextID textId;
+    public UILabel label;
+
+    void Start()
+    {
+        ApplyChange();
+    }
+
+    public void ApplyChange()
+    {
+        label.text = ConstData.GetSystemText(textId);
+    }
+}
