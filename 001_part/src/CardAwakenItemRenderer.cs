@@ -21,11 +21,11 @@ public class CardAwakenItemRenderer : ItemRenderer<CardAwakenData>
 
 	void OnClick()
 	{
-		if (km == null)
+		if (data == null)
 		{
 			return;
 		}
-		Singleton<Context>.Instance.CardAwaken = km;
+		Singleton<Context>.Instance.CardAwaken = data;
 		MessageBox.Show("Common/AwakenInfo", string.Empty);
 	}
 

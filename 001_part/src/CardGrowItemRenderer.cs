@@ -44,7 +44,7 @@ public class CardGrowItemRenderer : ItemRenderer<CardGrowData>
 
     void OnPlay()
     {
-        if (km.Origin == null)
+        if (data.Origin == null)
         {
             return;
         }
@@ -55,10 +55,10 @@ public class CardGrowItemRenderer : ItemRenderer<CardGrowData>
 
     void OnTweenValueChange(float val)
     {
-        if (km.Exp != null)
+        if (data.Exp != null)
         {
-            int exp = km.Exp.OriginValue + (int)(km.Exp.Diff * val);
-            CardProperty prop = km.Origin.Calc(exp);
+            int exp = data.Exp.OriginValue + (int)(data.Exp.Diff * val);
+            CardProperty prop = data.Origin.Calc(exp);
             unit.LV = prop.LV;
             this.exp.value = prop.ExpProgress;
             unit.ApplyChange();
@@ -70,15 +70,15 @@ public class CardGrowItemRenderer : ItemRenderer<CardGrowData>
             }
             currentProgress = prop.ExpProgress;
         }
-        if (km.Kizuna != null)
+        if (data.Kizuna != null)
         {
-            int kizuna = km.Kizuna.OriginValue + (int)(km.Kizuna.Diff * val);
+            int kizuna = data.Kizuna.OriginValue + (int)(data.Kizuna.Diff * val);
             this.kizuna.value = (kizuna % 100) / 100.0f;
         }
     }
     void OnSkip()
     {
-        if (km.Origin == null)
+        if (data.Origin == null)
         {
             return;
         }

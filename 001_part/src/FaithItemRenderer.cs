@@ -54,7 +54,7 @@ public partial class FaithItemRenderer : ItemRenderer<FaithItemData>
         isFinished = true;
         background.spriteName = "IC_UNDER";
 
-        var drop = ConstData.Tables.Drop[launch_data.Origin.Result];
+        var drop = ConstData.Tables.Drop[data.Origin.Result];
         if (drop != null)
         {
             icon.ApplyChange(drop);
@@ -65,9 +65,9 @@ public partial class FaithItemRenderer : ItemRenderer<FaithItemData>
 
     private void OnClick()
     {
-        Context.Instance.Faith = launch_data;
+        Context.Instance.Faith = data;
 
-        if (launch_data.Origin == null || launch_data.Origin.Serial == 0)
+        if (data.Origin == null || data.Origin.Serial == 0)
         {               
             if (!isLocked)
             {
@@ -76,7 +76,7 @@ public partial class FaithItemRenderer : ItemRenderer<FaithItemData>
         }
         else if (isFinished)
         {
-            GameSystem.Service.FaithEndProduce(launch_data.Origin.Serial);
+            GameSystem.Service.FaithEndProduce(data.Origin.Serial);
         }
     }
 }

@@ -80,19 +80,19 @@ public class GiftItemRenderer : ItemRenderer<GiftData>
 
 	void OnClick()
 	{
-		if(gw.Origin != null)
+		if(data.Origin != null)
 		{
-			switch(gw.Origin.Type)
+			switch(data.Origin.Type)
 			{
 			case DropType.Card:
 				if(!Singleton<ShopManager>.Instance.CheckCardSpace(1)) return ;
 				break ;
 			case DropType.Item:
-				if(ConstData.Tables.Item[gw.Origin.Value2].n_TYPE == ItemType.Equipment &&	!Singleton<QuestManager>.Instance.CheckEquipmentSpace(1)) return ;
+				if(ConstData.Tables.Item[data.Origin.Value2].n_TYPE == ItemType.Equipment &&	!Singleton<QuestManager>.Instance.CheckEquipmentSpace(1)) return ;
 				break ;
 			}
 			Singleton<Context>.Instance.GiftClaimCount = 1;
-			GameSystem.Service.GiftClaim(gw.Origin.Serial);
+			GameSystem.Service.GiftClaim(data.Origin.Serial);
 		}
 	}
 }

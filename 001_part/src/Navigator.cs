@@ -150,7 +150,7 @@ public class Navigator : ItemListBase
 
             Vector2 offset;
 
-            if (navigator.container.arrangement == UITable.Arrangement.Horizontal)
+            if (navigator.container.arrangement == ArrangedContainer.ARRANGEMENT.Horizontal)
             {
                 offset = new Vector2(forward ? -navigator.container.cellWidth : navigator.container.cellWidth, 0);
             }
@@ -606,7 +606,7 @@ public class Navigator : ItemListBase
 
     private void OnFingerGestureSwip()
     {
-        if (container.arrangement == UITable.Arrangement.Horizontal)
+        if (container.arrangement == ArrangedContainer.ARRANGEMENT.Horizontal)
         {
             if (fingerGesture.Data.SwipDirection.x > 0)
             {

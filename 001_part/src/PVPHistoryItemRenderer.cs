@@ -58,12 +58,12 @@ public class PVPHistoryItemRenderer : ItemRenderer<PVPHistoryItemData>
 
     private void OnClick()
     {
-        if (km.Origin.IsDefenseWin || km.Origin.IsRevenged)
+        if (data.Origin.IsDefenseWin || data.Origin.IsRevenged)
         {
             return;
         }
         GameSystem.Service.OnPVPQuery += OnPVPQuery;
-        GameSystem.Service.PVPQuery(km.Origin.Ticket);
+        GameSystem.Service.PVPQuery(data.Origin.Ticket);
     }
 
     private void OnPVPQuery()

@@ -22,7 +22,7 @@ public class PVPPlayerItemRenderer : ItemRenderer<PVPPlayerItemData>
 
     private void OnClick()
     {
-        Context.Instance.PVPPlayer = km;
+        Context.Instance.PVPPlayer = data;
         Message.Send(MessageID.SelectPVPPlayer);
     }
 }

@@ -13,7 +13,7 @@ public class PVPPrologItemRenderer : ItemRenderer<PVPPrologItemData>
 
     public void OnInputChange()
     {
-        km.Wave.Prologs[km.Index] = input.value;
+        data.Wave.Prologs[data.Index] = input.value;
         Context.Instance.PVPWaves.IsChanged = true;
     }
 }

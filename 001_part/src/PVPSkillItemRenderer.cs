@@ -39,11 +39,11 @@ public class PVPSkillItemRenderer : ItemRenderer<PVPSkillItemData>
     private void OnClick()
     {
         Message.Send(MessageID.PlaySound, SoundID.CLICK);
-        if (km.Wave.Selections[km.Index / 2] == km.Index)
+        if (data.Wave.Selections[data.Index / 2] == data.Index)
         {
             return;
         }
-        km.Wave.Selections[km.Index / 2] = km.Index;
+        data.Wave.Selections[data.Index / 2] = data.Index;
         Context.Instance.PVPWaves.IsChanged = true;
         Message.Send(MessageID.SelectPVPSkill);
     }

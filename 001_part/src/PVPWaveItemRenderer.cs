@@ -21,7 +21,7 @@ public class PVPWaveItemRenderer : ItemRenderer<PVPWaveItemData>
     private void OnClick()
     {
         Message.Send(MessageID.PlaySound, SoundID.CLICK);
-        if (Context.Instance.PVPWave != km)
+        if (Context.Instance.PVPWave != data)
         {
             SelectWave();
         }
@@ -34,14 +34,14 @@ public class PVPWaveItemRenderer : ItemRenderer<PVPWaveItemData>
     private void OnLongPress()
     {
         Message.Send(MessageID.PlaySound, SoundID.CLICK);
-        if (Context.Instance.PVPWave != km)
+        if (Context.Instance.PVPWave != this.data)
         {
             SelectWave();
         }
         CardData data = new CardData()
         {
-            Origin = km.Card,
-            CardID = km.Card.ID
+            Origin = this.data.Card,
+            CardID = this.data.Card.ID
         };
         Coroutine.DelayInvoke(() =>
         {
@@ -51,7 +51,7 @@ public class PVPWaveItemRenderer : ItemRenderer<PVPWaveItemData>
 
     private void SelectWave()
     {
-        Context.Instance.PVPWave = km;
+        Context.Instance.PVPWave = data;
         toggle.value = true;
         Message.Send(MessageID.SelectPVPWave);
     }

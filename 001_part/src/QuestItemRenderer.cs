@@ -49,12 +49,12 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
 
     void OnPurchase(ArticleID id)
     {
-        if (km == null || km != Singleton<Context>.Instance.Quest) return;
+        if (data == null || data != Singleton<Context>.Instance.Quest) return;
         switch (id)
         {
             case ArticleID.PlayCountLimitedSingleQuestRestore:
                 {
-                    km.PlayCount = 0;
+                    data.PlayCount = 0;
                     ApplyChange();
                 }
                 break;
@@ -69,7 +69,7 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
                     return;
                 }
         }
-        Singleton<QuestManager>.Instance.PrepareQuest(km);
+        Singleton<QuestManager>.Instance.PrepareQuest(data);
     }
 
     protected override void ApplyChange(QuestItemData data)
@@ -159,15 +159,15 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
 
     private void UpdateRemainTime()
     {
-        if (!km.IsMainQuest)
+        if (!data.IsMainQuest)
         {
-            if (km.IsInfinity)
+            if (data.IsInfinity)
             {
                 count.text = "∞";
             }
             else
             {
-                count.text = string.Format("{0}/{1}", km.TotalCount - km.PlayCount, km.TotalCount);
+                count.text = string.Format("{0}/{1}", data.TotalCount - data.PlayCount, data.TotalCount);
             }
         }
         if (!IsUpdateRoutineRunning)
@@ -178,12 +178,12 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
 
     private void OnClick()
     {
-        Singleton<Context>.Instance.Quest = km;
-        if (km.IsMainQuest)
+        Singleton<Context>.Instance.Quest = data;
+        if (data.IsMainQuest)
         {
-            Singleton<Context>.Instance.MainQuest = Singleton<QuestManager>.Instance.GetSpecial(km.ID);
-            Singleton<Context>.Instance.EventScheduleID = km.EventID;
-            Veltetor.CSAGA.ConstData.EventSchedule eventInfo = ConstData.Tables.EventSchedule[km.EventID];
+            Singleton<Context>.Instance.MainQuest = Singleton<QuestManager>.Instance.GetSpecial(data.ID);
+            Singleton<Context>.Instance.EventScheduleID = data.EventID;
+            Veltetor.CSAGA.ConstData.EventSchedule eventInfo = ConstData.Tables.EventSchedule[data.EventID];
             if (eventInfo != null && (eventInfo.n_POINT > 0 || eventInfo.n_RANKING > 0))
             {
                 Singleton<Context>.Instance.IsScheduledQuest = true;
@@ -197,22 +197,22 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
         }
         else
         {
-            if (km.Type == QuestType.LimitedMulti)
+            if (data.Type == QuestType.LimitedMulti)
             {
                 if (GameSystem.Service.QuestInfo.Crusade.CalcPoint(GameSystem.Service.CurrentTime) < 1)
                 {
-                    Singleton<Context>.Instance.QuestID = km.ID;
+                    Singleton<Context>.Instance.QuestID = data.ID;
                     Message.Send(MessageID.ChargeCrusadePoint);
                     return;
                 }
             }
-            else if (km.Type != QuestType.Regular && km.Type != QuestType.Extra && !km.IsInfinity && km.PlayCount >= km.TotalCount)
+            else if (data.Type != QuestType.Regular && data.Type != QuestType.Extra && !data.IsInfinity && data.PlayCount >= data.TotalCount)
             {
-                Singleton<Context>.Instance.QuestID = km.ID;
+                Singleton<Context>.Instance.QuestID = data.ID;
                 Message.Send(MessageID.ChargeQuestCount);
                 return;
             }
-            Singleton<QuestManager>.Instance.PrepareQuest(km);
+            Singleton<QuestManager>.Instance.PrepareQuest(data);
             Message.Send(MessageID.ShowQuestView, QuestPage.QUEST_PREPARE);
         }
     }
@@ -222,8 +222,8 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
         IsUpdateRoutineRunning = true;
         while (true)
         {
-            if (km == null || km.Type == QuestType.Regular || km.Type == QuestType.Extra) break;
-            remains.text = UIUtils.FormatRemainTime(km.EndTime, false); 
+            if (data == null || data.Type == QuestType.Regular || data.Type == QuestType.Extra) break;
+            remains.text = UIUtils.FormatRemainTime(data.EndTime, false); 
             yield return new WaitForSeconds(1.0f);
         }
         IsUpdateRoutineRunning = false;

@@ -39,9 +39,9 @@ public class TacticItemRenderer : ItemRenderer<TacticItemData>
 
 	void OnClick () 
 	{
-		if(km.constData != null && km.nextID > 0)
+		if(data.constData != null && data.nextID > 0)
 		{
-			Tactics data = ConstData.Tables.Tactics[km.nextID];
+			Tactics data = ConstData.Tables.Tactics[this.data.nextID];
 			if(data != null)
 			{
 				Context.Instance.TacticsGroup = data.n_GROUP;
@@ -58,7 +58,7 @@ public class TacticItemRenderer : ItemRenderer<TacticItemData>
 
 	void OnLongPress () 
 	{
-		if(km.constData != null)
-			TacticInfo.Show(km.constData);
+		if(data.constData != null)
+			TacticInfo.Show(data.constData);
 	}
 }
