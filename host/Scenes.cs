@@ -34,12 +34,16 @@ namespace Host
             Player.RegisterScene(2, "GameScene", delegate
             {
                 Script(new GameObject("Report"), "Report");
+                Script(new GameObject("EventPlayer3"), "EventPlayer3");
             });
             Player.RegisterScene(3, "QuestScene", delegate
             {
                 Script(new GameObject("Report"), "Report");
+                Script(new GameObject("EventPlayer3"), "EventPlayer3");
                 Script(new GameObject("Quest"), "Quest");
                 Script(new GameObject("Game"), "Game");
+                Script(new GameObject("FightPlayManager"), "FightPlayManager");
+                Script(new GameObject("QuestTray"), "QuestTray");
             });
 
             Prefab("Common/MessageBox", "MessageBox");

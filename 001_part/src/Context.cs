@@ -17,7 +17,13 @@ public class Context : Singleton<Context>
     public bool RestoreQuestEntrance;
     public TrophyType TrophyType;
 
+    public CardData Card;
+    public List<EquipmentData> Selections = new List<EquipmentData>();
+    public SortTarget SortTarget;
+
     public int QuestID;
+    public QuestList MainQuest;
+    public QuestItemData Quest;
     public QuestType QuestType;
     public int ChapterNo;
     public int Difficulty;
@@ -32,6 +38,13 @@ public class Context : Singleton<Context>
     public int TeamIndex;
     public int TeamMemberIndex;
     public int AwakenGroup;
+
+    public PVPWaves PVPWaves;
+    public PVPWaveItemData PVPWave;
+    public PVPPlayerItemData PVPPlayer;
+    public List<PVPPlayerItemData> PVPPlayers;
+    public SetupData SetupData;
+    public FaithItemData Faith;
 
     public Queue<int> Drops = new Queue<int>();
     public Queue<Reward> Rewards = new Queue<Reward>();
@@ -51,6 +64,17 @@ public class Context : Singleton<Context>
     public QuestCache QuestCache = LocalCache<Dictionary<string, int>>.Create<QuestCache>("QuestCache", new Dictionary<string, int>());
     public FavoriteCard FavoriteCard = LocalCache<long>.Create<FavoriteCard>("FavoriteCard", 0L);
     public PublicID PublicID = LocalCache<string>.Create<PublicID>("PublicID", string.Empty);
+    public SortCache SortCard = LocalCache<SortMethod>.Create<SortCache>("SortCard", SortMethod.Rare);
+    public SortCache SortEquipment = LocalCache<SortMethod>.Create<SortCache>("SortEquipment", SortMethod.Rare);
+
+    // The serials of the equipment picked.
+    public IEnumerable<long> SelectEquipment()
+    {
+        foreach (EquipmentData item in Selections)
+        {
+            yield return item.Origin.Serial;
+        }
+    }
 
     // True while the program starts, before the first stage has come up.
     public bool IsPreloading

@@ -26,7 +26,7 @@ public class FightUnit : BaseUnit
 
 	public void Init(int index, Card card)
 	{
-		CardData data = card.Data;
+		Veltetor.CSAGA.ConstData.CardData data = card.Data;
 		CardProperty property = card.Calc();
 		property.Append(card.SelectEquipment());
 		CardID = card.ID;

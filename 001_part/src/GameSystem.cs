@@ -23,6 +23,8 @@ public static class GameSystem
             service = null;
         }
         service = new GameService(new SystemServiceProvider());
+        Singleton<QuestManager>.Instance.Setup();
+        Singleton<ShopManager>.Instance.Setup();
         yield break;
     }
 

@@ -214,3 +214,17 @@ public class PublicID : LocalCache<string>
         return val;
     }
 }
+
+// The order a card or equipment list is sorted in.
+public class SortCache : LocalCache<SortMethod>
+{
+    protected override void Read(string text)
+    {
+        val = (SortMethod)int.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    protected override string Write()
+    {
+        return ((int)val).ToString(CultureInfo.InvariantCulture);
+    }
+}

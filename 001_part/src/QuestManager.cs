@@ -8,6 +8,7 @@
  * switch stages, and the controller's end event is forwarded as an EndQuest message that reports
  * the result to the service.
  */
+using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Calc;
 using Veltetor.CSAGA.ConstData;

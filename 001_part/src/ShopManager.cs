@@ -1,7 +1,9 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Veltetor;
 using Veltetor.CSAGA;
+using Veltetor.CSAGA.ConstData;
 
 public class ShopManager : Singleton<ShopManager> {
     private bool hasNewCard;
@@ -114,7 +116,7 @@ public class ShopManager : Singleton<ShopManager> {
                 result = GameSystem.Service.PlayerInfo[PropertyID.TalkPoint] >= cost;
                 break;
             case DropType.FriendPoint:
-                result = GameSystem.Service.PlayerInfo[PropertyID.FriendPoint] >= cost;
+                result = GameSystem.Service.PlayerInfo[PropertyID.FP] >= cost;
                 break;
             case DropType.QuestCount:
                 result = GameSystem.Service.PlayerInfo[PropertyID.QuestCount] >= cost;

@@ -1,68 +1,7 @@
 using System;
 using UnityEngine;
 
-// Moves the object's local x only.
-public class TweenX : UITweener
-{
-    public float from;
-    public float to;
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        Vector3 pos = transform.localPosition;
-        transform.localPosition = new Vector3(from + (to - from) * factor, pos.y, pos.z);
-    }
-
-    public static TweenX Begin(GameObject go, float duration, float x)
-    {
-        TweenX comp = UITweener.Begin<TweenX>(go, duration);
-        comp.from = comp.transform.localPosition.x;
-        comp.to = x;
-        return comp;
-    }
-}
-
-// Moves the object's local y only.
-public class TweenY : UITweener
-{
-    public float from;
-    public float to;
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        Vector3 pos = transform.localPosition;
-        transform.localPosition = new Vector3(pos.x, from + (to - from) * factor, pos.z);
-    }
-
-    public static TweenY Begin(GameObject go, float duration, float y)
-    {
-        TweenY comp = UITweener.Begin<TweenY>(go, duration);
-        comp.from = comp.transform.localPosition.y;
-        comp.to = y;
-        return comp;
-    }
-}
-
-// Turns a spinner round the clock; with nothing drawn, the angle is only kept.
-public class TweenClock : UITweener
-{
-    public float to;
-    public float angle;
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        angle = to * factor;
-    }
-
-    public static TweenClock Begin(GameObject go, float duration, float angle)
-    {
-        TweenClock comp = UITweener.Begin<TweenClock>(go, duration);
-        comp.to = angle;
-        return comp;
-    }
-}
-
-// Tweens a plain number from 0 and hands each new value to OnValueChanged.
+// Tweens a value from 0 to the target and reports it every frame.
 public class TweenFloatValue : UITweener
 {
     public float to;
@@ -84,28 +23,68 @@ public class TweenFloatValue : UITweener
     }
 }
 
-// Centers the scroll view it sits in on this child, then reports it through onCenter.
-public class UICenterOnChildLite : MonoBehaviour
+// Tweens the local x only.
+public class TweenX : UITweener
 {
-    public UIEventListener.VoidDelegate onCenter;
+    public float from;
+    public float to;
 
-    public void Recenter()
+    protected override void OnUpdate(float factor, bool isFinished)
     {
-        UIScrollView view = NGUITools.FindInParents<UIScrollView>(gameObject);
-        if (view != null)
-        {
-            float x = 0f;
-            float y = 0f;
-            for (Transform t = transform; t != view.transform; t = t.parent)
-            {
-                x += t.localPosition.x;
-                y += t.localPosition.y;
-            }
-            view.transform.localPosition = new Vector3(-x, -y, view.transform.localPosition.z);
-        }
-        if (onCenter != null)
-        {
-            onCenter(gameObject);
-        }
+        Vector3 pos = transform.localPosition;
+        pos.x = from + (to - from) * factor;
+        transform.localPosition = pos;
+    }
+
+    public static TweenX Begin(GameObject go, float duration, float x)
+    {
+        TweenX comp = UITweener.Begin<TweenX>(go, duration);
+        comp.from = comp.transform.localPosition.x;
+        comp.to = x;
+        return comp;
+    }
+}
+
+// Tweens the local y only.
+public class TweenY : UITweener
+{
+    public float from;
+    public float to;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        Vector3 pos = transform.localPosition;
+        pos.y = from + (to - from) * factor;
+        transform.localPosition = pos;
+    }
+
+    public static TweenY Begin(GameObject go, float duration, float y)
+    {
+        TweenY comp = UITweener.Begin<TweenY>(go, duration);
+        comp.from = comp.transform.localPosition.y;
+        comp.to = y;
+        return comp;
+    }
+}
+
+// Turns the object clockwise by the angle (degrees) round the z axis.
+public class TweenClock : UITweener
+{
+    public float angle;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        double half = -angle * factor * Math.PI / 360.0;
+        Quaternion rot = Quaternion.identity;
+        rot.z = (float)Math.Sin(half);
+        rot.w = (float)Math.Cos(half);
+        transform.localRotation = rot;
+    }
+
+    public static TweenClock Begin(GameObject go, float duration, float angle)
+    {
+        TweenClock comp = UITweener.Begin<TweenClock>(go, duration);
+        comp.angle = angle;
+        return comp;
     }
 }
