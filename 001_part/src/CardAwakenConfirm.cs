@@ -181,7 +181,7 @@ public class CardAwakenConfirm : Stage
 			case 0:
 				if (prop.LV < prop.LVMax)
 				{
-					error = ErrorCode.AwakenLVFailed;
+					error = ErrorCode.LvNotEnough;
 				}
 				break;
 			default:

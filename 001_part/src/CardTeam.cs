@@ -65,7 +65,7 @@ public class CardTeam : Stage
 	/// </summary>
 	protected override void OnNext()
 	{
-		Singleton<Context>.Instance.Cards = new List<long>(GameSystem.Service.TeamInfo[Singleton<Context>.Instance.TeamIndex].Members);
+		Singleton<Context>.Instance.Cards = new List<Veltetor.Serial>(GameSystem.Service.TeamInfo[Singleton<Context>.Instance.TeamIndex].Members);
 		Message.Send(MessageID.SwitchStage, StageID.CardTeamMemberBatchSelect);
 	}
 	

@@ -50,7 +50,7 @@ public class CardTeamMemberBatchSelectPage : CardListPage
 	/// </summary>
 	void OnConfirm()
 	{
-		List<long> members = new List<long>(Singleton<Context>.Instance.Cards);
+		List<Veltetor.Serial> members = new List<Veltetor.Serial>(Singleton<Context>.Instance.Cards);
 		while(members.Count < 5) members.Add(0);
 		GameSystem.Service.TeamUpdate(Singleton<Context>.Instance.TeamIndex, members);
 		OnBack();

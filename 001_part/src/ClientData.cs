@@ -31,3 +31,19 @@ public class RewardData
     public Trophy TrophyConstObj;
     public bool IsPVPReward;
 }
+
+public class SocialMenuData
+{
+    public enum SOCIAL_ACTION
+    {
+        FOLLOW_LIST,
+        FANS_LIST,
+        CHOOSE_COMRADE,
+    }
+}
+
+public enum eSkillType
+{
+    Positive,
+    Passive,
+}

@@ -16,8 +16,11 @@ public class Context : Singleton<Context>
     public bool SwitchByNavigator;
     public bool RestoreQuestEntrance;
     public TrophyType TrophyType;
+    public SocialMenuData.SOCIAL_ACTION SocialAction;
+    public RankingListView.TAG RankingTag;
 
     public CardData Card;
+    public CardAwakenData CardAwaken;
     public List<EquipmentData> Selections = new List<EquipmentData>();
     public SortTarget SortTarget;
 
@@ -38,6 +41,7 @@ public class Context : Singleton<Context>
     public int TeamIndex;
     public int TeamMemberIndex;
     public int AwakenGroup;
+    public SocialListData CachedFellow;
 
     public PVPWaves PVPWaves;
     public PVPWaveItemData PVPWave;

@@ -46,7 +46,7 @@ public class QuestItemList : QuestListBase
         List<QuestItemData> items = new List<QuestItemData>();
         if (Context.Instance.MainQuest == null)
         {
-            Veltetor.CSAGA.Chapter chapter = Singleton<QuestManager>.Instance.GetChapter(Context.Instance.ChapterNo);
+            Chapter chapter = Singleton<QuestManager>.Instance.GetChapter(Context.Instance.ChapterNo);
             if (chapter != null)
             {
                 int questId = Context.Instance.QuestCache.Get(Context.Instance.QuestType, Context.Instance.ChapterNo);

@@ -1,0 +1,4 @@
+// The equipment of the card shown on the card page (StageID.CardEquipment).
+public class CardEquipment : Stage
+{
+}

@@ -1,0 +1,20 @@
+// The producing slot counts down to its end time, then shows its result.
+public partial class FaithItemRenderer
+{
+    private void Update()
+    {
+        if (!needUpdate)
+        {
+            return;
+        }
+        if (data.Origin.EndTime > GameSystem.Service.CurrentTime)
+        {
+            label.text = UIUtils.FormatRemainTime(data.Origin.EndTime, true);
+        }
+        else
+        {
+            needUpdate = false;
+            ShowResult();
+        }
+    }
+}

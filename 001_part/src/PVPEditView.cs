@@ -1,0 +1,54 @@
+using UnityEngine;
+
+// The editor of the player's own PVP waves: the wave list, and the sub views of the selected wave.
+public class PVPEditView : MonoBehaviour
+{
+    public ItemListBase itemList;
+
+    void Start()
+    {
+        Rebuild();
+    }
+
+    public void Rebuild()
+    {
+        if (Context.Instance.PVPWaves == null)
+        {
+            Context.Instance.PVPWaves = PVPWaves.Create(GameSystem.Service.PVPInfo.Waves);
+            Context.Instance.PVPWaves.IsSelf = true;
+        }
+        if (!Context.Instance.PVPWaves.List.Contains(Context.Instance.PVPWave))
+        {
+            Context.Instance.PVPWave = Context.Instance.PVPWaves.List[0];
+        }
+        itemList.Setup(Context.Instance.PVPWaves.List);
+        Message.Send(MessageID.SelectPVPWave);
+    }
+}
+
+// A tab of the PVP wave editor; Refresh shows the selected wave whenever it changes.
+public abstract class PVPEditSubView : View
+{
+    protected abstract void Refresh(PVPWaveItemData data);
+
+    protected override void Initialize()
+    {
+        Message.AddListener(MessageID.SelectPVPWave, OnSelectWave);
+        OnSelectWave();
+        base.Initialize();
+    }
+
+    protected override void OnDestroy()
+    {
+        Message.RemoveListener(MessageID.SelectPVPWave, OnSelectWave);
+        base.OnDestroy();
+    }
+
+    private void OnSelectWave()
+    {
+        if (Context.Instance.PVPWave != null)
+        {
+            Refresh(Context.Instance.PVPWave);
+        }
+    }
+}

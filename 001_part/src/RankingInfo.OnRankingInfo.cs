@@ -1,0 +1,17 @@
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Data;
+
+// The player's standing in the event shown, as the ranking info answer brings it.
+public partial class RankingInfo
+{
+	void OnRankingInfo()
+	{
+		Ranking ranking = GameSystem.Service.RankingInfo[Context.Instance.EventScheduleID];
+		cachedPoint = ranking != null ? ranking.Point : 0;
+		point.text = cachedPoint.ToString();
+		if(schedule != null && schedule.n_TYPE == EventScheduleType.Crusade)
+		{
+			UpdateCrusade();
+		}
+	}
+}
