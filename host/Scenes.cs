@@ -93,25 +93,88 @@ namespace Host
             Stage("CardAwakenConfirm", "CardAwakenConfirm");
             Stage("CommonShop", "CommonShop");
             Stage("SocialShop", "SocialShop");
-            Stage("IAPShop", "IAPShopPage");
+            Stage("IAPShop", "IAPShopPage", "itemList", "Template/IAPItem");
             Stage("Trophy", "TrophyPage");
             Stage("RankingReward", "RankingReward");
             Stage("Tactic", "TacticStage");
             Stage("Faith", "FaithPage");
             Stage("EpisodeReplay", "EpisodeReplay");
+
+            Prefab("Common/AwakenInfo", "CardAwakenInfo");
+            Prefab("Common/ItemInfo", "MessageBox");
+            Prefab("Common/EquipmentInfo3", "MessageBox");
+            Prefab("GameScene/Card/LuckInfo", "MessageBox");
+            Prefab("GameScene/Setup/EditNameMessageBox", "EditNameMessageBox");
+            Prefab("GameScene/Setup/PublishConfirmMessageBox", "PublishConfirmMessageBox");
+            Prefab("GameScene/Setup/TutorialMessageBox", "TutorialMessageBox");
+            Prefab("Setting/SystemSetting", "SystemSettingMessageBox");
+            Prefab("GameScene/Faith/FaithProduceWindow", "FaithProduceWindow");
+            Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
+            Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
+            Prefab("GameScene/Quest/QuestDrop", "MessageBox", "QuestDrop");
+            Prefab("GameScene/Quest/RescueInfoMessageBox", "MessageBox", "RescueInfoMessageBox");
+            Prefab("GameScene/Quest/EventQuestInfoMessageBox", "MessageBox");
+            Prefab("GameScene/Challenge/ChallengeRewardMsg", "MessageBox");
+            Prefab("GameScene/Crusade/CrusadeSubmitWindow", "MessageBox");
+            Prefab("GameScene/Quest/RescueInfo", "UIWidget", "RescueInfo");
+            Prefab("GameScene/Quest/RankingInfo", "UIWidget", "RankingInfo");
+            Prefab("GameScene/RankReward/RankingInfo", "UIWidget", "RankingInfo");
+            Prefab("GameScene/Quest/InfinityInfo", "UIWidget");
+            Prefab("GameScene/Quest/EventEmptyPrompt", "UIWidget");
+            Prefab("GameScene/Quest/EventOverduePrompt", "UIWidget");
+            Prefab("GameScene/Challenge/ChallengeRewardButton", "UIWidget");
+            Prefab("Template/Item", "UIWidget", "Item");
+            Prefab("Template/Unit", "UIWidget", "Unit");
+            Prefab("GameScene/Card/Unit", "UIWidget", "Unit");
+
+            // Each list's item prefab: its renderer.
+            Prefab("Template/GiftItem", "UIWidget", "GiftItemRenderer");
+            Prefab("Template/IAPItem", "UIWidget", "IAPItemRenderer");
+            Player.RegisterPrefab("GameScene/Gift/GiftList", delegate(GameObject root)
+            {
+                Rows(Script(root, "GiftList"), "Template/GiftItem");
+            });
         }
 
-        // A stage prefab: its class where the code has one, else a blank page.
-        private static void Stage(string name, string typeName)
+        // A stage prefab: its class where the code has one, else a blank page. Its links to parts of the page
+        // are blank children named after the link; a list given here shows its rows with that item prefab.
+        private static void Stage(string name, string typeName, string list = null, string item = null)
         {
-            if (typeName != null)
+            Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
             {
-                Prefab("GameScene/" + name, "UIWidget", typeName);
-            }
-            else
-            {
-                Prefab("GameScene/" + name, "UIWidget");
-            }
+                Script(root, "UIWidget");
+                Component stage = typeName != null ? Script(root, typeName) : null;
+                if (stage == null)
+                {
+                    return;
+                }
+                foreach (FieldInfo field in stage.GetType().GetFields())
+                {
+                    if (field.FieldType == typeof(GameObject) && !field.Name.EndsWith("refab"))
+                    {
+                        GameObject part = new GameObject(field.Name);
+                        part.transform.parent = root.transform;
+                        field.SetValue(stage, part);
+                    }
+                }
+                if (list != null)
+                {
+                    GameObject rows = new GameObject(list);
+                    rows.transform.parent = root.transform;
+                    Set(stage, list, Rows(Script(rows, "ItemList"), item));
+                }
+            });
+        }
+
+        // A list's rows: its item prefab, and the scroll view (with its panel) that moves them.
+        private static Component Rows(Component list, string item)
+        {
+            Set(list, "prefab", Resources.Load<GameObject>(item));
+            GameObject view = new GameObject("scrollView");
+            view.transform.parent = list.transform;
+            Script(view, "UIPanel");
+            Set(list, "scrollView", Script(view, "UIScrollView"));
+            return list;
         }
 
         private static void Prefab(string path, params string[] typeNames)

@@ -3,7 +3,7 @@ using UnityEngine;
 // The editor of the player's own PVP waves: the wave list, and the sub views of the selected wave.
 public class PVPEditView : MonoBehaviour
 {
-    public ItemListBase itemList;
+    public ItemList itemList;
 
     void Start()
     {

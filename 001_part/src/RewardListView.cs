@@ -3,7 +3,7 @@ using System.Collections.Generic;
 // A list of rewards (trophy rows) inside a page; Setup builds the rows when the view starts.
 public abstract class RewardListView : View
 {
-    public ItemListBase itemList;
+    public ItemList itemList;
 
     protected abstract void Setup();
 
