@@ -12,6 +12,8 @@ namespace Host
         private static readonly string[] MenuStages = { "Home", "QuestNavigator", "CardTeam", "Card", "CommonShop", "SocialShop", "IAPShop", "Gift", "Others" };
         private static readonly string[] HomeStages = { "QuestNavigator", "PVP", "CardTeam", "Card", "Equipment", "CommonShop", "RandomShop", "SocialShop", "IAPShop", "Gift", "Trophy", "Faith", "Tactic", "SocialList", "Gallery", "Item", "Others" };
 
+        private static readonly string[] FX = { "UpgradeFX", "DowngradeFX", "ActionFX", "ChangeFX", "BuffFX", "DebuffFX", "StunFX", "HealFX", "HitFX", "CircleLightFX", "QTECheckFX", "BulletFX", "SpeedFX", "AddActionFX", "PassiveFX", "SoulFX" };
+
         public static void Register()
         {
             Player.RegisterScene(0, "StartScene", delegate
@@ -42,8 +44,15 @@ namespace Host
                 Script(new GameObject("EventPlayer3"), "EventPlayer3");
                 Script(new GameObject("Quest"), "Quest");
                 Script(new GameObject("Game"), "Game");
-                Script(new GameObject("FightPlayManager"), "FightPlayManager");
-                Script(new GameObject("QuestTray"), "QuestTray");
+                GameObject fight = new GameObject("FightPlayManager");
+                Component play = Script(fight, "FightPlayManager");
+                Set(play, "chainObj", Child(fight, "chainObj"));
+                Set(play, "systemButton", Button(fight, "systemButton", delegate { Message.Send(MessageID.ShowMessageBox, MessageBoxContext.Create("Setting/BattleSetting")); }));
+                GameObject tray = new GameObject("QuestTray");
+                QuestTray trayScript = tray.AddComponent<QuestTray>();
+                Button(tray, "BattleState", delegate { trayScript.OnStateIconClick(); });
+                Button(tray, "BattleSpeed", delegate { Message.Send(MessageID.BattleSpeed); });
+                Button(tray, "BattleAuto", delegate { Message.Send(MessageID.BattleAuto); });
             });
 
             Prefab("Common/MessageBox", "MessageBox");
@@ -58,6 +67,51 @@ namespace Host
             Player.RegisterPrefab("Common/Menu", delegate(GameObject root)
             {
                 Buttons(root, MenuStages);
+            });
+
+            foreach (string fx in FX)
+            {
+                Prefab("FX/" + fx, "FXController");
+            }
+            Player.RegisterPrefab("Setting/BattleSetting", delegate(GameObject root)
+            {
+                Script(root, "BattleSettingMessageBox");
+                Toggle(root, "enableSkillCheck", MessageID.BattleSkillCheck, true);
+                Toggle(root, "disableSkillCheck", MessageID.BattleSkillCheck, false);
+                Toggle(root, "enableAuto", MessageID.BattleFX, true);
+                Toggle(root, "disableAuto", MessageID.BattleFX, false);
+                Button(root, "BattleCancel", delegate { Message.Send(MessageID.BattleCancel); });
+                Set(Script(Child(root, "Close"), "DestroyButton"), "target", root);
+            });
+            Player.RegisterPrefab("GameScene/QuestSettlement", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Component settlement = Script(root, "QuestSettlement");
+                foreach (string field in new string[] { "pointObj", "discoverObj", "manualIcon" })
+                {
+                    Set(settlement, field, Hidden(Child(root, field)));
+                }
+                GameObject icon = Hidden(Child(root, "icon"));
+                Script(icon, "UIWidget");
+                Set(settlement, "icon", icon);
+                Set(settlement, "retryObj", Hidden(Button(root, "Retry", delegate { ((QuestSettlement)settlement).Retry(); })));
+                Component list = Script(Child(root, "itemList"), "ItemList");
+                Set(list, "prefab", Resources.Load<GameObject>("GameScene/Quest/CardGrowItem"));
+                Set(settlement, "itemList", list);
+            });
+            Player.RegisterPrefab("GameScene/Quest/CardGrowItem", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                GameObject icon = Hidden(Child(root, "icon"));
+                Script(icon, "UIWidget");
+                Set(Script(root, "CardGrowItemRenderer"), "icon", icon);
+            });
+            Prefab("GameScene/Card/Unit", "Unit");
+            Player.RegisterPrefab("GameScene/Quest/QuestDrop", delegate(GameObject root)
+            {
+                Script(root, "MessageBox");
+                Script(root, "QuestDrop");
+                Script(root, "DestroyButton");
             });
 
             Player.RegisterPrefab("GameScene/Home", delegate(GameObject root)
@@ -83,7 +137,6 @@ namespace Host
             Stage("PointReward", "RankScoreReward");
             Stage("Quest", "QuestPage");
             Stage("QuestList", null);
-            Stage("QuestSettlement", "QuestSettlement");
             Stage("RandomShop", null);
             Stage("SocialPage", "SocialPage");
             Stage("RankingList", "RankingList");
@@ -137,6 +190,35 @@ namespace Host
                 Component switcher = Script(button, "SwitchStage");
                 Set(switcher, "stageId", Enum.Parse(switcher.GetType().GetField("stageId").FieldType, stage));
             }
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return child;
+        }
+
+        private static GameObject Hidden(GameObject go)
+        {
+            go.SetActive(false);
+            return go;
+        }
+
+        // A button whose click does what the prefab's button calls.
+        private static GameObject Button(GameObject parent, string name, EventDelegate.Callback onClick)
+        {
+            GameObject button = Child(parent, name);
+            EventDelegate.Add(button.AddComponent<UIButton>().onClick, onClick);
+            return button;
+        }
+
+        // A toggle whose click sends its message with 1 when the option is then on, else 0.
+        private static void Toggle(GameObject parent, string name, MessageID id, bool enables)
+        {
+            GameObject go = Child(parent, name);
+            UIToggle toggle = go.AddComponent<UIToggle>();
+            EventDelegate.Add(go.AddComponent<UIButton>().onClick, delegate { Message.Send(id, toggle.value == enables ? 1 : 0); });
         }
 
         private static Component Script(GameObject go, string typeName)

@@ -2,7 +2,7 @@ using UnityEngine;
 using Veltetor.CSAGA.ConstData;
 
 // Plays an interactive row's event when PlayEvent names it: one line of its text a click, then
-// EndEvent.
+// EndEvent. In the game scene the EventPlayer page takes over from the page that sent it.
 public class EventPlayer3 : MonoBehaviour
 {
     public UILabel nameLabel;
@@ -42,6 +42,10 @@ public class EventPlayer3 : MonoBehaviour
         textLabel.text = lines[0];
         nameLabel.gameObject.SetActive(true);
         textLabel.gameObject.SetActive(true);
+        if (StageManager.Instance.GetStage(StageID.EventPlayer).Scene == Application.loadedLevelName && FindObjectOfType<EventPlayer>() == null)
+        {
+            Message.Send(MessageID.SwitchStage, StageID.EventPlayer);
+        }
     }
 
     void OnClick()

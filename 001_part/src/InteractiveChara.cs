@@ -27,7 +27,7 @@ public class InteractiveChara : UIBase
             }
             else
             {
-                label.InteractiveID = CardEvent.Next(CardEvent.Filter.HIT, card.ID, card.Kizuna, GameSystem.Service.CardInfo.IDs);
+                label.InteractiveID = CardEvent.Next(CardEvent.Filter.Contact, card.ID, card.Kizuna, GameSystem.Service.CardInfo.IDs);
             }
         }
 

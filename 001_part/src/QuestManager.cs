@@ -387,7 +387,7 @@ public class QuestManager : Singleton<QuestManager>
         Message.Send(MessageID.SwitchStage, StageID.QuestStage);
     }
 
-    void OnQuestEnd(QuestSettlement settlement)
+    void OnQuestEnd(Veltetor.CSAGA.QuestSettlement settlement)
     {
         // Stored before the stage switch so that the next stage can read it.
         Context.Instance.TriggerQuestID = settlement.TriggerQuestID;

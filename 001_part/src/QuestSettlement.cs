@@ -94,7 +94,7 @@ public class QuestSettlement : Stage
         }
 
 		chara.CardSerial = card.Serial;
-		chara.InteractiveID = Veltetor.CSAGA.Calc.CardEvent.Next(Veltetor.CSAGA.Calc.CardEvent.Filter.All, card.ID, (int)card.Kizuna, GameSystem.Service.CardInfo.IDs);
+		chara.InteractiveID = Veltetor.CSAGA.Calc.CardEvent.Next(Veltetor.CSAGA.Calc.CardEvent.Filter.Settlement, card.ID, (int)card.Kizuna, GameSystem.Service.CardInfo.IDs);
 		chara.ApplyChange();
 
         settlement = GameSystem.Service.QuestInfo.Settlement;

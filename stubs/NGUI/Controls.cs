@@ -128,6 +128,7 @@ public class UISlider : UIProgressBar
 {
 }
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     public UIProgressBar horizontalScrollBar;

@@ -12,6 +12,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    using QuestSettlement = Veltetor.CSAGA.QuestSettlement;
+
     // The device and the network under the game service: a key-value store, and an HTTP provider
     // that records each request and answers it at once as failed.
     class ModelDevice : ISystemServiceProvider, IHttpServiceProvider

@@ -15,6 +15,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    using QuestSettlement = Veltetor.CSAGA.QuestSettlement;
+
     // The stand-in game server in this process on a free loopback port, set as the program's
     // server address.
     public static class TestServer

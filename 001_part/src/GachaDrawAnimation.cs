@@ -1,0 +1,32 @@
+using UnityEngine;
+using Veltetor.CSAGA.Data;
+
+// Shows the cards just drawn (Context.Cards); a click goes on: in the tutorial to its second event,
+// else back to the page that drew them.
+public class GachaDrawAnimation : Stage
+{
+    protected override void Initialize()
+    {
+        for (int i = 0; i < Context.Instance.Cards.Count; i++)
+        {
+            Card card = GameSystem.Service.CardInfo[Context.Instance.Cards[i]];
+            UILabel label = NGUITools.AddChild<UILabel>(gameObject);
+            label.name = "Card" + i;
+            label.text = ConstData.GetCardName(card.ID) + " R" + card.Rare;
+        }
+        base.Initialize();
+    }
+
+    void OnClick()
+    {
+        if (Context.Instance.IsTutorialComplete)
+        {
+            StageManager.Instance.Back();
+        }
+        else
+        {
+            Context.Instance.InteractiveID = ConstData.Tables.TutorialEventID2;
+            StageManager.Instance.ReplaceAppend(StageID.EventPlayer, 0f, false);
+        }
+    }
+}
