@@ -97,6 +97,7 @@ namespace Host
                 Set(settlement, "retryObj", Hidden(Button(root, "Retry", delegate { ((QuestSettlement)settlement).Retry(); })));
                 Component list = Script(Child(root, "itemList"), "ItemList");
                 Set(list, "prefab", Resources.Load<GameObject>("GameScene/Quest/CardGrowItem"));
+                Set(list, "viewCount", 5);
                 Set(settlement, "itemList", list);
             });
             Player.RegisterPrefab("GameScene/Quest/CardGrowItem", delegate(GameObject root)

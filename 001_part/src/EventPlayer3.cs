@@ -2,7 +2,7 @@ using UnityEngine;
 using Veltetor.CSAGA.ConstData;
 
 // Plays an interactive row's event when PlayEvent names it: one line of its text a click, then
-// EndEvent. In the game scene the EventPlayer page takes over from the page that sent it.
+// EndEvent. In the game scene the event is played on the EventPlayer page, which it opens first.
 public class EventPlayer3 : MonoBehaviour
 {
     public UILabel nameLabel;
@@ -30,6 +30,12 @@ public class EventPlayer3 : MonoBehaviour
 
     private void OnPlayEvent(IMessage msg)
     {
+        if (StageManager.Instance.GetStage(StageID.EventPlayer).Scene == Application.loadedLevelName && FindObjectOfType<EventPlayer>() == null)
+        {
+            Context.Instance.InteractiveID = (int)msg.Data;
+            Message.Send(MessageID.SwitchStage, StageID.EventPlayer);
+            return;
+        }
         EventShow show = EventUtils.CallEvent((int)msg.Data);
         if (show == null)
         {
@@ -42,10 +48,6 @@ public class EventPlayer3 : MonoBehaviour
         textLabel.text = lines[0];
         nameLabel.gameObject.SetActive(true);
         textLabel.gameObject.SetActive(true);
-        if (StageManager.Instance.GetStage(StageID.EventPlayer).Scene == Application.loadedLevelName && FindObjectOfType<EventPlayer>() == null)
-        {
-            Message.Send(MessageID.SwitchStage, StageID.EventPlayer);
-        }
     }
 
     void OnClick()

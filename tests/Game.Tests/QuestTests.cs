@@ -1,0 +1,112 @@
+using System;
+using UnityEngine;
+using Veltetor.CSAGA;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The quest flow as the host joins it: the quest scene, the fight board, the tray and the
+    // settings window, the settlement and the tutorial's pages, against the stand-in server.
+    public class QuestTests : IDisposable
+    {
+        private readonly GameServer.Server server;
+
+        public QuestTests()
+        {
+            server = TestServer.Start();
+            TestLoop.Start();
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        private static bool Shows(string name)
+        {
+            return Player.Screen().Contains(name);
+        }
+
+        private static void Click(string name)
+        {
+            Assert.True(Player.Click(name), name);
+            Player.RunFrame();
+        }
+
+        private static bool InStage(string name)
+        {
+            return Application.loadedLevelName == "GameScene" && Shows("StageObject - " + name + "/");
+        }
+
+        // Taps every board item until the quest scene has ended.
+        private static void Fight()
+        {
+            Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1"); }));
+            for (int i = 0; i < 300 && Application.loadedLevelName == "QuestScene"; i++)
+            {
+                for (int c = 1; c <= DashBoard.COLUMNS; c++)
+                {
+                    for (int r = 0; r < DashBoard.ROWS; r++)
+                    {
+                        Player.Click("Item" + c + r);
+                    }
+                }
+                TestLoop.RunUntil(delegate { return false; }, 0.3f);
+            }
+        }
+
+        private static void PlayEvent()
+        {
+            Assert.True(TestServer.Wait(delegate { return Shows("EventPlayer3/textLabel"); }));
+            while (Shows("EventPlayer3/textLabel"))
+            {
+                Click("EventPlayer3");
+            }
+        }
+
+        // A new player through the tutorial quest, its event, the first gacha and the second event.
+        private static void Tutorial()
+        {
+            Player.LoadScene(0);
+            Assert.True(TestServer.Wait(delegate { return Shows("UI Root/UserTreaty/Button0"); }));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows("CreatePlayerMessageBox/playerName"); }));
+            Assert.True(Player.TypeText("playerName", "Alice"));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return Application.loadedLevelName == "QuestScene"; }));
+            PlayEvent();
+            Fight();
+            Assert.True(TestServer.Wait(delegate { return InStage("QuestSettlement"); }));
+            Assert.True(GameSystem.Service.QuestInfo[ConstData.Tables.TutorialQuestID].IsCleared);
+            Click("QuestSettlement");
+            Click("QuestSettlement");
+            Assert.NotEqual("0", Player.Screen().Split(new string[] { "QuestSettlement/rankExp  [UILabel text=\"" }, StringSplitOptions.None)[1].Split('"')[0]);
+            Assert.True(TestServer.Wait(delegate { return Shows("UI Root/QuestDrop/icon"); }));
+            while (Shows("UI Root/QuestDrop"))
+            {
+                Click("QuestDrop");
+                TestLoop.RunUntil(delegate { return false; }, 0.1f);
+            }
+            Click("QuestSettlement");
+            PlayEvent();
+            Assert.True(TestServer.Wait(delegate { return InStage("FirstGacha"); }));
+            Click("FirstGacha");
+            Assert.True(TestServer.Wait(delegate { return Shows("GachaDrawAnimation/Card0"); }));
+            Assert.True(GameSystem.Service.PlayerInfo.IsFirstGachaDone);
+            Click("GachaDrawAnimation");
+            PlayEvent();
+            Assert.True(TestServer.Wait(delegate { return InStage("Home"); }));
+            Assert.True(Context.Instance.IsTutorialComplete);
+        }
+
+        [Fact]
+        public void NewPlayerFightsTheTutorialDrawsTheFirstGachaAndLandsHome()
+        {
+            Tutorial();
+            Player.Reset();
+            Host.Scenes.Register();
+            Player.LoadScene(0);
+            Assert.True(TestServer.Wait(delegate { return InStage("Home"); }));
+        }
+    }
+}
