@@ -108,5 +108,59 @@ namespace Game.Tests
             Player.LoadScene(0);
             Assert.True(TestServer.Wait(delegate { return InStage("Home"); }));
         }
+
+        private static void BeginQuest(int questId)
+        {
+            Context.Instance.QuestID = questId;
+            Message.Send(MessageID.BeginQuest);
+            Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1") || Shows("EventPlayer3/textLabel"); }));
+            if (!Shows("dashBoard/Item1"))
+            {
+                PlayEvent();
+                Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1"); }));
+            }
+        }
+
+        [Fact]
+        public void TrayRefusesAutoForANewQuestCyclesSpeedPausesAndTheSettingsWindowCancels()
+        {
+            Tutorial();
+            BeginQuest(1001);
+            Click("BattleAuto");
+            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.GUI_BATTLE_AUTO_ALERT)); }));
+            Assert.False(Context.Instance.BattleSetting.Auto);
+            Click("Button0");
+            Click("BattleSpeed");
+            Assert.Equal(1.5f, Context.Instance.BattleSetting.Speed);
+            Assert.Equal(1.5f, Time.timeScale);
+            Click("BattleState");
+            Assert.True(QuestManager.Instance.Controller.IsPaused);
+            Click("BattleState");
+            Assert.False(QuestManager.Instance.Controller.IsPaused);
+
+            Click("systemButton");
+            Assert.True(TestServer.Wait(delegate { return Shows("BattleSetting/BattleCancel"); }));
+            Assert.True(QuestManager.Instance.Controller.IsPaused);
+            Click("BattleCancel");
+            Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/Button0"); }));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return InStage("Quest"); }));
+            Assert.False(GameSystem.Service.QuestInfo[1001].IsCleared);
+        }
+
+        [Fact]
+        public void DefeatOffersReviveAndGemsRevive()
+        {
+            Tutorial();
+            BeginQuest(1001);
+            FightManager.Instance.AddHp(-FightManager.Instance.HP);
+            FightManager.Instance.DetectFightEnd();
+            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.ContinueConfirm, ConstData.Tables.ContinueCost)); }));
+            int gems = GameSystem.Service.PurchaseInfo.Gem;
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return FightManager.Instance.HP == FightManager.Instance.MaxHP; }));
+            Assert.Equal(gems - ConstData.Tables.ContinueCost, GameSystem.Service.PurchaseInfo.Gem);
+            Assert.Equal("QuestScene", Application.loadedLevelName);
+        }
     }
 }
