@@ -11,23 +11,45 @@ namespace Game.Tests
     {
         private readonly GameServer.Server server;
         private bool downloadEnded;
+        private float progress;
+        private bool progressShown;
+        private int downloaded;
+        private int total;
 
         public StartTests()
         {
             server = TestServer.Start();
             TestLoop.Start();
             Message.AddListener(MessageID.DownloadEnd, OnDownloadEnd);
+            Message.AddListener(MessageID.DownloadProgress, OnDownloadProgress);
         }
 
         public void Dispose()
         {
             Message.RemoveListener(MessageID.DownloadEnd, OnDownloadEnd);
+            Message.RemoveListener(MessageID.DownloadProgress, OnDownloadProgress);
             server.Stop();
         }
 
         private void OnDownloadEnd()
         {
             downloadEnded = true;
+            downloaded = Singleton<PatchManager>.Instance.DownloadedFileCount;
+            total = Singleton<PatchManager>.Instance.TotalFileCount;
+        }
+
+        private void OnDownloadProgress(IMessage msg)
+        {
+            progress = Math.Max(progress, (float)msg.Data);
+            progressShown = progressShown || Shows("DownloadProgress/progressBar");
+        }
+
+        // A new start of the program on the same device.
+        private static void Restart()
+        {
+            Player.Reset();
+            Host.Scenes.Register();
+            Player.LoadScene(0);
         }
 
         private static bool Shows(string name)
@@ -82,7 +104,7 @@ namespace Game.Tests
             string publicId = GameSystem.Service.Profile.PublicID;
             downloadEnded = false;
 
-            Player.LoadScene(0);
+            Restart();
             Assert.True(TestServer.Wait(delegate { return Application.loadedLevel == 1; }));
             Assert.True(Shows("Title"));
             Assert.True(TestServer.Wait(delegate { return downloadEnded; }));
@@ -96,17 +118,12 @@ namespace Game.Tests
         public void DownloadProgressRunsToTheEndOfThePatch()
         {
             CreatePlayer("Carol");
-            downloadEnded = false;
-            float progress = 0f;
-            Message.AddListener(MessageID.DownloadProgress, delegate(IMessage msg) { progress = Math.Max(progress, (float)msg.Data); });
-
-            Singleton<PatchManager>.Instance.PreloadCard(new System.Collections.Generic.List<int> { 1, 2 });
-            Assert.True(TestServer.Wait(delegate { return Shows("DownloadProgress/progressBar"); }));
-            Assert.True(TestServer.Wait(delegate { return downloadEnded; }));
-            Assert.Equal(2, Singleton<PatchManager>.Instance.TotalFileCount);
-            Assert.Equal(2, Singleton<PatchManager>.Instance.DownloadedFileCount);
+            Assert.Equal(4, total);
+            Assert.Equal(total, downloaded);
             Assert.True(progress > 0f);
-            TestLoop.RunUntil(delegate { return false; }, 0.2f);
+            Assert.True(progressShown);
+            Player.RunFrame();
+            Player.RunFrame();
             Assert.False(Shows("DownloadProgress"));
         }
 
@@ -120,8 +137,7 @@ namespace Game.Tests
         public void LoggedErrorOpensTheReportWindowAndSendsTheReport()
         {
             CreatePlayer("Dave");
-            Message.Send(MessageID.SwitchStage, StageID.Home);
-            Assert.True(TestServer.Wait(delegate { return Application.loadedLevelName == "GameScene" && Shows("Report"); }));
+            Assert.True(TestServer.Wait(delegate { return Application.loadedLevelName == "QuestScene" && Shows("Report"); }));
             TestLoop.RunUntil(delegate { return false; }, 0.2f);
 
             Coroutine.Start(Broken());
