@@ -119,6 +119,7 @@ public class QuestController : IQuestController, IDisposable
 	private void End(bool success)
 	{
 		Stop();
+		Time.timeScale = 1;
 		QuestResult result = new QuestResult();
 		result.IsFinish = success;
 		result.Quest = quest;
