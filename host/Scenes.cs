@@ -165,7 +165,6 @@ namespace Host
             Prefab("GameScene/Faith/FaithProduceWindow", "FaithProduceWindow");
             Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
             Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
-            Prefab("GameScene/Quest/QuestDrop", "MessageBox", "QuestDrop");
             Prefab("GameScene/Quest/RescueInfoMessageBox", "MessageBox", "RescueInfoMessageBox");
             Prefab("GameScene/Quest/EventQuestInfoMessageBox", "MessageBox");
             Prefab("GameScene/Challenge/ChallengeRewardMsg", "MessageBox");
@@ -179,7 +178,6 @@ namespace Host
             Prefab("GameScene/Challenge/ChallengeRewardButton", "UIWidget");
             Prefab("Template/Item", "UIWidget", "Item");
             Prefab("Template/Unit", "UIWidget", "Unit");
-            Prefab("GameScene/Card/Unit", "UIWidget", "Unit");
 
             // Each list's item prefab: its renderer.
             Prefab("Template/GiftItem", "UIWidget", "GiftItemRenderer");
