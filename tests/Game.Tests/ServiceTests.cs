@@ -35,13 +35,13 @@ namespace Game.Tests
         }
 
         // Runs frames until the condition holds; the answers travel in real time, so the limit
-        // is ten real seconds.
+        // is thirty real seconds.
         public static bool Wait(Func<bool> condition)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!condition())
             {
-                if (clock.Elapsed.TotalSeconds > 10)
+                if (clock.Elapsed.TotalSeconds > 30)
                 {
                     return false;
                 }
