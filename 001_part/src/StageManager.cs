@@ -126,12 +126,18 @@ public class StageObject : UIBase
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        if (Context == null || Context.Objs.Count < 2 || Context.Objs.Peek() != this || (content != null && content.IsManaged))
+        StageManager manager = FindObjectOfType<StageManager>();
+        if (manager == null)
         {
             return;
         }
-        Context.Objs.Pop();
-        StageObject below = Context.Current;
+        StageContext holder = manager.Current;
+        if (holder.Objs.Count < 2 || holder.Objs.Peek() != this || (content != null && content.IsManaged))
+        {
+            return;
+        }
+        holder.Objs.Pop();
+        StageObject below = holder.Current;
         below.ForceActive();
         if (below.stage != null)
         {
