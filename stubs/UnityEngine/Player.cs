@@ -83,6 +83,7 @@ namespace UnityEngine
             loadedLevel = -1;
             pendingLevel = -1;
             Application.logCallback = null;
+            Time.timeScale = 1f;
         }
 
         public static void LoadScene(int index)

@@ -38,7 +38,7 @@ namespace Game.Tests
             return Application.loadedLevelName == "GameScene" && Shows("StageObject - " + name + "/");
         }
 
-        // Taps every board item until the quest scene has ended.
+        // Taps every board item until the quest scene has ended, taking a revive when one is offered.
         private static void Fight()
         {
             Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1"); }));
@@ -52,6 +52,7 @@ namespace Game.Tests
                     }
                 }
                 TestLoop.RunUntil(delegate { return false; }, 0.3f);
+                Player.Click("Button0");
             }
         }
 
