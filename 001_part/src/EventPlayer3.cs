@@ -2,7 +2,7 @@ using UnityEngine;
 using Veltetor.CSAGA.ConstData;
 
 // Plays an interactive row's event when PlayEvent names it: one line of its text a click, then
-// EndEvent.
+// EndEvent. In the game scene the event is played on the EventPlayer page, which it opens first.
 public class EventPlayer3 : MonoBehaviour
 {
     public UILabel nameLabel;
@@ -30,6 +30,12 @@ public class EventPlayer3 : MonoBehaviour
 
     private void OnPlayEvent(IMessage msg)
     {
+        if (StageManager.Instance.GetStage(StageID.EventPlayer).Scene == Application.loadedLevelName && FindObjectOfType<EventPlayer>() == null)
+        {
+            Context.Instance.InteractiveID = (int)msg.Data;
+            Message.Send(MessageID.SwitchStage, StageID.EventPlayer);
+            return;
+        }
         EventShow show = EventUtils.CallEvent((int)msg.Data);
         if (show == null)
         {

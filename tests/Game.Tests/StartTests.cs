@@ -12,7 +12,7 @@ namespace Game.Tests
         private readonly GameServer.Server server;
         private bool downloadEnded;
         private float progress;
-        private bool progressShown;
+        private DownloadProgress progressShown;
         private int downloaded;
         private int total;
 
@@ -41,7 +41,7 @@ namespace Game.Tests
         private void OnDownloadProgress(IMessage msg)
         {
             progress = Math.Max(progress, (float)msg.Data);
-            progressShown = progressShown || Shows("DownloadProgress/progressBar");
+            progressShown = progressShown ?? UnityEngine.Object.FindObjectOfType<DownloadProgress>();
         }
 
         // A new start of the program on the same device.
@@ -121,10 +121,9 @@ namespace Game.Tests
             Assert.Equal(4, total);
             Assert.Equal(total, downloaded);
             Assert.True(progress > 0f);
-            Assert.True(progressShown);
+            Assert.NotNull(progressShown);
             Player.RunFrame();
-            Player.RunFrame();
-            Assert.False(Shows("DownloadProgress"));
+            Assert.True(progressShown == null);
         }
 
         private static System.Collections.IEnumerator Broken()
