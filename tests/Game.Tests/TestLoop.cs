@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -13,6 +15,10 @@ namespace Game.Tests
         public static void Start()
         {
             Player.Reset();
+            // A new run of the program: the message listeners and the fight of an earlier test's
+            // run, which outlive its objects in this process, go.
+            ((IDictionary)typeof(Message).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            FightManager.Instance.ClearFight();
             Player.RealPace = false;
             Player.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
             Host.Scenes.Register();
