@@ -65,6 +65,77 @@ namespace Host
                 Script(root, "UIWidget");
                 Buttons(root, HomeStages);
             });
+            Player.RegisterPrefab("GameScene/QuestNavigator", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                QuestNavigator navigator = root.AddComponent<QuestNavigator>();
+                Parts(navigator);
+                Button(root, "Regular", navigator.OnRegular);
+                GameObject extra = Button(root, "Extra", navigator.OnExtra);
+                navigator.extraCollider = extra.AddComponent<BoxCollider>();
+                navigator.extraWidget = extra.AddComponent<UIWidget>();
+            });
+            Player.RegisterPrefab("GameScene/Quest", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                QuestPage page = root.AddComponent<QuestPage>();
+                Parts(page);
+                page.difficulty.AddComponent<DifficultySwitch>();
+                page.nodePrefab = Resources.Load<GameObject>("GameScene/Quest/QuestNode");
+                page.mover = Child(root, "mover").AddComponent<MapMover>();
+                page.mover.gameObject.AddComponent<UITexture>();
+                page.navigator = Child(root, "navigator").AddComponent<ChapterNavigator>();
+                page.navigator.prefab = Resources.Load<GameObject>("GameScene/Quest/ChapterItem");
+                page.navigator.indicator = Child(page.navigator.gameObject, "indicator").AddComponent<Indicator>();
+                ItemList(page.navigator.indicator, "Template/IndicatorItem");
+                page.questList = Navigator(root, "questList", "Quest", "Empty", "SubQuest", "EventList", "EventQuest", "EventQuest", "Empty", "Empty", "Empty", "Empty", "Ranking", "Ranking", "RankingReward", "PointReward");
+            });
+            Player.RegisterPrefab("GameScene/Quest/QuestNode", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                root.AddComponent<BoxCollider>();
+                root.AddComponent<UIToggle>();
+                Parts(root.AddComponent<QuestNode>());
+            });
+            Prefab("GameScene/Quest/ChapterItem", "UIWidget", "ChapterItemRenderer");
+            Prefab("Template/IndicatorItem", "UIWidget", "IndicatorItem");
+            Prefab("GameScene/Quest/Empty", "View");
+            QuestList("SubQuest", "QuestItemList", false);
+            QuestList("EventList", "SpecialQuestItemList", false);
+            QuestList("EventQuest", "QuestItemList", true);
+            Player.RegisterPrefab("GameScene/Quest/QuestItem", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                QuestItemRenderer item = root.AddComponent<QuestItemRenderer>();
+                Parts(item);
+                item.challengeList = new GameObject[] { Child(item.challengeObj, "star0"), Child(item.challengeObj, "star1"), Child(item.challengeObj, "star2") };
+            });
+            Player.RegisterPrefab("GameScene/Quest/Ranking", delegate(GameObject root)
+            {
+                ItemList(root.AddComponent<RankingListView>(), "Template/RankingItem");
+            });
+            Player.RegisterPrefab("Template/RankingItem", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Parts(root.AddComponent<RankingListItemRenderer>());
+            });
+            Player.RegisterPrefab("GameScene/Quest/RankingReward", delegate(GameObject root)
+            {
+                RankingRewardView view = root.AddComponent<RankingRewardView>();
+                view.itemPrefab = Resources.Load<GameObject>("Template/RankingGroup");
+            });
+            Player.RegisterPrefab("Template/RankingGroup", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                root.AddComponent<UIDragScrollView>();
+                root.AddComponent<RankingGroupRenderer>().detailPrefab = Resources.Load<GameObject>("Template/RankingDetail");
+            });
+            Prefab("Template/RankingDetail", "UIWidget", "RankingDetailRenderer");
+            Player.RegisterPrefab("GameScene/Quest/PointReward", delegate(GameObject root)
+            {
+                ItemList(root.AddComponent<ScoreRewardView>(), "Template/PointRewardItem");
+            });
+            Prefab("Template/PointRewardItem", "UIWidget", "PointRewardItemRenderer");
             Stage("Card", null);
             Stage("CardEquipment", "CardEquipment");
             Stage("CardInfo", "CardInfo");
@@ -81,14 +152,12 @@ namespace Host
             Stage("Setup", "SetupPage");
             Stage("PVP", "PVPPage");
             Stage("PointReward", "RankScoreReward");
-            Stage("Quest", "QuestPage");
             Stage("QuestList", null);
             Stage("QuestSettlement", "QuestSettlement");
             Stage("RandomShop", null);
             Stage("SocialPage", "SocialPage");
             Stage("RankingList", "RankingList");
             Stage("SocialMenu", null);
-            Stage("QuestNavigator", "QuestNavigator");
             Stage("CardTeam", "CardTeam");
             Stage("CardAwakenConfirm", "CardAwakenConfirm");
             Stage("CommonShop", "CommonShop");
@@ -148,15 +217,7 @@ namespace Host
                 {
                     return;
                 }
-                foreach (FieldInfo field in stage.GetType().GetFields())
-                {
-                    if (field.FieldType == typeof(GameObject) && !field.Name.EndsWith("refab"))
-                    {
-                        GameObject part = new GameObject(field.Name);
-                        part.transform.parent = root.transform;
-                        field.SetValue(stage, part);
-                    }
-                }
+                Parts(stage);
                 if (list != null)
                 {
                     GameObject rows = new GameObject(list);
@@ -200,6 +261,77 @@ namespace Host
                 Component switcher = Script(button, "SwitchStage");
                 Set(switcher, "stageId", Enum.Parse(switcher.GetType().GetField("stageId").FieldType, stage));
             }
+        }
+
+        // The parts a script links to: a blank child named after each link.
+        private static void Parts(Component owner)
+        {
+            foreach (FieldInfo field in owner.GetType().GetFields())
+            {
+                if (field.FieldType == typeof(GameObject) && !field.Name.EndsWith("refab") && field.GetValue(owner) == null)
+                {
+                    field.SetValue(owner, Child(owner.gameObject, field.Name));
+                }
+            }
+        }
+
+        // A script's list (its itemList link) with that item prefab.
+        private static void ItemList(Component owner, string item)
+        {
+            Component list = Rows(Script(Child(owner.gameObject, "itemList"), "ItemList"), item);
+            Set(list, "viewCount", 10);
+            Set(owner, "itemList", list);
+        }
+
+        // A page's view navigator: one view prefab for each of the page's view numbers, and its icon for each.
+        private static PresetNavigator Navigator(GameObject root, string field, string page, params string[] names)
+        {
+            PresetNavigator navigator = Child(root, field).AddComponent<PresetNavigator>();
+            navigator.prefabs = new GameObject[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                navigator.prefabs[i] = Resources.Load<GameObject>("GameScene/" + page + "/" + names[i]);
+            }
+            navigator.icon = Child(navigator.gameObject, "icon").AddComponent<ComplexIcon>();
+            navigator.icon.sprites = new string[names.Length];
+            navigator.icon.texts = new SystemTextID[names.Length];
+            return navigator;
+        }
+
+        // A quest view: the view and the list it makes, whose rows are quest items.
+        private static void QuestList(string name, string typeName, bool isEvent)
+        {
+            Player.RegisterPrefab("GameScene/Quest/" + name, delegate(GameObject root)
+            {
+                Set(Script(root, "QuestListView"), "prefab", Resources.Load<GameObject>("GameScene/Quest/" + name + "List"));
+            });
+            Player.RegisterPrefab("GameScene/Quest/" + name + "List", delegate(GameObject root)
+            {
+                Component list = Script(root, typeName);
+                ItemList(list, "GameScene/Quest/QuestItem");
+                QuestItemList quests = list as QuestItemList;
+                if (quests != null)
+                {
+                    quests.isEventQuestList = isEvent;
+                    quests.rankingInfo = Child(root, "rankingInfo").AddComponent<RankingInfoLoader>();
+                    quests.rankingInfo.auto = false;
+                }
+            });
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return child;
+        }
+
+        // A button whose click does what the prefab's button calls.
+        private static GameObject Button(GameObject parent, string name, EventDelegate.Callback onClick)
+        {
+            GameObject button = Child(parent, name);
+            EventDelegate.Add(button.AddComponent<UIButton>().onClick, onClick);
+            return button;
         }
 
         private static Component Script(GameObject go, string typeName)
