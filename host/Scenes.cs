@@ -70,8 +70,8 @@ namespace Host
                 Script(root, "UIWidget");
                 QuestNavigator navigator = root.AddComponent<QuestNavigator>();
                 Parts(navigator);
-                Button(root, "Regular", navigator.OnRegular);
-                GameObject extra = Button(root, "Extra", navigator.OnExtra);
+                Button(root, "Regular", delegate { UnityEngine.Object.FindObjectOfType<QuestNavigator>().OnRegular(); });
+                GameObject extra = Button(root, "Extra", delegate { UnityEngine.Object.FindObjectOfType<QuestNavigator>().OnExtra(); });
                 navigator.extraCollider = extra.AddComponent<BoxCollider>();
                 navigator.extraWidget = extra.AddComponent<UIWidget>();
             });
@@ -79,6 +79,7 @@ namespace Host
             {
                 Script(root, "UIWidget");
                 QuestPage page = root.AddComponent<QuestPage>();
+                page.nextButtonText = "Events";
                 Parts(page);
                 page.difficulty.AddComponent<DifficultySwitch>();
                 page.nodePrefab = Resources.Load<GameObject>("GameScene/Quest/QuestNode");
@@ -186,8 +187,16 @@ namespace Host
             Prefab("GameScene/Challenge/ChallengeRewardMsg", "MessageBox");
             Prefab("GameScene/Crusade/CrusadeSubmitWindow", "MessageBox");
             Prefab("GameScene/Quest/RescueInfo", "UIWidget", "RescueInfo");
-            Prefab("GameScene/Quest/RankingInfo", "UIWidget", "RankingInfo");
-            Prefab("GameScene/RankReward/RankingInfo", "UIWidget", "RankingInfo");
+            foreach (string path in new string[] { "GameScene/Quest/RankingInfo", "GameScene/RankReward/RankingInfo" })
+            {
+                Player.RegisterPrefab(path, delegate(GameObject root)
+                {
+                    Script(root, "UIWidget");
+                    Script(root, "RankingInfo");
+                    Button(root, "Ranking", delegate { UnityEngine.Object.FindObjectOfType<RankingInfo>().ShowRanking(); });
+                    Button(root, "Reward", delegate { UnityEngine.Object.FindObjectOfType<RankingInfo>().ShowReward(); });
+                });
+            }
             Prefab("GameScene/Quest/InfinityInfo", "UIWidget");
             Prefab("GameScene/Quest/EventEmptyPrompt", "UIWidget");
             Prefab("GameScene/Quest/EventOverduePrompt", "UIWidget");

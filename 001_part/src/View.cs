@@ -72,7 +72,7 @@ public class View : UIBase
 public abstract class Stage : View
 {
     protected string titleText = string.Empty;
-    protected string nextButtonText = string.Empty;
+    public string nextButtonText = string.Empty;
     protected SystemTextID titleTextID;
     protected TitleFormat titleFormat;
     protected bool disableNextButton;
