@@ -89,7 +89,36 @@ namespace Host
                 page.navigator.prefab = Resources.Load<GameObject>("GameScene/Quest/ChapterItem");
                 page.navigator.indicator = Child(page.navigator.gameObject, "indicator").AddComponent<Indicator>();
                 ItemList(page.navigator.indicator, "Template/IndicatorItem");
-                page.questList = Navigator(root, "questList", "Quest", "Empty", "SubQuest", "EventList", "EventQuest", "EventQuest", "Empty", "Empty", "Empty", "Empty", "Ranking", "Ranking", "RankingReward", "PointReward");
+                page.questList = Navigator(root, "questList", "Quest/Empty", "Quest/SubQuest", "Quest/EventList", "Quest/EventQuest", "Quest/EventQuest", "Quest/Empty", "Quest/Empty", "Quest/Empty", "Quest/Empty", "Quest/Ranking", "Quest/Ranking", "Quest/RankingReward", "Quest/PointReward");
+            });
+            Player.RegisterPrefab("GameScene/PVP", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                PVPPage page = root.AddComponent<PVPPage>();
+                page.navigator = Navigator(root, "navigator", "PVP/Players", "Quest/Empty", "Quest/Empty", "Quest/Ranking", "Quest/Ranking", "Quest/RankingReward", "Quest/PointReward", "PVP/History", "Quest/Empty");
+            });
+            Player.RegisterPrefab("GameScene/PVP/Players", delegate(GameObject root)
+            {
+                ItemList(root.AddComponent<PVPPlayerList>(), "Template/PVPPlayer");
+            });
+            Player.RegisterPrefab("Template/PVPPlayer", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                root.AddComponent<BoxCollider>();
+                Script(root, "PVPPlayerItemRenderer");
+            });
+            Player.RegisterPrefab("GameScene/PVP/History", delegate(GameObject root)
+            {
+                PVPHistoryView view = root.AddComponent<PVPHistoryView>();
+                ItemList(view, "Template/PVPHistory");
+                view.emptyObj = Child(root, "emptyObj");
+                view.emptyObj.SetActive(false);
+            });
+            Player.RegisterPrefab("Template/PVPHistory", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                root.AddComponent<BoxCollider>();
+                Parts(root.AddComponent<PVPHistoryItemRenderer>());
             });
             Player.RegisterPrefab("GameScene/Quest/QuestNode", delegate(GameObject root)
             {
@@ -151,7 +180,6 @@ namespace Host
             Stage("Gift", "Gift");
             Stage("Item", null);
             Stage("Setup", "SetupPage");
-            Stage("PVP", "PVPPage");
             Stage("PointReward", "RankScoreReward");
             Stage("QuestList", null);
             Stage("QuestSettlement", "QuestSettlement");
@@ -293,13 +321,13 @@ namespace Host
         }
 
         // A page's view navigator: one view prefab for each of the page's view numbers, and its icon for each.
-        private static PresetNavigator Navigator(GameObject root, string field, string page, params string[] names)
+        private static PresetNavigator Navigator(GameObject root, string field, params string[] names)
         {
             PresetNavigator navigator = Child(root, field).AddComponent<PresetNavigator>();
             navigator.prefabs = new GameObject[names.Length];
             for (int i = 0; i < names.Length; i++)
             {
-                navigator.prefabs[i] = Resources.Load<GameObject>("GameScene/" + page + "/" + names[i]);
+                navigator.prefabs[i] = Resources.Load<GameObject>("GameScene/" + names[i]);
             }
             navigator.icon = Child(navigator.gameObject, "icon").AddComponent<ComplexIcon>();
             navigator.icon.sprites = new string[names.Length];
