@@ -193,7 +193,11 @@ namespace Host
             Stage("SocialShop", "SocialShop");
             Stage("IAPShop", "IAPShopPage", "itemList", "Template/IAPItem");
             Stage("Trophy", "TrophyPage");
-            Stage("RankingReward", "RankingReward");
+            Player.RegisterPrefab("GameScene/RankingReward", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                root.AddComponent<RankingReward>().itemPrefab = Resources.Load<GameObject>("Template/RankingGroup");
+            });
             Stage("Tactic", "TacticStage");
             Stage("Faith", "FaithPage");
             Stage("EpisodeReplay", "EpisodeReplay");
