@@ -218,7 +218,11 @@ namespace Host
             Prefab("GameScene/Quest/EventQuestInfoMessageBox", "MessageBox");
             Prefab("GameScene/Challenge/ChallengeRewardMsg", "MessageBox");
             Prefab("GameScene/Crusade/CrusadeSubmitWindow", "MessageBox");
-            Prefab("GameScene/Quest/RescueInfo", "UIWidget", "RescueInfo");
+            Player.RegisterPrefab("GameScene/Quest/RescueInfo", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                root.AddComponent<RescueInfo>().icon = Button(root, "RescueIcon", delegate { UnityEngine.Object.FindObjectOfType<RescueInfo>().PopInfo(); });
+            });
             foreach (string path in new string[] { "GameScene/Quest/RankingInfo", "GameScene/RankReward/RankingInfo" })
             {
                 Player.RegisterPrefab(path, delegate(GameObject root)
