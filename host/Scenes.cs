@@ -65,12 +65,33 @@ namespace Host
                 Script(root, "UIWidget");
                 Buttons(root, HomeStages);
             });
-            Stage("Card", null);
+            Stage("Card", "CardListPage", "cardList", "Template/CardItem");
             Stage("CardEquipment", "CardEquipment");
-            Stage("CardInfo", "CardInfo");
-            Stage("CardTeamMemberBatchSelect", "CardTeamMemberBatchSelectPage");
-            Stage("CardTeamMemberSelect", null);
-            Stage("Equipment", "Equipment");
+            Stage("CardInfo", "CardInfo", delegate(Component info)
+            {
+                Component title = Part(info.gameObject, "title", "CardTitle");
+                Call((GameObject)Get(title, "lckObj"), title, "SetLock");
+                Call((GameObject)Get(title, "favoriteObj"), title, "SetFavorite");
+                Profile(info.gameObject, "profile");
+                foreach (string method in new string[] { "ShowLeaderSkill", "ShowSkill1", "ShowSkill2", "ShowAwaken", "ShowLuck" })
+                {
+                    Call(Part(info.gameObject, method, "UIButton").gameObject, info, method);
+                }
+                int[] groups = { 0, 1, 2, 3, -1 };
+                foreach (int group in groups)
+                {
+                    Set(Part((GameObject)Get(info, "awaken"), "Awaken" + group, "CardAwakenButton"), "group", group);
+                }
+            });
+            Stage("CardTeamMemberBatchSelect", "CardTeamMemberBatchSelectPage", delegate(Component page)
+            {
+                Set(page, "multiple", true);
+                Component confirm = Part(page.gameObject, "confirmButton", "UIButton");
+                Set(Script(confirm.gameObject, "MessageButton"), "messageId", Enum.Parse(game.GetType("MessageID"), "Confirm"));
+                Set(page, "confirmButton", confirm);
+            }, "cardList", "Template/CardItem", "itemList", "Template/CardPreview");
+            Stage("CardTeamMemberSelect", "CardTeamMemberSelect", "cardList", "Template/CardItem");
+            Stage("Equipment", "EquipmentPage", "itemList", "Template/EquipmentItem");
             Stage("EventPlayer", "EventPlayer");
             Stage("EventQuestList", null);
             Stage("FirstGacha", "FirstGacha");
@@ -89,15 +110,33 @@ namespace Host
             Stage("RankingList", "RankingList");
             Stage("SocialMenu", null);
             Stage("QuestNavigator", "QuestNavigator");
-            Stage("CardTeam", "CardTeam");
-            Stage("CardAwakenConfirm", "CardAwakenConfirm");
+            Stage("CardTeam", "CardTeam", delegate(Component team)
+            {
+                Set(team, "subTotal", true);
+                Component navigator = (Component)Get(team, "navigator");
+                Links(navigator);
+                Component indicator = Part(navigator.gameObject, "indicator", "Indicator");
+                Set(indicator, "itemList", List(indicator.gameObject, game.GetType("ItemList"), "itemList", "Template/IndicatorItem"));
+                Set(navigator, "indicator", indicator);
+                Call((GameObject)Get(navigator, "prevBtn"), navigator, "Prev");
+                Call((GameObject)Get(navigator, "nextBtn"), navigator, "Next");
+            }, "indicator", "Template/CardTeamIndex", "navigator", "Template/CardTeam");
+            Stage("CardAwakenConfirm", "CardAwakenConfirm", delegate(Component page)
+            {
+                Array(page, "itemArray", "Item", 5);
+                Set(page, "awakenCurrent", Profile(page.gameObject, "awakenCurrent"));
+                Set(page, "awakenTarget", Profile(page.gameObject, "awakenTarget"));
+            });
             Stage("CommonShop", "CommonShop");
             Stage("SocialShop", "SocialShop");
             Stage("IAPShop", "IAPShopPage", "itemList", "Template/IAPItem");
             Stage("Trophy", "TrophyPage");
             Stage("RankingReward", "RankingReward");
             Stage("Tactic", "TacticStage");
-            Stage("Faith", "FaithPage");
+            Stage("Faith", "FaithPage", delegate(Component page)
+            {
+                Array(page, "mtrlList", "Item", 4);
+            }, "itemList", "Template/FaithItem");
             Stage("EpisodeReplay", "EpisodeReplay");
 
             Prefab("Common/AwakenInfo", "CardAwakenInfo");
@@ -129,6 +168,26 @@ namespace Host
 
             // Each list's item prefab: its renderer.
             Prefab("Template/GiftItem", "UIWidget", "GiftItemRenderer");
+            Prefab("Template/CardItem", "UIWidget", "CardItemRenderer");
+            Prefab("Template/CardPreview", "UIWidget");
+            Prefab("Template/IndicatorItem", "UIWidget", "IndicatorItem");
+            Prefab("Template/CardTeamIndex", "UIWidget", "CardTeamItemRenderer");
+            Player.RegisterPrefab("Template/CardTeam", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Links(Script(root, "CardTeamItemRenderer"));
+            });
+            Prefab("Template/EquipmentItem", "UIWidget", "EquipmentItemRenderer");
+            Prefab("Template/AwakenItem", "UIWidget", "CardAwakenItemRenderer");
+            Player.RegisterPrefab("Template/FaithItem", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Links(Script(root, "FaithItemRenderer"));
+            });
+            Player.RegisterPrefab("GameScene/Equipment/EquipSellMessageBox", delegate(GameObject root)
+            {
+                Set(Script(root, "EquipSellMessageBox"), "itemList", List(root, game.GetType("ItemList"), "itemList", "Template/EquipmentItem"));
+            });
             Prefab("Template/IAPItem", "UIWidget", "IAPItemRenderer");
             Player.RegisterPrefab("GameScene/Gift/GiftList", delegate(GameObject root)
             {
@@ -137,8 +196,14 @@ namespace Host
         }
 
         // A stage prefab: its class where the code has one, else a blank page. Its links to parts of the page
-        // are blank children named after the link; a list given here shows its rows with that item prefab.
-        private static void Stage(string name, string typeName, string list = null, string item = null)
+        // are blank children named after the link; each list given here (field, item prefab) shows its rows with
+        // that item prefab; parts sets what else the page's prefab holds.
+        private static void Stage(string name, string typeName, params string[] lists)
+        {
+            Stage(name, typeName, null, lists);
+        }
+
+        private static void Stage(string name, string typeName, Action<Component> parts, params string[] lists)
         {
             Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
             {
@@ -148,28 +213,86 @@ namespace Host
                 {
                     return;
                 }
-                foreach (FieldInfo field in stage.GetType().GetFields())
+                Links(stage);
+                for (int i = 0; i + 1 < lists.Length; i += 2)
                 {
-                    if (field.FieldType == typeof(GameObject) && !field.Name.EndsWith("refab"))
-                    {
-                        GameObject part = new GameObject(field.Name);
-                        part.transform.parent = root.transform;
-                        field.SetValue(stage, part);
-                    }
+                    Set(stage, lists[i], List(root, stage.GetType().GetField(lists[i]).FieldType, lists[i], lists[i + 1]));
                 }
-                if (list != null)
+                if (parts != null)
                 {
-                    GameObject rows = new GameObject(list);
-                    rows.transform.parent = root.transform;
-                    Set(stage, list, Rows(Script(rows, "ItemList"), item));
+                    parts(stage);
                 }
             });
+        }
+
+        // The links of a part to its GameObjects: blank children named after the link.
+        private static void Links(Component owner)
+        {
+            foreach (FieldInfo field in owner.GetType().GetFields())
+            {
+                if (field.FieldType == typeof(GameObject) && !field.Name.EndsWith("refab") && field.GetValue(owner) == null)
+                {
+                    GameObject part = new GameObject(field.Name);
+                    part.transform.parent = owner.transform;
+                    field.SetValue(owner, part);
+                }
+            }
+        }
+
+        private static Component Part(GameObject parent, string name, string typeName)
+        {
+            GameObject part = new GameObject(name);
+            part.transform.parent = parent.transform;
+            Component script = Script(part, typeName);
+            Links(script);
+            return script;
+        }
+
+        private static Component List(GameObject parent, Type type, string name, string item)
+        {
+            GameObject rows = new GameObject(name);
+            rows.transform.parent = parent.transform;
+            Component list = rows.AddComponent(type);
+            Set(list, "viewCount", 10);
+            return Rows(list, item);
+        }
+
+        // A row of parts of one kind (an array link), named after the link and their place.
+        private static void Array(Component owner, string field, string typeName, int count)
+        {
+            Type type = game.GetType(typeName);
+            System.Array parts = System.Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++)
+            {
+                parts.SetValue(Part(owner.gameObject, field + i, typeName), i);
+            }
+            Set(owner, field, parts);
+        }
+
+        // A button whose click calls a method of the part it belongs to.
+        private static void Call(GameObject button, Component target, string method)
+        {
+            Component ngui = button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>();
+            EventDelegate.Add(((UIButton)ngui).onClick, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), target, method));
+        }
+
+        // A card's profile with its equipment and awaken lists.
+        private static Component Profile(GameObject parent, string name)
+        {
+            Component profile = Part(parent, name, "CardProfile");
+            Set(profile, "equipments", List(profile.gameObject, game.GetType("ItemList"), "equipments", "Template/EquipmentItem"));
+            Set(profile, "awakens", List(profile.gameObject, game.GetType("ItemList"), "awakens", "Template/AwakenItem"));
+            return profile;
         }
 
         // A list's rows: its item prefab, and the scroll view (with its panel) that moves them.
         private static Component Rows(Component list, string item)
         {
             Set(list, "prefab", Resources.Load<GameObject>(item));
+            if (list.GetType().GetField("scrollView") == null)
+            {
+                return list;
+            }
             GameObject view = new GameObject("scrollView");
             view.transform.parent = list.transform;
             Script(view, "UIPanel");
@@ -206,6 +329,11 @@ namespace Host
         {
             Type type = game.GetType(typeName) ?? typeof(UIWidget).Assembly.GetType(typeName);
             return type != null ? go.AddComponent(type) : null;
+        }
+
+        private static object Get(Component owner, string field)
+        {
+            return owner.GetType().GetField(field).GetValue(owner);
         }
 
         private static void Set(Component owner, string field, object value)

@@ -1,7 +1,61 @@
-// A page that lists the player's cards; the card chosen in the list (MessageID.SelectItem) reaches OnSelectItem.
-public abstract class CardListPage : Stage
+using System.Collections.Generic;
+using Veltetor;
+using Veltetor.CSAGA.Data;
+
+// A page that lists the player's cards. A click on a card sends MessageID.SelectItem with its serial, which
+// reaches OnSelectItem (here: the card's info); a page that picks several (multiple) instead adds the card to
+// Context.Cards or takes it out, and sends MessageID.SelectedChange.
+public class CardListPage : Stage
 {
+    const int TeamSize = 5;
+
+    public ItemList cardList;
+    public bool multiple;
+
+    protected override void Initialize()
+    {
+        List<CardData> cards = new List<CardData>();
+        foreach (Card card in GameSystem.Service.CardInfo.List)
+        {
+            cards.Add(new CardData() { Origin = card, CardID = card.ID });
+        }
+        cardList.Setup(cards);
+        Message.AddListener(MessageID.SelectItem, OnSelectItem, false);
+        base.Initialize();
+    }
+
+    protected override void OnDestroy()
+    {
+        Message.RemoveListener(MessageID.SelectItem, OnSelectItem);
+        base.OnDestroy();
+    }
+
+    public void Select(CardData card)
+    {
+        if (!multiple)
+        {
+            Message.Send(MessageID.SelectItem, card.Origin.Serial.Value);
+            return;
+        }
+        List<Serial> cards = Singleton<Context>.Instance.Cards;
+        if (!cards.Remove(card.Origin.Serial))
+        {
+            int empty = cards.FindIndex(delegate(Serial s) { return s.IsEmpty; });
+            if (empty >= 0)
+            {
+                cards[empty] = card.Origin.Serial;
+            }
+            else if (cards.Count < TeamSize)
+            {
+                cards.Add(card.Origin.Serial);
+            }
+        }
+        Message.Send(MessageID.SelectedChange);
+    }
+
     protected virtual void OnSelectItem(IMessage msg)
     {
+        Card card = GameSystem.Service.CardInfo[(long)msg.Data];
+        CardInfo.Show(new CardData() { Origin = card, CardID = card.ID });
     }
 }

@@ -528,7 +528,7 @@ namespace UnityEngine
             }
             foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
-                if (!typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract || field.IsInitOnly || field.GetValue(component) != null)
+                if (!typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract || field.IsInitOnly || field.FieldType == component.GetType() || field.GetValue(component) != null)
                 {
                     continue;
                 }

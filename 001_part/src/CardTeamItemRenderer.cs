@@ -1,0 +1,30 @@
+using UnityEngine;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Data;
+
+// One team of the team page: its number and, where the prefab has a place for them (members), its five members;
+// a click on a member sends MessageID.SwitchTeamMember with the member's place.
+public class CardTeamItemRenderer : ItemRenderer<CardTeamData>
+{
+    public UILabel label;
+    public GameObject members;
+
+    protected override void ApplyChange(CardTeamData data)
+    {
+        label.text = (data.Index + 1).ToString();
+        if (members == null)
+        {
+            return;
+        }
+        Team team = GameSystem.Service.TeamInfo[data.Index];
+        for (int i = 0; i < team.Members.Count; i++)
+        {
+            UILabel name = i < members.transform.childCount ? members.transform.GetChild(i).GetComponent<UILabel>() : NGUITools.AddChild<UILabel>(members);
+            name.name = "Member" + i;
+            int index = i;
+            UIEventListener.Get(name.gameObject).onClick = delegate { Message.Send(MessageID.SwitchTeamMember, index); };
+            Card card = GameSystem.Service.CardInfo[team.Members[i]];
+            name.text = card != null ? ConstData.GetCardName(card.ID) + " Lv" + card.Calc().LV : "-";
+        }
+    }
+}
