@@ -182,7 +182,11 @@ namespace Host
             Player.RegisterPrefab("Template/FaithItem", delegate(GameObject root)
             {
                 Script(root, "UIWidget");
-                Links(Script(root, "FaithItemRenderer"));
+                Component item = Script(root, "FaithItemRenderer");
+                Links(item);
+                Component icon = Part(root, "icon", "Veltetor.CSAGA.UI.RewardIcon");
+                Script(icon.gameObject, "UIWidget");
+                Set(item, "icon", icon);
             });
             Player.RegisterPrefab("GameScene/Equipment/EquipSellMessageBox", delegate(GameObject root)
             {
@@ -272,8 +276,9 @@ namespace Host
         // A button whose click calls a method of the part it belongs to.
         private static void Call(GameObject button, Component target, string method)
         {
-            Component ngui = button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>();
-            EventDelegate.Add(((UIButton)ngui).onClick, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), target, method));
+            Component message = Script(button, "UIButtonMessage");
+            Set(message, "target", target.gameObject);
+            Set(message, "functionName", method);
         }
 
         // A card's profile with its equipment and awaken lists.

@@ -79,6 +79,17 @@ public class UIEventListener : MonoBehaviour
     }
 }
 
+public class UIButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    void OnClick()
+    {
+        (target != null ? target : gameObject).SendMessage(functionName);
+    }
+}
+
 public class UIToggle : MonoBehaviour
 {
     public bool value;
