@@ -76,27 +76,27 @@ namespace Host
             Stage("FirstGacha", "FirstGacha");
             Stage("GachaDrawAnimation", "GachaDrawAnimation");
             Stage("Gallery", null);
-            Stage("Gift", "Gift");
+            Stage("Gift", "GiftPage");
             Stage("Item", null);
-            Stage("Setup", "SetupPage");
+            Navigated("Setup", "SetupPage", "GameScene/Setup/SetupList", 4);
             Stage("PVP", "PVPPage");
             Stage("PointReward", "RankScoreReward");
             Stage("Quest", "QuestPage");
             Stage("QuestList", null);
             Stage("QuestSettlement", "QuestSettlement");
-            Stage("RandomShop", null);
+            Shop("RandomShop", "Random", "RandomShopRefresh", "RandomShopExpand");
             Stage("SocialPage", "SocialPage");
             Stage("RankingList", "RankingList");
             Stage("SocialMenu", null);
             Stage("QuestNavigator", "QuestNavigator");
             Stage("CardTeam", "CardTeam");
             Stage("CardAwakenConfirm", "CardAwakenConfirm");
-            Stage("CommonShop", "CommonShop");
-            Stage("SocialShop", "SocialShop");
+            Shop("CommonShop", "CommonShop");
+            Shop("SocialShop", "SocialShop");
             Stage("IAPShop", "IAPShopPage", "itemList", "Template/IAPItem");
             Stage("Trophy", "TrophyPage");
             Stage("RankingReward", "RankingReward");
-            Stage("Tactic", "TacticStage");
+            Navigated("Tactic", "TacticStage", "GameScene/Tactic/TacticList", 2);
             Stage("Faith", "FaithPage");
             Stage("EpisodeReplay", "EpisodeReplay");
 
@@ -111,6 +111,7 @@ namespace Host
             Prefab("GameScene/Faith/FaithProduceWindow", "FaithProduceWindow");
             Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
             Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
+            Prefab("GameScene/Shop/ArticleInfo", "ArticleInfo");
             Prefab("GameScene/Quest/QuestDrop", "MessageBox", "QuestDrop");
             Prefab("GameScene/Quest/RescueInfoMessageBox", "MessageBox", "RescueInfoMessageBox");
             Prefab("GameScene/Quest/EventQuestInfoMessageBox", "MessageBox");
@@ -130,6 +131,11 @@ namespace Host
             // Each list's item prefab: its renderer.
             Prefab("Template/GiftItem", "UIWidget", "GiftItemRenderer");
             Prefab("Template/IAPItem", "UIWidget", "IAPItemRenderer");
+            Prefab("Template/Article", "UIWidget", "ArticleItemRenderer");
+            Prefab("Template/SetupItem", "UIWidget", "SetupItemRenderer");
+            Prefab("Template/TacticItem", "UIWidget", "TacticItemRenderer");
+            View("GameScene/Setup/SetupList", "SetupList", "Template/SetupItem");
+            View("GameScene/Tactic/TacticList", "TacticList", "Template/TacticItem");
             Player.RegisterPrefab("GameScene/Gift/GiftList", delegate(GameObject root)
             {
                 Rows(Script(root, "GiftList"), "Template/GiftItem");
@@ -166,10 +172,68 @@ namespace Host
             });
         }
 
-        // A list's rows: its item prefab, and the scroll view (with its panel) that moves them.
+        // A stage whose navigator shows a view prefab at each step.
+        private static void Navigated(string name, string typeName, string view, int steps)
+        {
+            Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Component stage = Script(root, typeName);
+                GameObject part = new GameObject("navigator");
+                part.transform.parent = root.transform;
+                Component navigator = Script(part, "PresetNavigator");
+                GameObject[] prefabs = new GameObject[steps];
+                for (int i = 0; i < steps; i++)
+                {
+                    prefabs[i] = Resources.Load<GameObject>(view);
+                }
+                Set(navigator, "prefabs", prefabs);
+                Set(stage, "navigator", navigator);
+            });
+        }
+
+        // A view holding a list of rows.
+        private static void View(string path, string typeName, string item)
+        {
+            Player.RegisterPrefab(path, delegate(GameObject root)
+            {
+                Set(Script(root, typeName), "itemList", List(root, "ItemList", item));
+            });
+        }
+
+        // A shop page: the articles of one tag, and buttons that send the shop's messages.
+        private static void Shop(string name, string tag, params string[] messages)
+        {
+            Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Component stage = Script(root, name == "SocialShop" ? name : "CommonShop");
+                Component list = List(root, "ArticleList", "Template/Article");
+                Set(list, "tag", Enum.Parse(list.GetType().GetField("tag").FieldType, tag));
+                Set(stage, "itemList", list);
+                foreach (string message in messages)
+                {
+                    GameObject button = new GameObject(message);
+                    button.transform.parent = root.transform;
+                    Script(button, "UIButton");
+                    Component sender = Script(button, "MessageButton");
+                    Set(sender, "messageId", Enum.Parse(sender.GetType().GetField("messageId").FieldType, message));
+                }
+            });
+        }
+
+        private static Component List(GameObject root, string typeName, string item)
+        {
+            GameObject rows = new GameObject("itemList");
+            rows.transform.parent = root.transform;
+            return Rows(Script(rows, typeName), item);
+        }
+
+        // A list's rows: its item prefab, the rows a page shows, and the scroll view (with its panel) that moves them.
         private static Component Rows(Component list, string item)
         {
             Set(list, "prefab", Resources.Load<GameObject>(item));
+            Set(list, "viewCount", 8);
             GameObject view = new GameObject("scrollView");
             view.transform.parent = list.transform;
             Script(view, "UIPanel");
@@ -188,7 +252,7 @@ namespace Host
             });
         }
 
-        // One button per stage, each a SwitchStage with its StageID.
+        // One button per stage, each a SwitchStage with its StageID; the random shop's button asks the shop.
         private static void Buttons(GameObject root, string[] stages)
         {
             foreach (string stage in stages)
@@ -197,8 +261,9 @@ namespace Host
                 button.transform.parent = root.transform;
                 Script(button, "UIButton");
                 Set(Script(button, "UILabel"), "text", stage);
-                Component switcher = Script(button, "SwitchStage");
-                Set(switcher, "stageId", Enum.Parse(switcher.GetType().GetField("stageId").FieldType, stage));
+                Component switcher = Script(button, stage == "RandomShop" ? "MessageButton" : "SwitchStage");
+                FieldInfo field = switcher.GetType().GetFields()[0];
+                field.SetValue(switcher, Enum.Parse(field.FieldType, stage));
             }
         }
 

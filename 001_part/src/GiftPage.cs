@@ -92,6 +92,43 @@ public class TrophyPage : GiftPageBase
 	}
 }
 
+// The gift box: the gifts held, each claimed by a tap on its row.
+public class GiftPage : GiftPageBase
+{
+	protected override string NextButtonText { get { return string.Empty; } }
+
+	protected override void Initialize()
+	{
+		GameSystem.Service.OnGiftClaim += OnGiftClaim;
+		base.Initialize();
+	}
+
+	protected override void OnDestroy()
+	{
+		if(GameSystem.IsAvailable)
+		{
+			GameSystem.Service.OnGiftClaim -= OnGiftClaim;
+		}
+		base.OnDestroy();
+	}
+
+	protected override void Setup()
+	{
+		List<GiftData> list = new List<GiftData>();
+		foreach(Veltetor.CSAGA.Data.Gift gift in GameSystem.Service.GiftInfo.List)
+		{
+			list.Add(new GiftData() { Origin = gift });
+		}
+		itemList.Setup<GiftData>(list);
+	}
+
+	void OnGiftClaim(List<Veltetor.CSAGA.Reward> list)
+	{
+		QuestDrop.Show(list);
+		Setup();
+	}
+}
+
 public class RankScoreReward : GiftPageBase
 {
 	protected override string NextButtonText { get { return ConstData.GetSystemText(SystemTextID.COMMAND_TOTAL); } }

@@ -290,7 +290,7 @@ namespace GameServer
         ICommand IAPInfo(Account account, Commands.IAP.InfoRequest cmd)
         {
             IAPInfo info = new IAPInfo();
-            foreach (GachaList row in Tables.Instance.GachaList.Select(o => o.n_TAG == GachaListTag.CommonShop && o.n_COINTYPE == DropType.None))
+            foreach (GachaList row in Tables.Instance.GachaList.Select(o => o.n_COINTYPE == DropType.None))
             {
                 IAPProduct product = new IAPProduct();
                 product.ProductID = "gem" + row.n_ID;
