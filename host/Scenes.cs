@@ -78,7 +78,7 @@ namespace Host
             Stage("Gallery", null);
             Stage("Gift", "GiftPage");
             Stage("Item", null);
-            Navigated("Setup", "SetupPage", "GameScene/Setup/SetupList", 4);
+            Navigated("Setup", "SetupPage", "GameScene/Setup/SetupList", "", "", "", "");
             Stage("PVP", "PVPPage");
             Stage("PointReward", "RankScoreReward");
             Stage("Quest", "QuestPage");
@@ -96,7 +96,7 @@ namespace Host
             Stage("IAPShop", "IAPShopPage", "itemList", "Template/IAPItem");
             Stage("Trophy", "TrophyPage");
             Stage("RankingReward", "RankingReward");
-            Navigated("Tactic", "TacticStage", "GameScene/Tactic/TacticList", 2);
+            Navigated("Tactic", "TacticStage", "GameScene/Tactic/TacticList", "Title_Positive", "Title_Passive");
             Stage("Faith", "FaithPage");
             Stage("EpisodeReplay", "EpisodeReplay");
 
@@ -172,8 +172,8 @@ namespace Host
             });
         }
 
-        // A stage whose navigator shows a view prefab at each step.
-        private static void Navigated(string name, string typeName, string view, int steps)
+        // A stage whose navigator shows a view prefab at each step, and the step's text on its icon.
+        private static void Navigated(string name, string typeName, string view, params string[] texts)
         {
             Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
             {
@@ -182,12 +182,21 @@ namespace Host
                 GameObject part = new GameObject("navigator");
                 part.transform.parent = root.transform;
                 Component navigator = Script(part, "PresetNavigator");
-                GameObject[] prefabs = new GameObject[steps];
-                for (int i = 0; i < steps; i++)
+                GameObject iconPart = new GameObject("icon");
+                iconPart.transform.parent = part.transform;
+                Component icon = Script(iconPart, "ComplexIcon");
+                Type textType = icon.GetType().GetField("texts").FieldType.GetElementType();
+                GameObject[] prefabs = new GameObject[texts.Length];
+                Array ids = Array.CreateInstance(textType, texts.Length);
+                for (int i = 0; i < texts.Length; i++)
                 {
                     prefabs[i] = Resources.Load<GameObject>(view);
+                    ids.SetValue(texts[i].Length > 0 ? Enum.Parse(textType, texts[i]) : Enum.ToObject(textType, 0), i);
                 }
                 Set(navigator, "prefabs", prefabs);
+                Set(icon, "texts", ids);
+                Set(icon, "sprites", new string[texts.Length]);
+                Set(navigator, "icon", icon);
                 Set(stage, "navigator", navigator);
             });
         }

@@ -44,6 +44,6 @@ public class SocialMenuData
 
 public enum eSkillType
 {
-    Positive,
-    Passive,
+    Positive = 1,
+    Passive = 2,
 }
