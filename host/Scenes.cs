@@ -253,12 +253,12 @@ namespace Host
             Stage("FirstGacha", "FirstGacha");
             Stage("GachaDrawAnimation", "GachaDrawAnimation");
             Stage("Gallery", null);
-            Stage("Gift", "Gift");
+            Stage("Gift", "GiftPage");
             Stage("Item", null);
-            Stage("Setup", "SetupPage");
+            Navigated("Setup", "SetupPage", "GameScene/Setup/SetupList", "", "", "", "");
             Stage("PointReward", "RankScoreReward");
             Stage("QuestList", null);
-            Stage("RandomShop", null);
+            Shop("RandomShop", "Random", "RandomShopRefresh", "RandomShopExpand");
             Stage("SocialPage", "SocialPage");
             Stage("RankingList", "RankingList");
             Stage("SocialMenu", null);
@@ -279,8 +279,8 @@ namespace Host
                 Set(page, "awakenCurrent", Profile(page.gameObject, "awakenCurrent"));
                 Set(page, "awakenTarget", Profile(page.gameObject, "awakenTarget"));
             });
-            Stage("CommonShop", "CommonShop");
-            Stage("SocialShop", "SocialShop");
+            Shop("CommonShop", "CommonShop");
+            Shop("SocialShop", "SocialShop");
             Stage("IAPShop", "IAPShopPage", "itemList", "Template/IAPItem");
             Stage("Trophy", "TrophyPage");
             Player.RegisterPrefab("GameScene/RankingReward", delegate(GameObject root)
@@ -288,7 +288,7 @@ namespace Host
                 Script(root, "UIWidget");
                 root.AddComponent<RankingReward>().itemPrefab = Resources.Load<GameObject>("Template/RankingGroup");
             });
-            Stage("Tactic", "TacticStage");
+            Navigated("Tactic", "TacticStage", "GameScene/Tactic/TacticList", "Title_Positive", "Title_Passive");
             Stage("Faith", "FaithPage", delegate(Component page)
             {
                 Array(page, "mtrlList", "Item", 4);
@@ -306,6 +306,7 @@ namespace Host
             Prefab("GameScene/Faith/FaithProduceWindow", "FaithProduceWindow");
             Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
             Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
+            Prefab("GameScene/Shop/ArticleInfo", "ArticleInfo");
             Prefab("GameScene/Quest/RescueInfoMessageBox", "MessageBox", "RescueInfoMessageBox");
             Prefab("GameScene/Quest/EventQuestInfoMessageBox", "MessageBox");
             Prefab("GameScene/Challenge/ChallengeRewardMsg", "MessageBox");
@@ -358,6 +359,11 @@ namespace Host
                 Set(Script(root, "EquipSellMessageBox"), "itemList", List(root, game.GetType("ItemList"), "itemList", "Template/EquipmentItem"));
             });
             Prefab("Template/IAPItem", "UIWidget", "IAPItemRenderer");
+            Prefab("Template/Article", "UIWidget", "ArticleItemRenderer");
+            Prefab("Template/SetupItem", "UIWidget", "SetupItemRenderer");
+            Prefab("Template/TacticItem", "UIWidget", "TacticItemRenderer");
+            View("GameScene/Setup/SetupList", "SetupList", "Template/SetupItem");
+            View("GameScene/Tactic/TacticList", "TacticList", "Template/TacticItem");
             Player.RegisterPrefab("GameScene/Gift/GiftList", delegate(GameObject root)
             {
                 Rows(Script(root, "GiftList"), "Template/GiftItem");
@@ -394,6 +400,72 @@ namespace Host
             });
         }
 
+        // A stage whose navigator shows a view prefab at each step, and the step's text on its icon.
+        private static void Navigated(string name, string typeName, string view, params string[] texts)
+        {
+            Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Component stage = Script(root, typeName);
+                GameObject part = new GameObject("navigator");
+                part.transform.parent = root.transform;
+                Component navigator = Script(part, "PresetNavigator");
+                GameObject iconPart = new GameObject("icon");
+                iconPart.transform.parent = part.transform;
+                Component icon = Script(iconPart, "ComplexIcon");
+                Type textType = icon.GetType().GetField("texts").FieldType.GetElementType();
+                GameObject[] prefabs = new GameObject[texts.Length];
+                System.Array ids = System.Array.CreateInstance(textType, texts.Length);
+                for (int i = 0; i < texts.Length; i++)
+                {
+                    prefabs[i] = Resources.Load<GameObject>(view);
+                    ids.SetValue(texts[i].Length > 0 ? Enum.Parse(textType, texts[i]) : Enum.ToObject(textType, 0), i);
+                }
+                Set(navigator, "prefabs", prefabs);
+                Set(icon, "texts", ids);
+                Set(icon, "sprites", new string[texts.Length]);
+                Set(navigator, "icon", icon);
+                Set(stage, "navigator", navigator);
+            });
+        }
+
+        // A view holding a list of rows.
+        private static void View(string path, string typeName, string item)
+        {
+            Player.RegisterPrefab(path, delegate(GameObject root)
+            {
+                Set(Script(root, typeName), "itemList", List(root, "ItemList", item));
+            });
+        }
+
+        // A shop page: the articles of one tag, and buttons that send the shop's messages.
+        private static void Shop(string name, string tag, params string[] messages)
+        {
+            Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Component stage = Script(root, name == "SocialShop" ? name : "CommonShop");
+                Component list = List(root, "ArticleList", "Template/Article");
+                Set(list, "tag", Enum.Parse(list.GetType().GetField("tag").FieldType, tag));
+                Set(stage, "itemList", list);
+                foreach (string message in messages)
+                {
+                    GameObject button = new GameObject(message);
+                    button.transform.parent = root.transform;
+                    Script(button, "UIButton");
+                    Component sender = Script(button, "MessageButton");
+                    Set(sender, "messageId", Enum.Parse(sender.GetType().GetField("messageId").FieldType, message));
+                }
+            });
+        }
+
+        private static Component List(GameObject root, string typeName, string item)
+        {
+            GameObject rows = new GameObject("itemList");
+            rows.transform.parent = root.transform;
+            return Rows(Script(rows, typeName), item);
+        }
+
         private static Component Part(GameObject parent, string name, string typeName)
         {
             GameObject part = new GameObject(name);
@@ -407,9 +479,7 @@ namespace Host
         {
             GameObject rows = new GameObject(name);
             rows.transform.parent = parent.transform;
-            Component list = rows.AddComponent(type);
-            Set(list, "viewCount", 10);
-            return Rows(list, item);
+            return Rows(rows.AddComponent(type), item);
         }
 
         // A row of parts of one kind (an array link), named after the link and their place.
@@ -441,10 +511,14 @@ namespace Host
             return profile;
         }
 
-        // A list's rows: its item prefab, and the scroll view (with its panel) that moves them.
+        // A list's rows: its item prefab, the rows a page shows, and the scroll view (with its panel) that moves them.
         private static Component Rows(Component list, string item)
         {
             Set(list, "prefab", Resources.Load<GameObject>(item));
+            if (list.GetType().GetField("viewCount") != null)
+            {
+                Set(list, "viewCount", 10);
+            }
             if (list.GetType().GetField("scrollView") == null)
             {
                 return list;
@@ -467,7 +541,7 @@ namespace Host
             });
         }
 
-        // One button per stage, each a SwitchStage with its StageID.
+        // One button per stage, each a SwitchStage with its StageID; the random shop's button asks the shop.
         private static void Buttons(GameObject root, string[] stages)
         {
             foreach (string stage in stages)
@@ -476,8 +550,9 @@ namespace Host
                 button.transform.parent = root.transform;
                 Script(button, "UIButton");
                 Set(Script(button, "UILabel"), "text", stage);
-                Component switcher = Script(button, "SwitchStage");
-                Set(switcher, "stageId", Enum.Parse(switcher.GetType().GetField("stageId").FieldType, stage));
+                Component switcher = Script(button, stage == "RandomShop" ? "MessageButton" : "SwitchStage");
+                FieldInfo field = switcher.GetType().GetFields()[0];
+                field.SetValue(switcher, Enum.Parse(field.FieldType, stage));
             }
         }
 
@@ -496,9 +571,7 @@ namespace Host
         // A script's list (its itemList link) with that item prefab.
         private static void ItemList(Component owner, string item)
         {
-            Component list = Rows(Script(Child(owner.gameObject, "itemList"), "ItemList"), item);
-            Set(list, "viewCount", 10);
-            Set(owner, "itemList", list);
+            Set(owner, "itemList", Rows(Script(Child(owner.gameObject, "itemList"), "ItemList"), item));
         }
 
         // A page's view navigator: one view prefab for each of the page's view numbers, and its icon for each.
