@@ -22,24 +22,24 @@ namespace Game.Tests
             server.Stop();
         }
 
-        private static bool Shows(string name)
+        internal static bool Shows(string name)
         {
             return Player.Screen().Contains(name);
         }
 
-        private static void Click(string name)
+        internal static void Click(string name)
         {
             Assert.True(Player.Click(name), name);
             Player.RunFrame();
         }
 
-        private static bool InStage(string name)
+        internal static bool InStage(string name)
         {
             return Application.loadedLevelName == "GameScene" && Shows("StageObject - " + name + "/");
         }
 
         // Taps every board item until the quest scene has ended, taking a revive when one is offered.
-        private static void Fight()
+        internal static void Fight()
         {
             Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1"); }));
             for (int i = 0; i < 300 && Application.loadedLevelName == "QuestScene"; i++)
@@ -56,7 +56,7 @@ namespace Game.Tests
             }
         }
 
-        private static void PlayEvent()
+        internal static void PlayEvent()
         {
             Assert.True(TestServer.Wait(delegate { return Shows("EventPlayer3/textLabel"); }));
             while (Shows("EventPlayer3/textLabel"))
@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         // A new player through the tutorial quest, its event, the first gacha and the second event.
-        private static void Tutorial()
+        internal static void Tutorial()
         {
             Player.LoadScene(0);
             Assert.True(TestServer.Wait(delegate { return Shows("UI Root/UserTreaty/Button0"); }));
@@ -110,7 +110,7 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return InStage("Home"); }));
         }
 
-        private static void BeginQuest(int questId)
+        internal static void BeginQuest(int questId)
         {
             Context.Instance.QuestID = questId;
             Message.Send(MessageID.BeginQuest);
