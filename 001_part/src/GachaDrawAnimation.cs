@@ -26,7 +26,7 @@ public class GachaDrawAnimation : Stage
         else
         {
             Context.Instance.InteractiveID = ConstData.Tables.TutorialEventID2;
-            StageManager.Instance.ReplaceAppend(StageID.EventPlayer, 0f, false);
+            Message.Send(MessageID.SwitchStage, StageID.EventPlayer);
         }
     }
 }
