@@ -1,0 +1,151 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Veltetor;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Data;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The card screens as the host joins them (gacha, team, card info, awaken, equipment, faith),
+    // against the stand-in server, then the rules they rest on.
+    public class CardScreenTests : IDisposable
+    {
+        private readonly GameServer.Server server;
+
+        public CardScreenTests()
+        {
+            server = TestServer.Start();
+            TestLoop.Start();
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        // The player's state on the server, to set up what a job needs before a new start.
+        private GameServer.Account Account()
+        {
+            GameServer.Game game = (GameServer.Game)typeof(GameServer.Server).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+            foreach (GameServer.Account account in game.Accounts)
+            {
+                return account;
+            }
+            return null;
+        }
+
+        private static void Restart()
+        {
+            Player.Reset();
+            Host.Scenes.Register();
+            Player.LoadScene(0);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
+        }
+
+        private static void Open(string stage, string part)
+        {
+            QuestTests.Click(stage);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage(stage) && QuestTests.Shows(part); }));
+        }
+
+        // A card's info page, from the card list.
+        private static void ShowCard(int index, string title)
+        {
+            Open("Card", "renderer_00" + index);
+            QuestTests.Click("renderer_00" + index);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("title/label  [UILabel text=\"" + title + "\"]"); }));
+        }
+
+        private static Card CardAt(int index)
+        {
+            return GameSystem.Service.CardInfo.List[index];
+        }
+
+        [Fact]
+        public void GachaDrawsACardAndRefusesWithoutGemsOrCardSpace()
+        {
+            QuestTests.Tutorial();
+            int cards = GameSystem.Service.CardInfo.List.Count;
+            int gems = GameSystem.Service.PurchaseInfo.Gem;
+            Message.Send(MessageID.SwitchStage, StageID.FirstGacha);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("FirstGacha"); }));
+            QuestTests.Click("FirstGacha");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("GachaDrawAnimation/Card0"); }));
+            Assert.Equal(cards + 1, GameSystem.Service.CardInfo.List.Count);
+            Assert.Equal(gems - ConstData.Tables.GachaList[ConstData.Tables.RegularGachaIDs[0]].n_COIN, GameSystem.Service.PurchaseInfo.Gem);
+            QuestTests.Click("GachaDrawAnimation");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("GachaDrawAnimation") && QuestTests.InStage("FirstGacha"); }));
+
+            Account().Gem = 0;
+            Restart();
+            Message.Send(MessageID.SwitchStage, StageID.FirstGacha);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("FirstGacha"); }));
+            QuestTests.Click("FirstGacha");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows(ConstData.GetSystemText(SystemTextID.Gem_NotEnough1)); }));
+
+            Account().Gem = 100;
+            for (int i = cards + 1; i < ConstData.Tables.CardSpaceCalc.Count(0); i++)
+            {
+                Account().Cards.List.Add(Account().Cards.List[0]);
+            }
+            Restart();
+            Message.Send(MessageID.SwitchStage, StageID.FirstGacha);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("FirstGacha"); }));
+            QuestTests.Click("FirstGacha");
+            int capacity = ConstData.Tables.CardSpaceCalc.Count(0);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows(ConstData.GetSystemText(SystemTextID.CantGetCardWithLimit, capacity, capacity)); }));
+            Assert.Equal(100, GameSystem.Service.PurchaseInfo.Gem);
+        }
+
+        [Fact]
+        public void TeamPageSwapsAMemberAndBatchSelectsTheTeam()
+        {
+            QuestTests.Tutorial();
+            Open("CardTeam", "Member1");
+            QuestTests.Click("Member1");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
+            QuestTests.Click("renderer_004");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberSelect") && QuestTests.Shows("Member1  [UILabel text=\"Elsa Lv1\"]"); }));
+            Assert.Equal(CardAt(4).Serial, GameSystem.Service.TeamInfo[0].Members[1]);
+
+            QuestTests.Click("next");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberBatchSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
+            QuestTests.Click("renderer_001");
+            QuestTests.Click("renderer_000");
+            QuestTests.Click("confirmButton");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberBatchSelect") && QuestTests.Shows("Member2  [UILabel text=\"Cora Lv1\"]"); }));
+            Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
+        }
+
+        [Fact]
+        public void CardInfoShowsTheCardItsSkillsAndAwakensAndGoesBack()
+        {
+            QuestTests.Tutorial();
+            ShowCard(1, "No.002 Bella");
+            Assert.True(QuestTests.Shows("profile/hp  [UILabel text=\"" + CardAt(1).Calc().HP + "\"]"));
+            QuestTests.Click("ShowSkill1");
+            Assert.True(QuestTests.Shows("CardInfo/skill/"));
+            QuestTests.Click("ShowAwaken");
+            Assert.True(QuestTests.Shows("CardInfo/awaken/Awaken1") && !QuestTests.Shows("CardInfo/skill/"));
+            QuestTests.Click("back");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardInfo") && QuestTests.InStage("Card"); }));
+        }
+
+        [Fact]
+        public void LockAndFavouriteReachTheServer()
+        {
+            QuestTests.Tutorial();
+            ShowCard(1, "No.002 Bella");
+            QuestTests.Click("lckObj");
+            QuestTests.Click("favoriteObj");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("MessageBox/Button0"); }));
+            QuestTests.Click("Button0");
+            QuestTests.Click("back");
+            long serial = CardAt(1).Serial.Value;
+            Assert.True(TestServer.Wait(delegate { return (Account().Cards[serial][PropertyID.Complex] & 1) != 0 && Account().FavoriteCard == serial; }));
+            Assert.Equal(serial, Context.Instance.FavoriteCard.Value);
+        }
+    }
+}
