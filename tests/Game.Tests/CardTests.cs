@@ -147,5 +147,58 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return (Account().Cards[serial][PropertyID.Complex] & 1) != 0 && Account().FavoriteCard == serial; }));
             Assert.Equal(serial, Context.Instance.FavoriteCard.Value);
         }
+        // Opens the awaken page of a group from the card info, confirms, and reads the refusal if one is given.
+        private static void Awaken(int group, ErrorCode error)
+        {
+            QuestTests.Click("Awaken" + group);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("CardAwakenConfirm/confirmButton") && !QuestTests.Shows("CardInfo/awaken"); }));
+            QuestTests.Click("confirmButton");
+            if (error != ErrorCode.Success)
+            {
+                Assert.True(TestServer.Wait(delegate { return QuestTests.Shows(ConstData.Tables.GetErrorText(error)); }));
+                QuestTests.Click("Button0");
+                QuestTests.Click("cancelButton");
+            }
+            QuestTests.Click("back");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("CardInfo/awaken/Awaken1"); }));
+        }
+
+        [Fact]
+        public void AwakenRefusesWithoutKizunaLevelOrMaterialsAndAwakensTheAbility()
+        {
+            QuestTests.Tutorial();
+            GameServer.Account account = Account();
+            account.Items.List.Clear();
+            new GameServer.Changes(account).AddItem(21, 1);
+            account.Cards[CardAt(1).Serial.Value][PropertyID.Kizuna] = 100;
+            Restart();
+            ShowCard(2, "No.003 Cora");
+            QuestTests.Click("ShowAwaken");
+            Awaken(1, ErrorCode.KizunaNotEnough);
+            Awaken(0, ErrorCode.LvNotEnough);
+            Awaken(-1, ErrorCode.ItemNotEnough);
+            QuestTests.Click("back");
+
+            ShowCard(1, "No.002 Bella");
+            QuestTests.Click("ShowAwaken");
+            Awaken(1, ErrorCode.Success);
+            Assert.True(TestServer.Wait(delegate { return CardAt(1).GetAwakenLV(1) == 1; }));
+            Assert.Equal(0, GameSystem.Service.ItemInfo.Count(21));
+            QuestTests.Click("back");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardInfo"); }));
+        }
+
+        [Fact]
+        public void AwakenIconOpensItsInfo()
+        {
+            QuestTests.Tutorial();
+            ShowCard(1, "No.002 Bella");
+            QuestTests.Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("AwakenInfo/contentLabel  [UILabel text=\"Ability 1 level 1.\"]"); }));
+            Assert.Contains(ConstData.GetSystemText(SystemTextID.Unagitable), Player.Screen());
+            QuestTests.Click("Button0");
+            QuestTests.Click("back");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("AwakenInfo") && !QuestTests.Shows("CardInfo"); }));
+        }
     }
 }
