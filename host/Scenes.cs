@@ -137,14 +137,18 @@ namespace Host
                 page.nextButtonText = "Events";
                 Parts(page);
                 page.difficulty.AddComponent<DifficultySwitch>();
+                page.difficulty.SetActive(false);
                 page.nodePrefab = Resources.Load<GameObject>("GameScene/Quest/QuestNode");
                 page.mover = Child(root, "mover").AddComponent<MapMover>();
                 page.mover.gameObject.AddComponent<UITexture>();
                 page.navigator = Child(root, "navigator").AddComponent<ChapterNavigator>();
                 page.navigator.prefab = Resources.Load<GameObject>("GameScene/Quest/ChapterItem");
+                Parts(page.navigator);
+                Call(page.navigator.prevBtn, page.navigator, "Prev");
+                Call(page.navigator.nextBtn, page.navigator, "Next");
                 page.navigator.indicator = Child(page.navigator.gameObject, "indicator").AddComponent<Indicator>();
                 ItemList(page.navigator.indicator, "Template/IndicatorItem");
-                page.questList = Navigator(root, "questList", "Quest/Empty", "Quest/SubQuest", "Quest/EventList", "Quest/EventQuest", "Quest/EventQuest", "Quest/Empty", "Quest/Empty", "Quest/Empty", "Quest/Empty", "Quest/Ranking", "Quest/Ranking", "Quest/RankingReward", "Quest/PointReward");
+                page.questList = Navigator(root, "questList", "Quest/Empty", "Quest/SubQuest", "Quest/EventList", "Quest/EventQuest", "Quest/EventQuest", "Quest/Prepare", "Quest/Empty", "Quest/Empty", "Quest/Empty", "Quest/Ranking", "Quest/Ranking", "Quest/RankingReward", "Quest/PointReward");
             });
             Player.RegisterPrefab("GameScene/PVP", delegate(GameObject root)
             {
@@ -185,6 +189,11 @@ namespace Host
             Prefab("GameScene/Quest/ChapterItem", "UIWidget", "ChapterItemRenderer");
             Prefab("Template/IndicatorItem", "UIWidget", "IndicatorItem");
             Prefab("GameScene/Quest/Empty", "View");
+            Player.RegisterPrefab("GameScene/Quest/Prepare", delegate(GameObject root)
+            {
+                Script(root, "View");
+                Child(root, "BeginQuest").AddComponent<MessageButton>().messageId = MessageID.BeginQuest;
+            });
             QuestList("SubQuest", "QuestItemList", false);
             QuestList("EventList", "SpecialQuestItemList", false);
             QuestList("EventQuest", "QuestItemList", true);

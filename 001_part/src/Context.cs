@@ -29,7 +29,7 @@ public class Context : Singleton<Context>
     public QuestItemData Quest;
     public QuestType QuestType;
     public int ChapterNo;
-    public int Difficulty;
+    public int Difficulty = 1;
     public int EventScheduleID;
     public int TriggerQuestID;
     public bool IsScheduledQuest;
