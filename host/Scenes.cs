@@ -10,7 +10,8 @@ namespace Host
         private static readonly Assembly game = Assembly.Load("Game");
 
         private static readonly string[] MenuStages = { "Home", "QuestNavigator", "CardTeam", "Card", "CommonShop", "SocialShop", "IAPShop", "Gift", "Others" };
-        private static readonly string[] HomeStages = { "QuestNavigator", "PVP", "CardTeam", "Card", "Equipment", "CommonShop", "RandomShop", "SocialShop", "IAPShop", "Gift", "Trophy", "Faith", "Tactic", "SocialList", "Gallery", "Item", "Others" };
+        private static readonly string[] HomeStages = { "QuestNavigator", "PVP", "CardTeam", "Card", "Equipment", "CommonShop", "RandomShop", "SocialShop", "IAPShop", "Gift", "Trophy", "Faith", "Tactic", "SocialList", "Gallery", "Item", "Others", "ExpandCardSpace", "ChargeTalkPoint" };
+        private static readonly string[] ShopMessages = { "RandomShop", "ExpandCardSpace", "ChargeTalkPoint" };
 
         private static readonly string[] FX = { "UpgradeFX", "DowngradeFX", "ActionFX", "ChangeFX", "BuffFX", "DebuffFX", "StunFX", "HealFX", "HitFX", "CircleLightFX", "QTECheckFX", "BulletFX", "SpeedFX", "AddActionFX", "PassiveFX", "SoulFX" };
 
@@ -150,7 +151,34 @@ namespace Host
             {
                 Script(root, "UIWidget");
                 PVPPage page = root.AddComponent<PVPPage>();
-                page.navigator = Navigator(root, "navigator", "PVP/Players", "Quest/Empty", "Quest/Empty", "Quest/Ranking", "Quest/Ranking", "Quest/RankingReward", "Quest/PointReward", "PVP/History", "Quest/Empty");
+                page.navigator = Navigator(root, "navigator", "PVP/Players", "PVP/Edit", "Quest/Empty", "Quest/Ranking", "Quest/Ranking", "Quest/RankingReward", "Quest/PointReward", "PVP/History", "PVP/Prepare");
+                Button(root, "Edit", delegate { UnityEngine.Object.FindObjectOfType<PVPPage>().navigator.Next(PVPPage.EDIT); });
+                MessageButton(root, MessageID.PVPHistroy);
+            });
+            Player.RegisterPrefab("GameScene/PVP/Edit", delegate(GameObject root)
+            {
+                ItemList(root.AddComponent<PVPEditView>(), "Template/PVPWave");
+                ItemList(Child(root, "skills").AddComponent<PVPSkillView>(), "Template/PVPSkill");
+                ItemList(Child(root, "prologs").AddComponent<PVPPrologView>(), "Template/PVPProlog");
+                MessageButton(root, MessageID.PVPSimulate);
+            });
+            Prefab("Template/PVPWave", "UIWidget", "PVPWaveItemRenderer");
+            Player.RegisterPrefab("Template/PVPSkill", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                Parts(root.AddComponent<PVPSkillItemRenderer>());
+            });
+            Player.RegisterPrefab("Template/PVPProlog", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                UIInput input = root.AddComponent<UIInput>();
+                root.AddComponent<PVPPrologItemRenderer>().input = input;
+                EventDelegate.Add(input.onChange, delegate { UIInput.current.GetComponent<PVPPrologItemRenderer>().OnInputChange(); });
+            });
+            Player.RegisterPrefab("GameScene/PVP/Prepare", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                MessageButton(root, MessageID.BeginQuest);
             });
             Player.RegisterPrefab("GameScene/PVP/Players", delegate(GameObject root)
             {
@@ -541,7 +569,8 @@ namespace Host
             });
         }
 
-        // One button per stage, each a SwitchStage with its StageID; the random shop's button asks the shop.
+        // One button per stage, each a SwitchStage with its StageID; the shop's buttons (random shop, card space,
+        // talk points) ask the shop.
         private static void Buttons(GameObject root, string[] stages)
         {
             foreach (string stage in stages)
@@ -550,7 +579,7 @@ namespace Host
                 button.transform.parent = root.transform;
                 Script(button, "UIButton");
                 Set(Script(button, "UILabel"), "text", stage);
-                Component switcher = Script(button, stage == "RandomShop" ? "MessageButton" : "SwitchStage");
+                Component switcher = Script(button, System.Array.IndexOf(ShopMessages, stage) >= 0 ? "MessageButton" : "SwitchStage");
                 FieldInfo field = switcher.GetType().GetFields()[0];
                 field.SetValue(switcher, Enum.Parse(field.FieldType, stage));
             }
@@ -615,6 +644,14 @@ namespace Host
             GameObject child = new GameObject(name);
             child.transform.parent = parent.transform;
             return child;
+        }
+
+        // A button that sends its message.
+        private static void MessageButton(GameObject parent, MessageID id)
+        {
+            GameObject button = Child(parent, id.ToString());
+            button.AddComponent<UIButton>();
+            button.AddComponent<MessageButton>().messageId = id;
         }
 
         private static GameObject Hidden(GameObject go)

@@ -12,7 +12,7 @@ public class PVPEditView : MonoBehaviour
 
     public void Rebuild()
     {
-        if (Context.Instance.PVPWaves == null)
+        if (Context.Instance.PVPWaves == null || !Context.Instance.PVPWaves.IsSelf)
         {
             Context.Instance.PVPWaves = PVPWaves.Create(GameSystem.Service.PVPInfo.Waves);
             Context.Instance.PVPWaves.IsSelf = true;

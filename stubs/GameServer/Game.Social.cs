@@ -398,7 +398,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The defence waves must be the player's own cards; the last wave's card is the boss.
+        /// The defence waves must be the player's own cards; the last wave's card is the boss. A
+        /// wave's skills are its card's, in pairs; a wave that picks none takes the first of each pair.
         /// </summary>
         ICommand PVPUpdate(Account account, Commands.PVP.UpdateRequest cmd)
         {
@@ -416,6 +417,14 @@ namespace GameServer
                 wave.Card = card;
                 wave.Luck = card.Luck;
                 wave.Skills = new List<int>(card.Data.n_SKILL);
+                if (wave.Selections.Count != wave.Skills.Count / 2)
+                {
+                    wave.Selections = new List<int>();
+                    for (int i = 0; i + 1 < wave.Skills.Count; i += 2)
+                    {
+                        wave.Selections.Add(i);
+                    }
+                }
                 wave.Equipments = account.Equipments.List.FindAll(o => o.CardSerial.Value == card.Serial.Value);
             }
             account.PVP.Waves = cmd.List;

@@ -102,8 +102,28 @@ public class UIToggle : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-    public string value = "";
+    public static UIInput current;
+
+    public List<EventDelegate> onChange = new List<EventDelegate>();
     public bool isSelected;
+
+    string mValue = "";
+
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            if (mValue == value)
+            {
+                return;
+            }
+            mValue = value;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = null;
+        }
+    }
 }
 
 public class UIProgressBar : MonoBehaviour

@@ -163,6 +163,7 @@ namespace UnityEngine
             return text.ToString();
         }
 
+        // The name of an object, or the end of its path on the screen ("skills/itemList/renderer_001").
         public static bool Click(string name)
         {
             GameObject go = FindActive(name);
@@ -954,12 +955,22 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects)
             {
-                if (go.activeSent && go.name == name)
+                if (go.activeSent && (go.name == name || (name.Contains("/") && PathOf(go).EndsWith("/" + name))))
                 {
                     return go;
                 }
             }
             return null;
+        }
+
+        private static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform parent = go.transform.parent; parent != null; parent = parent.parent)
+            {
+                path = parent.gameObject.name + "/" + path;
+            }
+            return path;
         }
 
         private static void DumpObject(GameObject go, string path, StringBuilder text)

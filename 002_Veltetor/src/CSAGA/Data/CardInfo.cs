@@ -1,5 +1,5 @@
 /*
- * The player's cards, found by serial.
+ * The player's cards, found by serial; an external serial gives the other player's card that it carries.
  */
 using System.Collections.Generic;
 using Veltetor.CSAGA.Internal;
@@ -15,6 +15,10 @@ namespace Veltetor.CSAGA.Data
                 if (serial == null || serial.IsEmpty)
                 {
                     return null;
+                }
+                if (serial.IsExternal)
+                {
+                    return serial.target as Card;
                 }
                 return this[serial.Value];
             }

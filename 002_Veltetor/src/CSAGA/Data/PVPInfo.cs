@@ -62,6 +62,10 @@ namespace Veltetor.CSAGA.Data
             Boss = input.SafeRead<Card>();
             Waves = input.ReadList<PVPWave>();
             Ticket = input.ReadInt64();
+            foreach (PVPWave wave in Waves)
+            {
+                wave.Card.Serial.target = wave.Card;
+            }
         }
     }
 

@@ -1,0 +1,188 @@
+using System;
+using UnityEngine;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Data;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The PVP page, the shop's charges and the crusade quests as the host joins them, against the
+    // stand-in server; opponents are other new players on the same server.
+    public class PVPTests : IDisposable
+    {
+        private readonly GameServer.Server server;
+
+        public PVPTests()
+        {
+            server = TestServer.Start();
+            TestLoop.Start();
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        static bool Shows(string name)
+        {
+            return QuestTests.Shows(name);
+        }
+
+        static void Click(string name)
+        {
+            QuestTests.Click(name);
+        }
+
+        static void Wait(Func<bool> condition)
+        {
+            Assert.True(TestServer.Wait(condition));
+        }
+
+        // The stage is in front and shown, so that its buttons take clicks.
+        static bool Front(StageID id)
+        {
+            StageManager manager = UnityEngine.Object.FindObjectOfType<StageManager>();
+            return manager != null && manager.Current.ID == id && manager.Current.Current != null && manager.Current.Current.IsComplete;
+        }
+
+        // The PVP page shows that view, settled, so that its buttons take clicks.
+        static bool Showing(int view)
+        {
+            PVPPage page = UnityEngine.Object.FindObjectOfType<PVPPage>();
+            return Front(StageID.PVP) && page.navigator.current == view && page.navigator.currentObj != null && !Shows("UI Root/Loading");
+        }
+
+        // A new player on a new device who has entered PVP once, which sets the defence waves.
+        static string NewPlayer()
+        {
+            TestLoop.Start();
+            QuestTests.Tutorial();
+            Click("PVP");
+            Wait(delegate { return Showing(PVPPage.DEFAULT) && GameSystem.Service.PVPInfo.Boss != null; });
+            return Player.PlayerPrefsPath;
+        }
+
+        // Home and the PVP page again, which now offers the opponents.
+        static void Revisit()
+        {
+            Click("Home");
+            Wait(delegate { return Front(StageID.Home); });
+            Click("PVP");
+            Wait(delegate { return Showing(PVPPage.DEFAULT) && Context.Instance.PVPPlayers != null; });
+        }
+
+        static void Login(string device)
+        {
+            TestLoop.Start();
+            Player.PlayerPrefsPath = device;
+            Player.LoadScene(0);
+            Wait(delegate { return Front(StageID.Home); });
+        }
+
+        // The battle prepared on the PVP page, fought to the settlement and back to the PVP page.
+        static void Battle(bool win)
+        {
+            Wait(delegate { return Showing(PVPPage.BATTLE_PREPARE); });
+            Click("BeginQuest");
+            Wait(delegate { return Shows("dashBoard/Item1"); });
+            Assert.True(FightManager.Instance.isPVP);
+            if (win)
+            {
+                QuestTests.Fight();
+                Wait(delegate { return QuestTests.InStage("QuestSettlement"); });
+            }
+            else
+            {
+                FightManager.Instance.AddHp(-FightManager.Instance.HP);
+                FightManager.Instance.DetectFightEnd();
+            }
+            Wait(delegate
+            {
+                if (!Player.Click("QuestDrop"))
+                {
+                    Player.Click("QuestSettlement");
+                }
+                TestLoop.RunUntil(delegate { return false; }, 0.1f);
+                return Front(StageID.PVP) && !Shows("UI Root/Loading");
+            });
+        }
+
+        [Fact]
+        public void PVPPageOffersTheOtherPlayersAndRefusesAPlayerWithTooFewCards()
+        {
+            QuestTests.Tutorial();
+            GameSystem.Service.CardInfo.List.RemoveRange(4, GameSystem.Service.CardInfo.List.Count - 4);
+            Click("PVP");
+            Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.YOUR_CARD_LACK)) && Front(StageID.PVP); });
+            Click("Button0");
+            Wait(delegate { return Front(StageID.Home); });
+
+            NewPlayer();
+            NewPlayer();
+            NewPlayer();
+            Revisit();
+            Wait(delegate { return Shows("placeholder_001/renderer_001/playerName  [UILabel text=\"Alice\"]"); });
+            Assert.Equal(2, Context.Instance.PVPPlayers.Count);
+            Assert.Equal(PVPPage.DEFAULT, UnityEngine.Object.FindObjectOfType<PVPPage>().navigator.current);
+        }
+
+        [Fact]
+        public void SkillPicksAndPrologsAreSavedOnBack()
+        {
+            NewPlayer();
+            Revisit();
+            Click("Edit");
+            Wait(delegate { return Showing(PVPPage.EDIT) && Shows("renderer_004/wave  [UILabel text=\"WAVE5\"]") && Shows("prologs/itemList/container/placeholder_002/renderer_002"); });
+            Click("skills/itemList/container/placeholder_001/renderer_001");
+            Assert.True(Player.TypeText("prologs/itemList/container/placeholder_000/renderer_000", "Come at me"));
+            Assert.True(Context.Instance.PVPWaves.IsChanged);
+            Click("back");
+            Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.SAVE_EDIT_CONFIRM)); });
+            Click("Button0");
+            Wait(delegate { return Showing(PVPPage.DEFAULT); });
+            PVPWave wave = GameSystem.Service.PVPInfo.Waves[0];
+            Assert.Equal(1, wave.Selections[0]);
+            Assert.Equal("Come at me", wave.Prologs[0]);
+        }
+
+        [Fact]
+        public void BattleWinsAgainstAnOpponentAndSimulationReturnsToTheEditor()
+        {
+            NewPlayer();
+            NewPlayer();
+            Revisit();
+            Click("Players/itemList/container/placeholder_000/renderer_000");
+            Battle(true);
+
+            Click("Edit");
+            Wait(delegate { return Showing(PVPPage.EDIT); });
+            Click("PVPSimulate");
+            Assert.True(Context.Instance.PVPWaves.IsSelf);
+            Battle(false);
+            Wait(delegate { return Showing(PVPPage.EDIT); });
+            Assert.True(Context.Instance.PVPWaves.IsSimulateComplete);
+        }
+
+        [Fact]
+        public void HistoryShowsTheAttackAndOffersRevenge()
+        {
+            string defender = NewPlayer();
+            NewPlayer();
+            Revisit();
+            Click("Players/itemList/container/placeholder_000/renderer_000");
+            Battle(true);
+
+            Login(defender);
+            Click("PVP");
+            Wait(delegate { return Showing(PVPPage.DEFAULT); });
+            Click("PVPHistroy");
+            Wait(delegate { return Showing(PVPPage.HISTORY) && Shows("History/itemList/container/placeholder_000/renderer_000/revenge"); });
+            Assert.Contains(ConstData.GetSystemText(SystemTextID.PVP_CAN_REVENGE), Player.Screen());
+            Click("History/itemList/container/placeholder_000/renderer_000");
+            Wait(delegate { return Showing(PVPPage.BATTLE_PREPARE); });
+            Assert.True(Context.Instance.PVPPlayer.IsRevenge);
+            Click("back");
+            Wait(delegate { return Showing(PVPPage.HISTORY); });
+        }
+    }
+}
