@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Veltetor.CSAGA;
+using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
 using Xunit;
 
@@ -183,6 +184,47 @@ namespace Game.Tests
             Assert.True(Context.Instance.PVPPlayer.IsRevenge);
             Click("back");
             Wait(delegate { return Showing(PVPPage.HISTORY); });
+        }
+        // Waits for the box with that text and closes it with its first button.
+        static void Answer(string text)
+        {
+            Wait(delegate { return Shows("contentLabel  [UILabel text=\"" + text + "\"]"); });
+            Click("Button0");
+        }
+
+        static void Charge(MessageID id, string confirm, int cost)
+        {
+            int gems = GameSystem.Service.PurchaseInfo.Gem;
+            Message.Send(id);
+            Answer(confirm);
+            Wait(delegate { return GameSystem.Service.PurchaseInfo.Gem == gems - cost; });
+        }
+
+        [Fact]
+        public void ChargesAndExpansionsTakeGemsAfterTheConfirmAndStopAtTheirChecks()
+        {
+            QuestTests.Tutorial();
+            Tables tables = ConstData.Tables;
+            Click("ChargeTalkPoint");
+            Answer(ConstData.GetSystemText(SystemTextID.TalkPointChargeLimited));
+            Context.Instance.QuestID = 2001;
+            Charge(MessageID.ChargeQuestCount, ConstData.GetSystemText(SystemTextID.QuestCountChargeConfirm, tables.ChargeQuestCost), tables.ChargeQuestCost);
+            Charge(MessageID.ChargeRescuePoint, ConstData.GetSystemText(SystemTextID.RescuePointChargeConfirm, tables.ChargeRescueCost), tables.ChargeRescueCost);
+            Answer(ConstData.GetSystemText(SystemTextID.RescuePointAdd));
+            Charge(MessageID.ChargeCrusadePoint, ConstData.GetSystemText(SystemTextID.CrusadeCountChargeConfirm, tables.ChargeCrusadeCost), tables.ChargeCrusadeCost);
+            Click("RandomShop");
+            Wait(delegate { return Front(StageID.RandomShop); });
+            Charge(MessageID.RandomShopExpand, ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Confirm, tables.RandomShopSlotCalc.Cost, 1), tables.RandomShopSlotCalc.Cost);
+            Answer(ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Complete, tables.RandomShopSlotCalc.Base + tables.RandomShopSlotCalc.Add));
+            string expand = ConstData.GetSystemText(SystemTextID.CardSpaceExpandConfirm, tables.CardSpaceCost, tables.CardSpaceAdd);
+            while (GameSystem.Service.PurchaseInfo.Gem >= tables.CardSpaceCost)
+            {
+                Charge(MessageID.ExpandCardSpace, expand, tables.CardSpaceCost);
+                Answer(ConstData.GetSystemText(SystemTextID.CardSpaceAdd, tables.CardSpaceCalc.Count(GameSystem.Service.PurchaseInfo.Count(ArticleID.CardSpace))));
+            }
+            Message.Send(MessageID.ExpandCardSpace);
+            Answer(expand);
+            Answer(ConstData.GetSystemText(SystemTextID.Gem_NotEnough1));
         }
     }
 }
