@@ -36,12 +36,12 @@ namespace Host
             Player.RegisterScene(2, "GameScene", delegate
             {
                 Script(new GameObject("Report"), "Report");
-                Script(new GameObject("EventPlayer3"), "EventPlayer3");
+                EventPlayer();
             });
             Player.RegisterScene(3, "QuestScene", delegate
             {
                 Script(new GameObject("Report"), "Report");
-                Script(new GameObject("EventPlayer3"), "EventPlayer3");
+                EventPlayer();
                 Script(new GameObject("Quest"), "Quest");
                 Script(new GameObject("Game"), "Game");
                 GameObject fight = new GameObject("FightPlayManager");
@@ -368,6 +368,14 @@ namespace Host
             {
                 Rows(Script(root, "GiftList"), "Template/GiftItem");
             });
+        }
+
+        // The event player, whose name and text show only while an event plays.
+        private static void EventPlayer()
+        {
+            Component player = Script(new GameObject("EventPlayer3"), "EventPlayer3");
+            Set(player, "nameLabel", Hidden(Child(player.gameObject, "nameLabel")).AddComponent<UILabel>());
+            Set(player, "textLabel", Hidden(Child(player.gameObject, "textLabel")).AddComponent<UILabel>());
         }
 
         // A stage prefab: its class where the code has one, else a blank page. Its links to parts of the page

@@ -163,5 +163,30 @@ namespace Game.Tests
             Assert.Equal(gems - ConstData.Tables.ContinueCost, GameSystem.Service.PurchaseInfo.Gem);
             Assert.Equal("QuestScene", Application.loadedLevelName);
         }
+
+        [Fact]
+        public void SettlementRetryBeginsTheQuestAgain()
+        {
+            Tutorial();
+            BeginQuest(2801);
+            Fight();
+            Assert.True(TestServer.Wait(delegate { return InStage("QuestSettlement"); }));
+            Click("QuestSettlement");
+            Click("QuestSettlement");
+            Assert.True(TestServer.Wait(delegate { return Shows("QuestSettlement/Retry"); }));
+            while (Shows("UI Root/QuestDrop"))
+            {
+                Click("QuestDrop");
+                TestLoop.RunUntil(delegate { return false; }, 0.1f);
+            }
+            Assert.True(GameSystem.Service.QuestInfo[2801].IsCleared);
+            long first = GameSystem.Service.QuestInfo.Current.Serial;
+            Click("Retry");
+            Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/Button0"); }));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1"); }));
+            Assert.Equal(2801, GameSystem.Service.QuestInfo.Current.QuestID);
+            Assert.NotEqual(first, GameSystem.Service.QuestInfo.Current.Serial);
+        }
     }
 }
