@@ -46,6 +46,13 @@ namespace Game.Tests
             return manager != null && manager.Current.ID == id && manager.Current.Current != null && manager.Current.Current.IsComplete;
         }
 
+        // A new player through the tutorial, at Home once it is shown.
+        static void Tutorial()
+        {
+            QuestTests.Tutorial();
+            Wait(delegate { return Front(StageID.Home); });
+        }
+
         // The PVP page shows that view, settled, so that its buttons take clicks.
         static bool Showing(int view)
         {
@@ -57,7 +64,7 @@ namespace Game.Tests
         static string NewPlayer()
         {
             TestLoop.Start();
-            QuestTests.Tutorial();
+            Tutorial();
             Click("PVP");
             Wait(delegate { return Showing(PVPPage.DEFAULT) && GameSystem.Service.PVPInfo.Boss != null; });
             return Player.PlayerPrefsPath;
@@ -111,11 +118,11 @@ namespace Game.Tests
         [Fact]
         public void PVPPageOffersTheOtherPlayersAndRefusesAPlayerWithTooFewCards()
         {
-            QuestTests.Tutorial();
+            Tutorial();
             GameSystem.Service.CardInfo.List.RemoveRange(4, GameSystem.Service.CardInfo.List.Count - 4);
             Click("PVP");
             Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.YOUR_CARD_LACK)) && Front(StageID.PVP); });
-            Click("Button0");
+            Click("MessageBox/Button0");
             Wait(delegate { return Front(StageID.Home); });
 
             NewPlayer();
@@ -139,7 +146,7 @@ namespace Game.Tests
             Assert.True(Context.Instance.PVPWaves.IsChanged);
             Click("back");
             Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.SAVE_EDIT_CONFIRM)); });
-            Click("Button0");
+            Click("MessageBox/Button0");
             Wait(delegate { return Showing(PVPPage.DEFAULT); });
             PVPWave wave = GameSystem.Service.PVPInfo.Waves[0];
             Assert.Equal(1, wave.Selections[0]);
@@ -188,8 +195,8 @@ namespace Game.Tests
         // Waits for the box with that text and closes it with its first button.
         static void Answer(string text)
         {
-            Wait(delegate { return Shows("contentLabel  [UILabel text=\"" + text + "\"]"); });
-            Click("Button0");
+            Wait(delegate { return Shows("MessageBox/contentLabel  [UILabel text=\"" + text + "\"]"); });
+            Click("MessageBox/Button0");
         }
 
         static void Charge(MessageID id, string confirm, int cost)
@@ -203,7 +210,7 @@ namespace Game.Tests
         [Fact]
         public void ChargesAndExpansionsTakeGemsAfterTheConfirmAndStopAtTheirChecks()
         {
-            QuestTests.Tutorial();
+            Tutorial();
             Tables tables = ConstData.Tables;
             Click("ChargeTalkPoint");
             Answer(ConstData.GetSystemText(SystemTextID.TalkPointChargeLimited));
@@ -225,6 +232,22 @@ namespace Game.Tests
             Message.Send(MessageID.ExpandCardSpace);
             Answer(expand);
             Answer(ConstData.GetSystemText(SystemTextID.Gem_NotEnough1));
+        }
+        [Fact]
+        public void CrusadeEventAsksTheServerForItsSharedQuestsAndShowsThePoints()
+        {
+            Tutorial();
+            Click("QuestNavigator");
+            Wait(delegate { return Front(StageID.QuestNavigator); });
+            Click("Regular");
+            Wait(delegate { return Front(StageID.Quest); });
+            Message.Send(MessageID.Next);
+            Wait(delegate { return Shows("renderer_002/questName  [UILabel text=\"Crusade\"]"); });
+            Click("EventListList/itemList/container/placeholder_002/renderer_002");
+            Wait(delegate { return Shows("EventQuestList/EventEmptyPrompt"); });
+            Assert.Equal(QuestType.Crusade, Context.Instance.MainQuest.QuestType);
+            int points = GameSystem.Service.QuestInfo.Crusade.CalcPoint(GameSystem.Service.CurrentTime);
+            Wait(delegate { return Shows("RankingInfo/next  [UILabel text=\"" + points + "/" + ConstData.Tables.CrusadeMax + "\"]"); });
         }
     }
 }
