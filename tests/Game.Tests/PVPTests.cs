@@ -46,9 +46,11 @@ namespace Game.Tests
             return manager != null && manager.Current.ID == id && manager.Current.Current != null && manager.Current.Current.IsComplete;
         }
 
-        // A new player through the tutorial, at Home once it is shown.
+        // A new player through the tutorial, at Home once it is shown. The context outlives an
+        // earlier run of the program in this process; a new device starts with no PVP waves.
         static void Tutorial()
         {
+            Context.Instance.PVPWaves = null;
             QuestTests.Tutorial();
             Wait(delegate { return Front(StageID.Home); });
         }
@@ -82,6 +84,7 @@ namespace Game.Tests
         static void Login(string device)
         {
             TestLoop.Start();
+            Context.Instance.PVPWaves = null;
             Player.PlayerPrefsPath = device;
             Player.LoadScene(0);
             Wait(delegate { return Front(StageID.Home); });
