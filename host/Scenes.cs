@@ -292,6 +292,9 @@ namespace Host
             Stage("Faith", "FaithPage", delegate(Component page)
             {
                 Array(page, "mtrlList", "Item", 4);
+                UIProgressBar bar = (UIProgressBar)Part(page.gameObject, "progressBar", "UIProgressBar");
+                bar.value = 0f;
+                Set(page, "progressBar", bar);
             }, "itemList", "Template/FaithItem");
             Stage("EpisodeReplay", "EpisodeReplay");
 
@@ -303,7 +306,11 @@ namespace Host
             Prefab("GameScene/Setup/PublishConfirmMessageBox", "PublishConfirmMessageBox");
             Prefab("GameScene/Setup/TutorialMessageBox", "TutorialMessageBox");
             Prefab("Setting/SystemSetting", "SystemSettingMessageBox");
-            Prefab("GameScene/Faith/FaithProduceWindow", "FaithProduceWindow");
+            Player.RegisterPrefab("GameScene/Faith/FaithProduceWindow", delegate(GameObject root)
+            {
+                Array(Script(root, "FaithProduceWindow"), "mtrlList", "Item", 4);
+                Button(root, "Increase", delegate { Message.Send(MessageID.Increase, 1); });
+            });
             Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
             Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
             Prefab("GameScene/Shop/ArticleInfo", "ArticleInfo");

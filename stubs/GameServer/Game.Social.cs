@@ -248,6 +248,10 @@ namespace GameServer
 
         ICommand FaithInfo(Account account, Commands.Faith.InfoRequest cmd)
         {
+            if (account.Faith.ClaimTime == DateTime.MinValue)
+            {
+                account.Faith.ClaimTime = account.CreateTime;
+            }
             return new Commands.Faith.InfoResponse() { FaithInfo = account.Faith.Serialize() };
         }
 

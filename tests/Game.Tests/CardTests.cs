@@ -200,5 +200,30 @@ namespace Game.Tests
             QuestTests.Click("back");
             Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("AwakenInfo") && !QuestTests.Shows("CardInfo"); }));
         }
+        [Fact]
+        public void FaithClaimsMaterialsAndProducesInAnOpenSlot()
+        {
+            QuestTests.Tutorial();
+            Account().CreateTime = DateTime.Now.AddHours(-10);
+            Restart();
+            Open("Faith", "renderer_000/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_PRODUCE_START_LABEL) + "\"]");
+            Assert.True(QuestTests.Shows("renderer_001/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_LV2_MSG, ConstData.Tables.FaithThresholds[1]) + "\"]"));
+            int claimed = (int)Veltetor.CSAGA.Calc.Faith.MaterialCount(DateTime.Now.AddHours(-10), DateTime.Now, 0f);
+            QuestTests.Click("Faith");
+            Assert.True(TestServer.Wait(delegate { return GameSystem.Service.ItemInfo.Count(ConstData.Tables.FaithItemIDs[0]) == claimed; }));
+
+            QuestTests.Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("FaithProduceWindow/Increase"); }));
+            QuestTests.Click("Increase");
+            QuestTests.Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return GameSystem.Service.ItemInfo.Count(ConstData.Tables.FaithItemIDs[0]) == claimed - 1; }));
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("renderer_000/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_PRODUCE_START_LABEL)); }));
+
+            Account().Faith.List.Find(delegate(Faith o) { return o.Index == 0; }).EndTime = DateTime.Now.AddMinutes(-1);
+            Restart();
+            Open("Faith", "renderer_000/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_PRODUCE_END_LABEL) + "\"]");
+            QuestTests.Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("UI Root/QuestDrop"); }));
+        }
     }
 }
