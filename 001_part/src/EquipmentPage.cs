@@ -53,7 +53,7 @@ public class EquipmentPage : Stage
     {
         if (Singleton<Context>.Instance.Selections.Count > 0)
         {
-            Message.Send(MessageID.ShowMessageBox, MessageBoxContext.Create("GameScene/Equipment/EquipSellMessageBox"));
+            MessageBox.ShowConfirmWindow("GameScene/Equipment/EquipSellMessageBox", string.Empty);
         }
     }
 }

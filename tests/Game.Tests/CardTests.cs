@@ -26,10 +26,14 @@ namespace Game.Tests
         }
 
         // The player's state on the server, to set up what a job needs before a new start.
+        private GameServer.Game Game()
+        {
+            return (GameServer.Game)typeof(GameServer.Server).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+        }
+
         private GameServer.Account Account()
         {
-            GameServer.Game game = (GameServer.Game)typeof(GameServer.Server).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
-            foreach (GameServer.Account account in game.Accounts)
+            foreach (GameServer.Account account in Game().Accounts)
             {
                 return account;
             }
@@ -47,7 +51,7 @@ namespace Game.Tests
         private static void Open(string stage, string part)
         {
             QuestTests.Click(stage);
-            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage(stage) && QuestTests.Shows(part); }));
+            Assert.True(TestServer.Wait(delegate { return StageManager.Instance.Current.ID.ToString() == stage && QuestTests.Shows(part); }));
         }
 
         // A card's info page, from the card list.
@@ -224,6 +228,25 @@ namespace Game.Tests
             Open("Faith", "renderer_000/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_PRODUCE_END_LABEL) + "\"]");
             QuestTests.Click("renderer_000");
             Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("UI Root/QuestDrop"); }));
+        }
+        [Fact]
+        public void EquipmentPageSellsThePickedItemsForCrystals()
+        {
+            QuestTests.Tutorial();
+            GameServer.Account account = Account();
+            account.Equipments.List.Clear();
+            Game().Grant(account, new GameServer.Changes(account), DropType.Item, 2, 101);
+            Restart();
+            Open("Equipment", "renderer_001/icon/iconName  [UILabel text=\"" + ConstData.Tables.Item[101].s_NAME);
+            int crystal = GameSystem.Service.PlayerInfo[PropertyID.Crystal];
+            int gain = 2 * ConstData.Tables.Item[101].n_EXP_GAIN;
+            QuestTests.Click("renderer_000");
+            QuestTests.Click("renderer_001");
+            QuestTests.Click("next");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("EquipSellMessageBox/itemList/container/placeholder_001") && QuestTests.Shows("+" + gain + "\"]"); }));
+            QuestTests.Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return GameSystem.Service.EquipmentInfo.List.Count == 0 && !QuestTests.Shows("renderer_000"); }));
+            Assert.Equal(crystal + gain, GameSystem.Service.PlayerInfo[PropertyID.Crystal]);
         }
     }
 }
