@@ -250,3 +250,80 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    // The rules the card screens rest on, on the shipped design data.
+    public class CardRuleTests
+    {
+        private static Veltetor.CSAGA.ConstData.Tables Load()
+        {
+            Veltetor.CSAGA.ConstData.Tables tables = Veltetor.CSAGA.ConstData.Tables.Load(System.IO.Path.Combine(Application.streamingAssetsPath, "ConstData"));
+            Veltetor.CSAGA.Calc.Calculator.Initialize();
+            return tables;
+        }
+
+        [Fact]
+        public void TeamTotalsAddTheMembersAndTheFirstTwoLucksAddTheDropRate()
+        {
+            Veltetor.CSAGA.ConstData.Tables tables = Load();
+            Card[] team = new Card[5];
+            int hp = 0, atk = 0, rev = 0;
+            for (int i = 0; i < team.Length; i++)
+            {
+                team[i] = CardUtils.GenerateDummy(i + 1, tables.Card[i + 1].n_RARE, 0);
+                CardProperty property = team[i].Calc();
+                hp += property.HP;
+                atk += property.Atk;
+                rev += property.Rev;
+            }
+            Assert.Equal(new int[] { 4850, 2100, 1210 }, new int[] { hp, atk, rev });
+
+            int plain = team[0].Calc().HP;
+            team[0].Luck = 2;
+            team[1].Luck = 1;
+            team[2].Luck = 8;
+            Assert.Equal(plain + tables.Player[2].n_HP_PLUS, team[0].Calc().HP);
+            Assert.Equal(15, tables.Player[team[0].Luck].n_LUCK_DROP + tables.Player[team[1].Luck].n_LUCK_DROP);
+        }
+
+        [Fact]
+        public void AwakenNeedsTheLevelCapForRareUpAndKizunaForTheNextAbilityLevel()
+        {
+            Veltetor.CSAGA.ConstData.Tables tables = Load();
+            Card card = CardUtils.GenerateDummy(2, 3, 0);
+            Assert.True(card.Calc().LV < card.Calc().LVMax);
+            card.Exp = 10000000;
+            Assert.Equal(card.Calc().LVMax, card.Calc().LV);
+
+            card[PropertyID.Awaken] = (1 << 4) | (2 << 8);
+            Assert.Equal(1, card.GetAwakenLV(1));
+            Assert.Equal(2, card.GetAwakenLV(2));
+            Assert.Equal(0, card.GetAwakenLV(3));
+            int lv = card.GetAwakenLV(1) + 1;
+            Veltetor.CSAGA.ConstData.Awaken next = tables.Awaken.SelectFirst(delegate(Veltetor.CSAGA.ConstData.Awaken o) { return o.n_CARDID == 2 && o.n_GROUP == 1 && o.n_LV == lv; });
+            Assert.Equal(200, next.n_KIZUNA);
+            Assert.Null(tables.Awaken.SelectFirst(delegate(Veltetor.CSAGA.ConstData.Awaken o) { return o.n_CARDID == 2 && o.n_GROUP == 2 && o.n_LV == 3; }));
+        }
+
+        [Fact]
+        public void FaithGrowsOneMaterialAnHourUpToTheCapAndRanksOpenTheSlots()
+        {
+            Veltetor.CSAGA.ConstData.Tables tables = Load();
+            DateTime now = new DateTime(2030, 1, 1, 12, 0, 0);
+            Assert.Equal(3f, Veltetor.CSAGA.Calc.Faith.MaterialCount(now.AddHours(-3), now, 0f));
+            Assert.Equal(8f, Veltetor.CSAGA.Calc.Faith.MaterialCount(now.AddHours(-30), now, 0f));
+            Assert.Equal(4.5f, Veltetor.CSAGA.Calc.Faith.MaterialCount(now.AddHours(-3), now, 0.5f));
+
+            PlayerInfo player = new PlayerInfo();
+            int[] open = new int[3];
+            int[] exps = { 0, tables.Player[5].n_EXP, tables.Player[8].n_EXP };
+            for (int i = 0; i < exps.Length; i++)
+            {
+                player[PropertyID.Exp] = exps[i];
+                open[i] = tables.FaithThresholds.FindAll(delegate(int lv) { return player.LV >= lv; }).Count;
+            }
+            Assert.Equal(new int[] { 1, 2, 2 }, open);
+        }
+    }
+}
