@@ -129,7 +129,7 @@ namespace GameServer
                 player.PublicID = ranked[i].PublicID;
                 player.CardID = FavoriteCard(ranked[i]).ID;
                 player.Point = ranked[i].Rankings[cmd.ID].Point;
-                player.Ranking = i + 1;
+                player.Ranking = i;
                 list.Add(player);
             }
             return new Commands.Ranking.QueryResponse() { ID = cmd.ID, List = list };

@@ -1,0 +1,184 @@
+using System;
+using UnityEngine;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Data;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The quest page as the host joins it: the quest type pick, chapters and quests, event lists,
+    // the rescue counter, the ranking panel, lists and reward tables, against the stand-in server.
+    public class QuestPageTests : IDisposable
+    {
+        private readonly GameServer.Server server;
+
+        public QuestPageTests()
+        {
+            server = TestServer.Start();
+            TestLoop.Start();
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        private static bool Shows(string name)
+        {
+            return QuestTests.Shows(name);
+        }
+
+        private static void Click(string name)
+        {
+            QuestTests.Click(name);
+        }
+
+        // A new player through the tutorial, then the quest page of the type picked.
+        private static void OpenQuestPage(string type)
+        {
+            QuestTests.Tutorial();
+            Click("QuestNavigator");
+            Assert.True(TestServer.Wait(delegate { return Shows("QuestNavigator/" + type); }));
+            Click(type);
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Quest") && Shows("QuestNode/nodeName") && Shows("questList/Empty"); }));
+        }
+
+        private static void Wait(string name)
+        {
+            Assert.True(TestServer.Wait(delegate { return Shows(name); }), name + Player.Screen());
+        }
+
+        // Starts the listed quest from its prepare view, wins it and goes through the settlement.
+        private static void Play(string item)
+        {
+            Click(item);
+            Wait("Prepare/BeginQuest");
+            Click("BeginQuest");
+            Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1") || Shows("EventPlayer3/textLabel"); }));
+            if (!Shows("dashBoard/Item1"))
+            {
+                QuestTests.PlayEvent();
+            }
+            QuestTests.Fight();
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("QuestSettlement"); }));
+            for (int i = 0; i < 100 && !QuestTests.InStage("Quest"); i++)
+            {
+                Player.Click("QuestDrop");
+                Player.Click("QuestSettlement");
+                TestLoop.RunUntil(delegate { return false; }, 0.3f);
+            }
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Quest"); }));
+        }
+
+        private static void OpenEvent(string name)
+        {
+            TestLoop.RunUntil(delegate { return false; }, 2f);
+            Click("next");
+            string row = "questName  [UILabel text=\"" + name + "\"]";
+            Wait(row);
+            string screen = Player.Screen();
+            int at = screen.IndexOf(row);
+            string renderer = screen.Substring(0, at).Substring(screen.Substring(0, at).LastIndexOf("renderer_")).Split('/')[0];
+            Click(renderer);
+        }
+
+        [Fact]
+        public void QuestTypePickOpensTheExtraChapters()
+        {
+            OpenQuestPage("Extra");
+            Assert.Equal(QuestType.Extra, Context.Instance.QuestType);
+            Assert.True(Shows("label  [UILabel text=\"Trial\"]"));
+            Wait("difficulty/label  [UILabel text=\"Normal\"]");
+        }
+
+        [Fact]
+        public void ChaptersOpenByThePreviousQuestAndListTheirQuestsByDifficulty()
+        {
+            OpenQuestPage("Regular");
+            Assert.False(Shows("Chapter 2"));
+            Assert.False(Shows("difficulty/label"));
+            Click("QuestNode");
+            Wait("questName  [UILabel text=\"Forest path\"]");
+            Assert.False(Shows("Old bridge"));
+            Play("renderer_000");
+            Click("QuestNode");
+            Wait("Old bridge");
+            Play("renderer_001");
+            Assert.True(Shows("Chapter 2"));
+            Click("nextBtn");
+            Assert.True(TestServer.Wait(delegate { return Context.Instance.ChapterNo == 2 && Shows("QuestNode/nodeName"); }));
+            Click("QuestNode");
+            Wait("questName  [UILabel text=\"Hill fort\"]");
+
+            Click("QuestNavigator");
+            Wait("QuestNavigator/Extra");
+            Click("Extra");
+            Wait("difficulty/label");
+            Click("difficulty");
+            Wait("difficulty/label  [UILabel text=\"Hard\"]");
+            Click("QuestNode");
+            Wait("questName  [UILabel text=\"Trial (hard)\"]");
+        }
+
+        [Fact]
+        public void EventListOpensScheduledAndInfiniteQuests()
+        {
+            OpenQuestPage("Regular");
+            OpenEvent("Infinity tower");
+            Wait("questName  [UILabel text=\"Floor 1\"]");
+            Assert.False(Shows("Floor 2"));
+            Assert.True(Shows("count  [UILabel text=\"∞\"]"));
+            Assert.True(Shows("InfinityInfo"));
+            Assert.False(Shows("EventOverduePrompt"));
+            Click("back");
+            OpenEvent("Spring festival");
+            Wait("questName  [UILabel text=\"Festival 2\"]");
+            Assert.True(Shows("count  [UILabel text=\"3/3\"]"));
+            Assert.True(Context.Instance.IsScheduledQuest);
+        }
+
+        [Fact]
+        public void RescueCounterShowsItsPointsAndOffersAChargeAtZero()
+        {
+            bool charge = false;
+            Message.AddListener(MessageID.ChargeRescuePoint, delegate() { charge = true; });
+            OpenQuestPage("Regular");
+            Wait("RescueInfo/label  [UILabel text=\"5/5\"]");
+            Click("RescueIcon");
+            Wait("RescueInfoMessageBox/remainTime  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.M0221) + " 00:00:00\"]");
+            Click("Button0");
+            Assert.False(charge);
+
+            GameSystem.Service.QuestInfo.ApplyChange(new SyncRescue { Count = 0, UpdateTime = GameSystem.Service.CurrentTime });
+            Wait("RescueInfo/label  [UILabel text=\"0/5\"]");
+            Click("RescueIcon");
+            Wait("RescueInfoMessageBox/Button1");
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return charge; }));
+        }
+
+        [Fact]
+        public void RankingPanelLeadsToTheRankingAndItsRewardTables()
+        {
+            OpenQuestPage("Regular");
+            OpenEvent("Spring festival");
+            Assert.True(TestServer.Wait(delegate { return Shows("Festival 1") && !Shows("EventListList"); }));
+            Play("renderer_000");
+            Wait("RankingInfo/point  [UILabel text=\"100\"]");
+            Click("Ranking");
+            Wait(ConstData.GetSystemText(SystemTextID.ERR_RANKING_NOT_IN_CHART));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows("RankingInfo/Reward"); }));
+
+            Click("Reward");
+            Wait("RankingGroup(Clone)/rankRange  [UILabel text=\"2% ~ 10%\"]");
+            string[] groups = Player.Screen().Split(new string[] { "RankingGroup(Clone)/rankRange" }, StringSplitOptions.None);
+            Assert.Equal(3, groups.Length);
+            Assert.StartsWith("  [UILabel text=\"1% ~ 1%\"]", groups[1]);
+            Assert.Equal(3, groups[1].Split(new string[] { "RankingDetail(Clone)/icon/iconName" }, StringSplitOptions.None).Length);
+            Assert.Equal(2, groups[2].Split(new string[] { "RankingDetail(Clone)/icon/iconName" }, StringSplitOptions.None).Length);
+            Click("next");
+            Wait("PointReward/itemList/container/placeholder_001/renderer_001/progress");
+        }
+    }
+}
