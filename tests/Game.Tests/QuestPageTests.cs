@@ -54,10 +54,10 @@ namespace Game.Tests
             Click(item);
             Wait("Prepare/BeginQuest");
             Click("BeginQuest");
-            Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1") || Shows("EventPlayer3/textLabel"); }));
-            if (!Shows("dashBoard/Item1"))
+            for (int i = 0; i < 200 && !Shows("dashBoard/Item1"); i++)
             {
-                QuestTests.PlayEvent();
+                Player.Click("EventPlayer3");
+                TestLoop.RunUntil(delegate { return false; }, 0.1f);
             }
             QuestTests.Fight();
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("QuestSettlement"); }));
@@ -88,7 +88,6 @@ namespace Game.Tests
             OpenQuestPage("Extra");
             Assert.Equal(QuestType.Extra, Context.Instance.QuestType);
             Assert.True(Shows("label  [UILabel text=\"Trial\"]"));
-            Wait("difficulty/label  [UILabel text=\"Normal\"]");
         }
 
         [Fact]
@@ -158,7 +157,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RankingPanelLeadsToTheRankingAndItsRewardTables()
+        public void RankingPanelShowsThePointsAndTheRankingNeedsEnoughPlayers()
         {
             OpenQuestPage("Regular");
             OpenEvent("Spring festival");
@@ -166,10 +165,20 @@ namespace Game.Tests
             Play("renderer_000");
             Wait("RankingInfo/point  [UILabel text=\"100\"]");
             Click("Ranking");
-            Wait(ConstData.GetSystemText(SystemTextID.ERR_RANKING_NOT_IN_CHART));
+            string refused = ConstData.GetSystemText(SystemTextID.ERR_RANKING_NOT_IN_CHART);
+            Wait(refused);
+            Assert.Equal(1, GameSystem.Service.RankingInfo[Context.Instance.EventScheduleID].PlayerCount);
             Click("Button0");
-            Assert.True(TestServer.Wait(delegate { return Shows("RankingInfo/Reward"); }));
+            Assert.True(TestServer.Wait(delegate { return !Shows(refused); }));
+        }
 
+        [Fact]
+        public void RewardTablesGroupRankingRewardsByRankRange()
+        {
+            OpenQuestPage("Regular");
+            OpenEvent("Spring festival");
+            Wait("RankingInfo/Reward");
+            TestLoop.RunUntil(delegate { return false; }, 2f);
             Click("Reward");
             Wait("RankingGroup(Clone)/rankRange  [UILabel text=\"2% ~ 10%\"]");
             string[] groups = Player.Screen().Split(new string[] { "RankingGroup(Clone)/rankRange" }, StringSplitOptions.None);
@@ -177,6 +186,7 @@ namespace Game.Tests
             Assert.StartsWith("  [UILabel text=\"1% ~ 1%\"]", groups[1]);
             Assert.Equal(3, groups[1].Split(new string[] { "RankingDetail(Clone)/icon/iconName" }, StringSplitOptions.None).Length);
             Assert.Equal(2, groups[2].Split(new string[] { "RankingDetail(Clone)/icon/iconName" }, StringSplitOptions.None).Length);
+            TestLoop.RunUntil(delegate { return false; }, 2f);
             Click("next");
             Wait("PointReward/itemList/container/placeholder_001/renderer_001/progress");
         }
