@@ -63,16 +63,19 @@ namespace UnityEngine
             prefabBuilders[path] = build;
         }
 
+        // A new run: every object goes, those that an OnDestroy makes on the way included.
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
+            while (objects.Count > 0)
             {
-                if (go.transform.parent == null)
+                foreach (GameObject go in objects.ToArray())
                 {
-                    DestroyNow(go);
+                    if (go.transform.parent == null)
+                    {
+                        DestroyNow(go);
+                    }
                 }
             }
-            objects.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
             loading.Clear();
