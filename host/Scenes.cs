@@ -255,7 +255,7 @@ namespace Host
             Stage("Gallery", null);
             Stage("Gift", "GiftPage");
             Stage("Item", null);
-            Navigated("Setup", "SetupPage", "GameScene/Setup/SetupList", "", "", "", "");
+            Navigated("Setup", "SetupPage", "", "GameScene/Setup/SetupList", "", "", "", "");
             Stage("PointReward", "RankScoreReward");
             Stage("QuestList", null);
             Shop("RandomShop", "Random", "RandomShopRefresh", "RandomShopExpand");
@@ -288,7 +288,7 @@ namespace Host
                 Script(root, "UIWidget");
                 root.AddComponent<RankingReward>().itemPrefab = Resources.Load<GameObject>("Template/RankingGroup");
             });
-            Navigated("Tactic", "TacticStage", "GameScene/Tactic/TacticList", "Title_Positive", "Title_Passive");
+            Navigated("Tactic", "TacticStage", "Switch", "GameScene/Tactic/TacticList", "Title_Positive", "Title_Passive");
             Stage("Faith", "FaithPage", delegate(Component page)
             {
                 Array(page, "mtrlList", "Item", 4);
@@ -302,7 +302,14 @@ namespace Host
             Prefab("GameScene/Setup/EditNameMessageBox", "EditNameMessageBox");
             Prefab("GameScene/Setup/PublishConfirmMessageBox", "PublishConfirmMessageBox");
             Prefab("GameScene/Setup/TutorialMessageBox", "TutorialMessageBox");
-            Prefab("Setting/SystemSetting", "SystemSettingMessageBox");
+            Player.RegisterPrefab("Setting/SystemSetting", delegate(GameObject root)
+            {
+                SystemSettingMessageBox box = root.AddComponent<SystemSettingMessageBox>();
+                box.sound = Child(root, "sound").AddComponent<UISlider>();
+                box.music = Child(root, "music").AddComponent<UISlider>();
+                EventDelegate.Add(box.sound.onChange, delegate { UnityEngine.Object.FindObjectOfType<SystemSettingMessageBox>().OnSoundValueChange(); });
+                EventDelegate.Add(box.music.onChange, delegate { UnityEngine.Object.FindObjectOfType<SystemSettingMessageBox>().OnMusicValueChange(); });
+            });
             Prefab("GameScene/Faith/FaithProduceWindow", "FaithProduceWindow");
             Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
             Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
@@ -401,12 +408,13 @@ namespace Host
         }
 
         // A stage whose navigator shows a view prefab at each step, and the step's text on its icon.
-        private static void Navigated(string name, string typeName, string view, params string[] texts)
+        private static void Navigated(string name, string typeName, string next, string view, params string[] texts)
         {
             Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
             {
                 Script(root, "UIWidget");
                 Component stage = Script(root, typeName);
+                Set(stage, "nextButtonText", next);
                 GameObject part = new GameObject("navigator");
                 part.transform.parent = root.transform;
                 Component navigator = Script(part, "PresetNavigator");

@@ -138,6 +138,10 @@ public class StageObject : UIBase
         }
         holder.Objs.Pop();
         StageObject below = holder.Current;
+        if (below == null)
+        {
+            return;
+        }
         below.ForceActive();
         if (below.stage != null)
         {

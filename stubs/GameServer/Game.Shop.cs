@@ -234,8 +234,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Buys a shop article: a random shop slot (index 0 and up) or an article of the regular
-        /// lists (index -1). Articles of the social list are sold once a day.
+        /// Buys a shop article: an article of the random list at its slot of the random shop, or an
+        /// article of the other lists. Articles of the social list are sold once a day.
         /// </summary>
         ICommand RandomShopPurchase(Account account, Commands.RandomShop.PurchaseRequest cmd)
         {
@@ -244,16 +244,12 @@ namespace GameServer
             {
                 throw new GameError(ErrorCode.ArticleNotAvailable);
             }
-            if (cmd.Index >= 0)
+            if (row.n_TAG == GachaListTag.Random)
             {
-                if (cmd.Index >= account.RandomShop.List.Count || account.RandomShop.List[cmd.Index] != cmd.ID || account.RandomShop.State[cmd.Index])
+                if (cmd.Index < 0 || cmd.Index >= account.RandomShop.List.Count || account.RandomShop.List[cmd.Index] != cmd.ID || account.RandomShop.State[cmd.Index])
                 {
                     throw new GameError(ErrorCode.ArticleNotAvailable);
                 }
-            }
-            else if (row.n_TAG == GachaListTag.Random)
-            {
-                throw new GameError(ErrorCode.ArticleNotAvailable);
             }
             DateTime last;
             if (row.n_TAG == GachaListTag.SocialShop && account.SocialPurchases.TryGetValue(row.n_ID, out last) && last >= Now.Date)
@@ -263,7 +259,7 @@ namespace GameServer
             Changes changes = new Changes(account);
             Pay(account, changes, row.n_COINTYPE, row.n_COIN, row.n_COINID);
             GrantDrop(account, changes, row.n_GOODS);
-            if (cmd.Index >= 0)
+            if (row.n_TAG == GachaListTag.Random)
             {
                 account.RandomShop.State[cmd.Index] = true;
             }

@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Veltetor.CSAGA;
+using Veltetor.CSAGA.Comm.Network;
+using Xunit;
+using PurchaseCalc = Veltetor.CSAGA.ConstData.PurchaseCalc;
+using Tables = Veltetor.CSAGA.ConstData.Tables;
+
+namespace Game.Tests
+{
+    // The trophy, gift, shop, social, settings and tactic pages as the host joins them, reached from
+    // Home after the tutorial, against the stand-in server in this process.
+    public class ShopTests : IDisposable
+    {
+        private readonly GameServer.Server server;
+        private ErrorCode error;
+
+        public ShopTests()
+        {
+            server = TestServer.Start();
+            TestLoop.Start();
+        }
+
+        public void Dispose()
+        {
+            Store.BillingPlugin.Paid = false;
+            server.Stop();
+        }
+
+        private static bool Shows(string text)
+        {
+            return QuestTests.Shows(text);
+        }
+
+        private static void Click(string name)
+        {
+            QuestTests.Click(name);
+        }
+
+        private static void Open(string button, string shown)
+        {
+            Click(button);
+            Assert.True(TestServer.Wait(delegate { return Shows(shown) && StageManager.Instance.Current.Current != null && StageManager.Instance.Current.Current.IsComplete; }), shown);
+        }
+
+        private static string Label(string name, string text)
+        {
+            return name + "  [UILabel text=\"" + text + "\"]";
+        }
+
+        // A new player at Home; the service's refusals are kept in error.
+        private void Home()
+        {
+            QuestTests.Tutorial();
+            error = ErrorCode.Success;
+            GameSystem.Service.OnError += delegate(ErrorCode code, string message, ErrorLevel level) { error = code; };
+        }
+
+        private void Refused(ErrorCode code)
+        {
+            Assert.True(TestServer.Wait(delegate { return error == code; }), code.ToString());
+        }
+
+        [Fact]
+        public void TrophiesListEachGroupAndLeadToTheGifts()
+        {
+            Home();
+            Open("Trophy", Label("renderer_002/progress", "1/50"));
+            Assert.True(Shows(Label("renderer_000/description", "500 points")));
+            Click("next");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Gift"); }));
+        }
+
+        [Fact]
+        public void AGiftIsClaimedAndLeavesTheList()
+        {
+            Home();
+            Open("Gift", "Gift/GiftList/container/placeholder_001/renderer_001");
+            int stones = GameSystem.Service.ItemInfo.Count(21);
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("QuestDrop/icon/iconName", "Awaken stone x 2")); }));
+            Assert.Equal(stones + 2, GameSystem.Service.ItemInfo.Count(21));
+            Assert.True(TestServer.Wait(delegate { return !Shows("placeholder_001"); }));
+        }
+
+        [Fact]
+        public void StorePurchasesGrantNoGemsWithoutAPaidAndConfirmedReceipt()
+        {
+            Home();
+            Open("IAPShop", Label("renderer_001/NameLabel", "300 Gem"));
+            int gem = GameSystem.Service.PurchaseInfo.Gem;
+            IAPReceipt receipt = null;
+            Singleton<PluginAdapter>.Instance.OnPurchase += delegate(IAPReceipt r) { receipt = r; };
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return receipt != null && !Shows("Connecting"); }));
+            Assert.NotEqual("0", receipt.ResultCode);
+
+            Store.BillingPlugin.Paid = true;
+            Click("renderer_001");
+            Refused(ErrorCode.IAPIllegal);
+            Assert.False(Shows("QuestDrop"));
+            Assert.Equal(gem, GameSystem.Service.PurchaseInfo.Gem);
+        }
+
+        [Fact]
+        public void SocialShopShowsThePointsAndRefusesWithoutThem()
+        {
+            Home();
+            Open("SocialShop", Label("SocialShop/fp", "FP 0/" + ConstData.Tables.FPMax));
+            Assert.True(Shows(Label("renderer_001/icon/iconName", "Luck charm x 1")));
+            Click("renderer_000");
+            Click("Button0");
+            Refused(ErrorCode.FPNotEnough);
+            Assert.Empty(Singleton<Context>.Instance.SocialPurchaseList);
+        }
+
+        [Fact]
+        public void RandomShopRefreshNeedsItsTicketAndGemsExpandIt()
+        {
+            Home();
+            Open("RandomShop", "RandomShop/itemList/container/placeholder_004/renderer_004");
+            Click("RandomShopRefresh");
+            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.NotHaveItem)); }));
+            Click("Button0");
+            int gem = GameSystem.Service.PurchaseInfo.Gem;
+            Click("RandomShopExpand");
+            Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/Button1"); }));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Complete, 4)); }));
+            Assert.Equal(gem - ConstData.Tables.RandomShopSlotCalc.Cost, GameSystem.Service.PurchaseInfo.Gem);
+        }
+
+        [Fact]
+        public void FollowListShowsItsCountAndEmptyText()
+        {
+            Home();
+            Open("SocialList", Label("SocialPage/countLabel", "0/" + GameSystem.Service.PlayerInfo.Data.n_FOLLOW));
+            Assert.True(Shows(Label("SocialPage/NoFriendLabel", ConstData.GetSystemText(SystemTextID.SID_NODATA_FOLLOW))));
+            Click("back");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("SocialMenu"); }));
+        }
+
+        [Fact]
+        public void SettingsMenuOpensItsLayersAndHelpTexts()
+        {
+            Home();
+            Open("Others", Label("renderer_007/label", "Collection"));
+            Click("renderer_003");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_001/label", "Cards")) && !Shows("renderer_002"); }));
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("TutorialMessageBox/content", ConstData.Tables.SetupText[4].s_FUNCTION_TEXT)); }));
+            Click("Button0");
+            Click("back");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_007/label", "Collection")); }));
+        }
+
+        [Fact]
+        public void CommanderNameIsEditedButNotToEmpty()
+        {
+            Home();
+            Open("Others", "renderer_001");
+            Click("renderer_001");
+            Assert.True(TestServer.Wait(delegate { return Shows("EditNameMessageBox/Button0"); }));
+            Assert.True(Player.TypeText("editName", ""));
+            Click("Button0");
+            Assert.True(Shows("EditNameMessageBox"));
+            Assert.True(Player.TypeText("editName", "Bob"));
+            Click("Button0");
+            Assert.True(TestServer.Wait(delegate { return GameSystem.Service.PlayerInfo.Name == "Bob"; }));
+        }
+
+        [Fact]
+        public void ShopExpansionsGrowByTheirStepUpToTheirLimit()
+        {
+            Tables tables = Tables.Load(Path.Combine(Application.streamingAssetsPath, "ConstData"));
+            foreach (PurchaseCalc calc in new PurchaseCalc[] { tables.CardSpaceCalc, tables.RandomShopSlotCalc })
+            {
+                Assert.Equal(calc.Base, calc.Count(0));
+                Assert.Equal(Math.Min(calc.Base + calc.Add, calc.Limit), calc.Count(1));
+                Assert.Equal(calc.Limit, calc.Count(calc.Limit));
+            }
+            PurchaseCalc slots = new PurchaseCalc();
+            slots.Base = 3;
+            slots.Add = 2;
+            slots.Limit = 6;
+            Assert.Equal(new int[] { 3, 5, 6, 6 }, new int[] { slots.Count(0), slots.Count(1), slots.Count(2), slots.Count(9) });
+        }
+
+        [Fact]
+        public void SetupItemsNameTheirLayerAndFunction()
+        {
+            Tables tables = Tables.Load(Path.Combine(Application.streamingAssetsPath, "ConstData"));
+            SetupData item = new SetupData();
+            item.Origin = tables.Setup[7];
+            string[] texts = new string[5];
+            for (item.Layer = 1; item.Layer <= 4; item.Layer++)
+            {
+                texts[item.Layer] = item.Text;
+            }
+            Assert.Equal(new string[] { null, "Account", "Publish", "", "Publish a transfer password" }, texts);
+            Assert.Equal(SetupFunction.ACCOUNT_PUBLISH, item.Function);
+
+            SetupData memory = new SetupData();
+            memory.Interactive = tables.Interactive[7];
+            memory.Layer = 2;
+            Assert.Equal(ConstData.GetChaperName(1, QuestType.Regular), memory.Text);
+            memory.Layer = 3;
+            Assert.Equal(ConstData.GetEventName(7), memory.Text);
+            Assert.Equal(SetupFunction.UNLOCK_MEMORY, memory.Function);
+            Assert.Equal(SetupFunction.NONE, new SetupData().Function);
+            Assert.Equal("#illegal", new SetupData().Text);
+        }
+    }
+}
