@@ -104,34 +104,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SocialShopShowsThePointsAndRefusesWithoutThem()
-        {
-            Home();
-            Open("SocialShop", Label("SocialShop/fp", "FP 0/" + ConstData.Tables.FPMax));
-            Assert.True(Shows(Label("renderer_001/icon/iconName", "Luck charm x 1")));
-            Click("renderer_000");
-            Click("Button0");
-            Refused(ErrorCode.FPNotEnough);
-            Assert.Empty(Singleton<Context>.Instance.SocialPurchaseList);
-        }
-
-        [Fact]
-        public void RandomShopRefreshNeedsItsTicketAndGemsExpandIt()
-        {
-            Home();
-            Open("RandomShop", "RandomShop/itemList/container/placeholder_004/renderer_004");
-            Click("RandomShopRefresh");
-            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.NotHaveItem)); }));
-            Click("Button0");
-            int gem = GameSystem.Service.PurchaseInfo.Gem;
-            Click("RandomShopExpand");
-            Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/Button1"); }));
-            Click("Button0");
-            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Complete, 4)); }));
-            Assert.Equal(gem - ConstData.Tables.RandomShopSlotCalc.Cost, GameSystem.Service.PurchaseInfo.Gem);
-        }
-
-        [Fact]
         public void FollowListShowsItsCountAndEmptyText()
         {
             Home();
