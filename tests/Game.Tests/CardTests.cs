@@ -200,9 +200,9 @@ namespace Game.Tests
             QuestTests.Click("renderer_000");
             Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("AwakenInfo/contentLabel  [UILabel text=\"Ability 1 level 1.\"]"); }));
             Assert.Contains(ConstData.GetSystemText(SystemTextID.Unagitable), Player.Screen());
-            QuestTests.Click("Button0");
+            Assert.True(TestServer.Wait(delegate { Player.Click("AwakenInfo/Button0"); return !QuestTests.Shows("AwakenInfo"); }));
             QuestTests.Click("back");
-            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("AwakenInfo") && !QuestTests.Shows("CardInfo"); }));
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardInfo"); }));
         }
         [Fact]
         public void FaithClaimsMaterialsAndProducesInAnOpenSlot()

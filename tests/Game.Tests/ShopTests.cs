@@ -66,7 +66,7 @@ namespace Game.Tests
         public void TrophiesListEachGroupAndLeadToTheGifts()
         {
             Home();
-            Open("Trophy", Label("renderer_002/progress", "1/50"));
+            Open("Trophy", Label("renderer_000/progress", "1/500"));
             Assert.True(Shows(Label("renderer_000/description", "500 points")));
             Click("next");
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Gift"); }));
