@@ -167,8 +167,10 @@ namespace UnityEngine
         }
 
         // The name of an object, or the end of its path on the screen ("skills/itemList/renderer_001").
+        // Input comes in a frame's Update, after the Starts still pending, as in Unity.
         public static bool Click(string name)
         {
+            RunStarts();
             GameObject go = FindActive(name);
             if (go == null)
             {
@@ -188,6 +190,7 @@ namespace UnityEngine
 
         public static bool TypeText(string name, string text)
         {
+            RunStarts();
             GameObject go = FindActive(name);
             if (go == null)
             {

@@ -100,7 +100,7 @@ namespace Game.Tests
             if (win)
             {
                 QuestTests.Fight();
-                Wait(delegate { return QuestTests.InStage("QuestSettlement"); });
+                QuestTests.Settlement();
             }
             else
             {

@@ -60,7 +60,7 @@ namespace Game.Tests
                 TestLoop.RunUntil(delegate { return false; }, 0.1f);
             }
             QuestTests.Fight();
-            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("QuestSettlement"); }));
+            QuestTests.Settlement();
             for (int i = 0; i < 100 && !QuestTests.InStage("Quest"); i++)
             {
                 Player.Click("QuestDrop");

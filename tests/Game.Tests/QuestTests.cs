@@ -33,6 +33,13 @@ namespace Game.Tests
             Player.RunFrame();
         }
 
+        // Waits for the settlement, then a moment as a player looks at it before tapping.
+        internal static void Settlement()
+        {
+            Assert.True(TestServer.Wait(delegate { return InStage("QuestSettlement"); }));
+            TestLoop.RunUntil(delegate { return false; }, 0.5f);
+        }
+
         internal static bool InStage(string name)
         {
             return Application.loadedLevelName == "GameScene" && Shows("StageObject - " + name + "/");
@@ -77,7 +84,7 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return Application.loadedLevelName == "QuestScene"; }));
             PlayEvent();
             Fight();
-            Assert.True(TestServer.Wait(delegate { return InStage("QuestSettlement"); }));
+            Settlement();
             Assert.True(GameSystem.Service.QuestInfo[ConstData.Tables.TutorialQuestID].IsCleared);
             Click("QuestSettlement");
             Click("QuestSettlement");
@@ -170,7 +177,7 @@ namespace Game.Tests
             Tutorial();
             BeginQuest(2801);
             Fight();
-            Assert.True(TestServer.Wait(delegate { return InStage("QuestSettlement"); }));
+            Settlement();
             Click("QuestSettlement");
             Click("QuestSettlement");
             Assert.True(TestServer.Wait(delegate { return Shows("QuestSettlement/Retry"); }));
