@@ -124,6 +124,7 @@ namespace UnityEngine
                 Resume(null);
                 RunStarts();
                 Broadcast("LateUpdate");
+                ProcessDestroys();
                 Resume(typeof(WaitForEndOfFrame));
                 ProcessDestroys();
             }
@@ -705,32 +706,62 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity, the whole tree takes OnDisable and then OnDestroy while it is still valid, and only then goes.
         private static void DestroyNow(GameObject go)
         {
             if (go.destroyed)
             {
                 return;
             }
+            List<GameObject> tree = new List<GameObject>();
+            CollectTree(go, tree);
+            foreach (GameObject dying in tree)
+            {
+                dying.live = false;
+                dying.activeSent = false;
+                foreach (Component component in dying.components.ToArray())
+                {
+                    Disable(component);
+                }
+            }
+            foreach (GameObject dying in tree)
+            {
+                foreach (Component component in dying.components.ToArray())
+                {
+                    if (component.awoken && component is MonoBehaviour && !component.destroyed)
+                    {
+                        Send(component, "OnDestroy");
+                    }
+                }
+            }
             if (go.transform.parentTransform != null)
             {
                 go.transform.parentTransform.children.Remove(go.transform);
                 go.transform.parentTransform = null;
             }
-            DestroyTree(go);
+            MarkDestroyed(go);
         }
 
-        private static void DestroyTree(GameObject go)
+        private static void CollectTree(GameObject go, List<GameObject> tree)
+        {
+            tree.Add(go);
+            foreach (Transform child in go.transform.children)
+            {
+                CollectTree(child.gameObject, tree);
+            }
+        }
+
+        private static void MarkDestroyed(GameObject go)
         {
             go.destroyed = true;
-            foreach (Component component in go.components.ToArray())
+            foreach (Component component in go.components)
             {
-                DestroyComponent(component);
+                component.destroyed = true;
             }
-            go.activeSent = false;
             objects.Remove(go);
             foreach (Transform child in go.transform.children.ToArray())
             {
-                DestroyTree(child.gameObject);
+                MarkDestroyed(child.gameObject);
             }
         }
 
