@@ -107,6 +107,7 @@ public class UIInput : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public bool isSelected;
 
+    [SerializeField]
     string mValue = "";
 
     public string value
@@ -132,6 +133,7 @@ public class UIProgressBar : MonoBehaviour
 
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
+    [SerializeField]
     float mValue = 1f;
 
     public float value

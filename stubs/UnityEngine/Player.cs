@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 
@@ -593,7 +594,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in type.GetFields(AnyInstance))
                 {
-                    if (!field.IsInitOnly && !typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    if (IsSerialized(field))
                     {
                         field.SetValue(target, Remap(field.GetValue(source), map));
                     }
@@ -601,13 +602,21 @@ namespace UnityEngine
             }
         }
 
+        // Unity copies a script's public and [SerializeField] fields, but not delegates nor the framework's other collections.
+        private static bool IsSerialized(FieldInfo field)
+        {
+            Type type = field.FieldType;
+            bool plain = !type.IsClass || type == typeof(string) || type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) || !type.FullName.StartsWith("System.");
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(type) && plain;
+        }
+
         private static object Remap(object value, Dictionary<Object, Object> map)
         {
             Object obj = value as Object;
             Object mapped;
-            if (!ReferenceEquals(obj, null) && map.TryGetValue(obj, out mapped))
+            if (!ReferenceEquals(obj, null))
             {
-                return mapped;
+                return map.TryGetValue(obj, out mapped) ? mapped : value;
             }
             Array array = value as Array;
             if (array != null)
@@ -629,7 +638,19 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            return value;
+            if (value == null || value is string || value is Delegate || value.GetType().IsValueType)
+            {
+                return value;
+            }
+            object own = RuntimeHelpers.GetUninitializedObject(value.GetType());
+            for (Type type = value.GetType(); type != typeof(object); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(AnyInstance))
+                {
+                    field.SetValue(own, Remap(field.GetValue(value), map));
+                }
+            }
+            return own;
         }
 
         private static void Awaken(Component component)
