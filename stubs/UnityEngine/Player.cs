@@ -183,6 +183,13 @@ namespace UnityEngine
             {
                 return false;
             }
+            foreach (bool pressed in new bool[] { true, false })
+            {
+                foreach (Component component in go.components.ToArray())
+                {
+                    Invoke(component, FindMessage(component.GetType(), "OnPress", typeof(bool)), new object[] { pressed });
+                }
+            }
             foreach (Component component in go.components.ToArray())
             {
                 Send(component, "OnClick");
@@ -880,7 +887,7 @@ namespace UnityEngine
             WWW www = wait as WWW;
             if (www != null)
             {
-                return www.isDone;
+                return www.isDone && Time.frameCount > coroutine.yieldFrame;
             }
             return Time.frameCount > coroutine.yieldFrame && (!(wait is WaitForSeconds) || Time.time >= coroutine.resumeTime);
         }
@@ -945,14 +952,18 @@ namespace UnityEngine
 
         internal static void Send(Component component, string message)
         {
-            MethodInfo method = FindMessage(component.GetType(), message);
+            Invoke(component, FindMessage(component.GetType(), message), null);
+        }
+
+        private static void Invoke(Component component, MethodInfo method, object[] arguments)
+        {
             if (method == null)
             {
                 return;
             }
             try
             {
-                IEnumerator routine = method.Invoke(component, null) as IEnumerator;
+                IEnumerator routine = method.Invoke(component, arguments) as IEnumerator;
                 if (routine != null)
                 {
                     StartCoroutine((MonoBehaviour)component, routine);
