@@ -14,7 +14,7 @@ public class EventDelegate
         mCallback = call;
     }
 
-    public void Execute()
+    internal void Execute()
     {
         if (mCallback != null)
         {

@@ -16,7 +16,8 @@ public abstract class UITweener : MonoBehaviour
     public AnimationCurve animationCurve;
     public bool ignoreTimeScale = true;
     public float delay;
-    public float duration = 1f;
+    [SerializeField]
+    internal float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted;
@@ -112,9 +113,10 @@ public abstract class UITweener : MonoBehaviour
 public class TweenAlpha : UITweener
 {
     public float from = 1f;
-    public float to = 1f;
+    [SerializeField]
+    internal float to = 1f;
 
-    public float value
+    internal float value
     {
         get
         {
@@ -153,8 +155,10 @@ public class TweenAlpha : UITweener
 
 public class TweenPosition : UITweener
 {
-    public Vector3 from;
-    public Vector3 to;
+    [SerializeField]
+    internal Vector3 from;
+    [SerializeField]
+    internal Vector3 to;
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
@@ -178,8 +182,10 @@ public class TweenPosition : UITweener
 
 public class TweenColor : UITweener
 {
-    public Color from = Color.white;
-    public Color to = Color.white;
+    [SerializeField]
+    internal Color from = Color.white;
+    [SerializeField]
+    internal Color to = Color.white;
 
     protected override void OnUpdate(float factor, bool isFinished)
     {

@@ -7,8 +7,8 @@ public abstract class UIRect : MonoBehaviour
     public class AnchorPoint
     {
         public Transform target;
-        public float relative;
-        public int absolute;
+        internal float relative;
+        internal int absolute;
 
         public void Set(float relative, float absolute)
         {
@@ -19,7 +19,6 @@ public abstract class UIRect : MonoBehaviour
 
     public enum AnchorUpdate
     {
-        OnEnable,
         OnUpdate,
         OnStart,
     }
@@ -163,7 +162,6 @@ public class UILabel : UIWidget
     public enum Effect
     {
         None,
-        Shadow,
         Outline,
     }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        public float Evaluate(float time)
+        internal float Evaluate(float time)
         {
             return time;
         }
@@ -91,7 +91,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponentAttribute : Attribute
     {
-        public Type m_Type0;
+        internal Type m_Type0;
 
         public RequireComponentAttribute(Type type)
         {

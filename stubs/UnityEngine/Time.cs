@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
 
-        public static float unscaledDeltaTime { get; internal set; }
+        internal static float unscaledDeltaTime { get; set; }
 
         internal static float time;
 
