@@ -1,6 +1,7 @@
 // Stand-in for the NGUI toolkit: EventDelegate, the callback lists its components execute.
 using System.Collections.Generic;
 
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();

@@ -609,12 +609,23 @@ namespace UnityEngine
             }
         }
 
-        // Unity copies a script's public and [SerializeField] fields, but not delegates nor the framework's other collections.
+        // Unity copies a script's public and [SerializeField] fields that hold values it can serialize.
         private static bool IsSerialized(FieldInfo field)
         {
-            Type type = field.FieldType;
-            bool plain = !type.IsClass || type == typeof(string) || type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) || !type.FullName.StartsWith("System.");
-            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(type) && plain;
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsNotSerialized && IsSerializable(field.FieldType);
+        }
+
+        private static bool IsSerializable(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsSerializable(type.GetElementType());
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return IsSerializable(type.GetGenericArguments()[0]);
+            }
+            return type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && !type.FullName.StartsWith("System."));
         }
 
         private static object Remap(object value, Dictionary<Object, Object> map)
