@@ -1,4 +1,4 @@
-// The host's scene and prefab table: which scripts each scene object and prefab carries.
+// The host's scenes and prefabs: the objects of each and the scripts they carry.
 using System;
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (a game's server is not rebuilt here): see README.md.
+// Stand-in for the game's server: see README.md.
 using System;
 using System.Threading;
 
