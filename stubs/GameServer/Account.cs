@@ -11,8 +11,6 @@ namespace GameServer
     public class Account
     {
         public string UUID;
-        public string DeviceID;
-        public string Platform;
         public string PublicID;
         public string Token;
         public string TransferID;
@@ -34,9 +32,7 @@ namespace GameServer
         public FaithInfo Faith = new FaithInfo();
         public PVPInfo PVP = new PVPInfo();
         public Dictionary<int, Ranking> Rankings = new Dictionary<int, Ranking>();
-        public List<string> Follows = new List<string>();
         public Dictionary<int, DateTime> SocialPurchases = new Dictionary<int, DateTime>();
-        public Dictionary<int, Backup> Backups = new Dictionary<int, Backup>();
         public long FavoriteCard;
         public QuestInstance CurrentQuest;
         public List<long> CurrentMembers = new List<long>();
@@ -44,8 +40,7 @@ namespace GameServer
         public Dictionary<long, string> Tickets = new Dictionary<long, string>();
         public int DailyPoint;
         public DateTime DailyPointDate;
-        public int Discover;
-        public int GalleryCount;
+        public Crusade Crusade = new Crusade();
 
         public int this[PropertyID id]
         {

@@ -36,6 +36,13 @@ namespace GameServer
             SetProperty(id, account[id] + value);
         }
 
+        public void AddGem(int value)
+        {
+            player.Add(PropertyID.Gem, account.Gem, account.Gem + value);
+            account.Gem += value;
+            hasPlayer = true;
+        }
+
         public void AddCard(Card card)
         {
             account.Cards.List.Add(card);

@@ -34,28 +34,14 @@ namespace GameServer
             }
             Account account = new Account();
             account.UUID = cmd.UUID;
-            account.DeviceID = cmd.DeviceID;
-            account.Platform = cmd.Platform;
             account.CreateTime = Now;
             do
             {
                 account.PublicID = random.Next(100000000, 999999999).ToString();
             }
-            while (FindByPublicID(account.PublicID) != null);
+            while (FindPlayer(account.PublicID) != null);
             accounts.Add(account.UUID, account);
             return new Commands.Account.CreateResponse() { PublicID = account.PublicID };
-        }
-
-        Account FindByPublicID(string publicId)
-        {
-            foreach (Account account in accounts.Values)
-            {
-                if (account.PublicID == publicId)
-                {
-                    return account;
-                }
-            }
-            return null;
         }
 
         ICommand Login(Commands.Account.LoginRequest cmd)
@@ -70,7 +56,6 @@ namespace GameServer
                 sessions.Remove(account.Token);
             }
             account.Token = Guid.NewGuid().ToString("N");
-            account.Platform = cmd.Platform;
             sessions.Add(account.Token, account);
             if (account.HasPlayer && cmd.Serial != 0 && account.Cards[cmd.Serial] != null)
             {
@@ -91,7 +76,6 @@ namespace GameServer
                 res.GiftInfo = account.Gifts.Serialize();
                 res.RandomShopInfo = account.RandomShop.Serialize();
                 res.TacticsInfo = account.Tactics.Serialize();
-                res.SocialInfo = EncodeSocial(account);
                 res.List = new List<ISyncData>();
                 foreach (LimitedQuestObj limited in account.Limited.Values)
                 {
@@ -121,6 +105,7 @@ namespace GameServer
             account.HasPlayer = true;
             account.Name = cmd.Name;
             account.Gem = StartGem;
+            account.Faith.ClaimTime = Now;
             account[PropertyID.TalkPoint] = StartTalkPoint;
             foreach (CardData data in Tables.Instance.Card.Select())
             {
@@ -177,23 +162,11 @@ namespace GameServer
 
         ICommand Restore(Account account, Commands.RestoreRequest cmd)
         {
-            if (cmd.List != null)
-            {
-                foreach (ISyncData data in cmd.List)
-                {
-                    Backup backup = data as Backup;
-                    if (backup != null)
-                    {
-                        account.Backups[backup.Key] = backup;
-                    }
-                }
-            }
             return new Commands.RestoreResponse();
         }
 
         ICommand GallerySync(Account account, Commands.Gallery.SyncRequest cmd)
         {
-            account.GalleryCount = Math.Max(account.GalleryCount, cmd.Count);
             return new Commands.Gallery.SyncResponse();
         }
     }

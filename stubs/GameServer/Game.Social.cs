@@ -141,24 +141,6 @@ namespace GameServer
             return card != null ? card : account.Cards.List[0];
         }
 
-        string EncodeSocial(Account account)
-        {
-            SocialInfo info = new SocialInfo();
-            foreach (string id in account.Follows)
-            {
-                Account other = FindPlayer(id);
-                if (other != null)
-                {
-                    Fellow fellow = new Fellow();
-                    fellow.PublicID = id;
-                    fellow.Complex[0] = true;
-                    fellow.Complex[16] = other.Follows.Contains(account.PublicID);
-                    info.List.Add(fellow);
-                }
-            }
-            return info.Serialize();
-        }
-
         /// <summary>
         /// A player's snapshot: the name, the favourite card and the equipment on it.
         /// </summary>
@@ -218,7 +200,7 @@ namespace GameServer
             List<string> others = new List<string>();
             foreach (Account other in accounts.Values)
             {
-                if (other != account && other.HasPlayer && !account.Follows.Contains(other.PublicID))
+                if (other != account && other.HasPlayer)
                 {
                     others.Add(other.PublicID);
                 }
@@ -248,10 +230,6 @@ namespace GameServer
 
         ICommand FaithInfo(Account account, Commands.Faith.InfoRequest cmd)
         {
-            if (account.Faith.ClaimTime == DateTime.MinValue)
-            {
-                account.Faith.ClaimTime = account.CreateTime;
-            }
             return new Commands.Faith.InfoResponse() { FaithInfo = account.Faith.Serialize() };
         }
 
@@ -261,8 +239,7 @@ namespace GameServer
         /// </summary>
         ICommand FaithClaim(Account account, Commands.Faith.ClaimRequest cmd)
         {
-            DateTime claimTime = account.Faith.ClaimTime == DateTime.MinValue ? account.CreateTime : account.Faith.ClaimTime;
-            int count = (int)Veltetor.CSAGA.Calc.Faith.MaterialCount(claimTime, Now, 0);
+            int count = (int)Veltetor.CSAGA.Calc.Faith.MaterialCount(account.Faith.ClaimTime, Now, 0);
             if (count <= 0)
             {
                 throw new GameError(ErrorCode.FaithEmpty);
@@ -277,8 +254,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A slot the player's rank has opened produces from the given material counts; the first
-        /// result row the counts fit (else row 1) sets the time, and its drop group the product.
+        /// A slot the player's rank has opened produces from the given material counts, not all 0;
+        /// the first result row the counts fit (else row 1) sets the time, and its drop group the
+        /// product.
         /// </summary>
         ICommand FaithBeginProduce(Account account, Commands.Faith.BeginProduceRequest cmd)
         {
@@ -293,13 +271,26 @@ namespace GameServer
                 throw new GameError(ErrorCode.IllegalOpertaion);
             }
             List<int> counts = cmd.List != null ? cmd.List : new List<int>();
-            Changes changes = new Changes(account);
+            int total = 0;
             for (int i = 0; i < counts.Count && i < tables.FaithItemIDs.Count; ++i)
             {
                 if (counts[i] > tables.FaithMax)
                 {
                     throw new GameError(ErrorCode.IllegalOpertaion);
                 }
+                if (account.ItemCount(tables.FaithItemIDs[i]) < counts[i])
+                {
+                    throw new GameError(ErrorCode.ItemNotEnough);
+                }
+                total += counts[i];
+            }
+            if (total <= 0)
+            {
+                throw new GameError(ErrorCode.IllegalOpertaion);
+            }
+            Changes changes = new Changes(account);
+            for (int i = 0; i < counts.Count && i < tables.FaithItemIDs.Count; ++i)
+            {
                 Pay(account, changes, DropType.Item, counts[i], tables.FaithItemIDs[i]);
             }
             FaithResult result = tables.FaithResult.SelectFirst(delegate(FaithResult o)
@@ -350,27 +341,17 @@ namespace GameServer
 
         static SyncFaith SyncOf(FaithObj faith)
         {
-            FaithObj obj = new FaithObj();
-            obj.Index = faith.Index;
-            obj.Serial = faith.Serial;
-            obj.Result = faith.Result;
-            obj.EndTime = faith.EndTime;
             SyncFaith sync = new SyncFaith();
             sync.List = new List<FaithObj>();
-            sync.List.Add(obj);
+            sync.List.Add(faith);
             return sync;
         }
 
-        int PlayerLV(Account account)
+        static int PlayerLV(Account account)
         {
-            int lv = 1;
-            PlayerData next = Tables.Instance.Player[lv + 1];
-            while (next != null && account[PropertyID.Exp] >= next.n_EXP)
-            {
-                ++lv;
-                next = Tables.Instance.Player[lv + 1];
-            }
-            return lv;
+            PlayerInfo player = new PlayerInfo();
+            player.DeSerialize(account.EncodePlayer());
+            return player.LV;
         }
 
         /// <summary>
@@ -382,6 +363,13 @@ namespace GameServer
             if (tactics == null || account.Tactics.List.Contains(cmd.ID) || PlayerLV(account) < tactics.n_RANK)
             {
                 throw new GameError(ErrorCode.TacticsIllegal);
+            }
+            for (int i = 0; i < tactics.n_MATERIAL.Length; ++i)
+            {
+                if (tactics.n_MATERIAL[i] > 0 && account.ItemCount(tactics.n_MATERIAL[i]) < tactics.n_COUNT[i])
+                {
+                    throw new GameError(ErrorCode.ItemNotEnough);
+                }
             }
             Changes changes = new Changes(account);
             for (int i = 0; i < tactics.n_MATERIAL.Length; ++i)

@@ -56,11 +56,6 @@ namespace GameServer
             get { return DateTime.Now; }
         }
 
-        public IEnumerable<Account> Accounts
-        {
-            get { return accounts.Values; }
-        }
-
         public byte[] Handle(string session, byte[] body)
         {
             lock (this)
@@ -162,7 +157,7 @@ namespace GameServer
                     }
                     break;
                 case DropType.Gem:
-                    account.Gem += value1;
+                    changes.AddGem(value1);
                     break;
                 case DropType.Coin:
                     changes.AddProperty(PropertyID.Coin, value1);

@@ -33,11 +33,7 @@ namespace Game.Tests
 
         private GameServer.Account Account()
         {
-            foreach (GameServer.Account account in Game().Accounts)
-            {
-                return account;
-            }
-            return null;
+            return Game().FindPlayer(GameSystem.Service.Profile.PublicID);
         }
 
         private static void Restart()
@@ -208,7 +204,7 @@ namespace Game.Tests
         public void FaithClaimsMaterialsAndProducesInAnOpenSlot()
         {
             QuestTests.Tutorial();
-            Account().CreateTime = DateTime.Now.AddHours(-10);
+            Account().Faith.ClaimTime = DateTime.Now.AddHours(-10);
             Restart();
             Open("Faith", "renderer_000/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_PRODUCE_START_LABEL) + "\"]");
             Assert.True(QuestTests.Shows("renderer_001/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_LV2_MSG, ConstData.Tables.FaithThresholds[1]) + "\"]"));

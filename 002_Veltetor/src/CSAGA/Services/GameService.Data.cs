@@ -145,6 +145,10 @@ namespace Veltetor.CSAGA.Services
         {
             foreach (KeyValuePair<PropertyID, ValuePair> pair in data.Diff.Select())
             {
+                if (pair.Key == PropertyID.Gem)
+                {
+                    PurchaseInfo.Gem = pair.Value.Value2;
+                }
                 PlayerInfo[pair.Key] = pair.Value.Value2;
             }
         }
