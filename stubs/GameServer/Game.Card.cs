@@ -1,6 +1,7 @@
 // Stand-in for the game's server: card operations (awaken, luck, lock, favourite, card events) and equipment sale.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
@@ -105,13 +106,19 @@ namespace GameServer
 
         ICommand Lock(Account account, Commands.Card.LockRequest cmd)
         {
+            List<long> locks = cmd.Value1 != null ? cmd.Value1 : new List<long>();
+            List<long> unlocks = cmd.Value2 != null ? cmd.Value2 : new List<long>();
+            foreach (long serial in locks.Concat(unlocks))
+            {
+                FindCard(account, serial);
+            }
             Changes changes = new Changes(account);
-            foreach (long serial in cmd.Value1 != null ? cmd.Value1 : new List<long>())
+            foreach (long serial in locks)
             {
                 Card card = FindCard(account, serial);
                 changes.SetCard(card, PropertyID.Complex, card[PropertyID.Complex] | LockFlag);
             }
-            foreach (long serial in cmd.Value2 != null ? cmd.Value2 : new List<long>())
+            foreach (long serial in unlocks)
             {
                 Card card = FindCard(account, serial);
                 changes.SetCard(card, PropertyID.Complex, card[PropertyID.Complex] & ~LockFlag);
@@ -142,7 +149,8 @@ namespace GameServer
             {
                 throw new GameError(error);
             }
-            QuestInstance quest = Generate(account, interactive.n_QUEST, card.Luck);
+            PlayerData luck = Tables.Instance.Player[card.Luck];
+            QuestInstance quest = Generate(account, interactive.n_QUEST, luck != null ? luck.n_LUCK_DROP : 0);
             return new Commands.Card.EventResponse() { QuestInfo = quest, List = new Changes(account).ToList() };
         }
 
@@ -151,14 +159,18 @@ namespace GameServer
         /// </summary>
         ICommand EquipmentSell(Account account, Commands.Equipment.SellRequest cmd)
         {
-            Changes changes = new Changes(account);
-            foreach (long serial in cmd.List != null ? cmd.List : new List<long>())
+            List<long> serials = cmd.List != null ? cmd.List : new List<long>();
+            for (int i = 0; i < serials.Count; ++i)
             {
-                Equipment equipment = account.Equipments[serial];
-                if (equipment == null)
+                if (account.Equipments[serials[i]] == null || serials.IndexOf(serials[i]) != i)
                 {
                     throw new GameError(ErrorCode.EquipmentNotExists);
                 }
+            }
+            Changes changes = new Changes(account);
+            foreach (long serial in serials)
+            {
+                Equipment equipment = account.Equipments[serial];
                 changes.DeleteEquipment(equipment);
                 Veltetor.CSAGA.ConstData.Item item = Tables.Instance.Item[equipment.ID];
                 changes.AddProperty(PropertyID.Crystal, item != null ? item.n_EXP_GAIN : 0);

@@ -155,6 +155,7 @@ namespace GameServer
                     account.Limited[limited] = obj;
                     changes.Add(SyncOf(obj));
                 }
+                account.Crusade.Discover += quest.Discover;
                 point = design.n_POINT;
                 if (account.DailyPointDate != Now.Date)
                 {
@@ -172,6 +173,7 @@ namespace GameServer
             {
                 LosePVP(account, account.CurrentTicket);
             }
+            account.Tickets.Remove(account.CurrentTicket);
             Commands.Quest.EndResponse res = new Commands.Quest.EndResponse();
             res.IsSucc = cmd.IsSucc;
             res.Value = drops;
@@ -238,9 +240,7 @@ namespace GameServer
 
         ICommand QueryCrusade(Account account, Commands.Quest.QueryCrusadeRequest cmd)
         {
-            Crusade crusade = new Crusade();
-            crusade.Discover = account.Discover;
-            return new Commands.Quest.QueryCrusadeResponse() { Crusade = crusade.Serialize() };
+            return new Commands.Quest.QueryCrusadeResponse() { Crusade = account.Crusade.Serialize() };
         }
     }
 }

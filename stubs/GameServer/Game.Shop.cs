@@ -12,8 +12,6 @@ namespace GameServer
 {
     public partial class Game
     {
-        private const int ChargeTalkPoint = 10;
-
         void RegisterShop()
         {
             Register<Commands.Gift.ClaimRequest>(GiftClaim);
@@ -54,12 +52,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Each trophy group pursues its first trophy not yet reached; progress is the number of
-        /// quests the player has cleared.
+        /// Each trophy group's Current is its last trophy reached (0 for none); progress is the
+        /// count its type names: quests cleared, quests cleared today, PVP points or challenges met.
         /// </summary>
         ICommand TrophyInfo(Account account, Commands.Trophy.InfoRequest cmd)
         {
-            int cleared = account.Quests.FindAll(o => o.IsCleared).Count;
             Dictionary<int, Veltetor.CSAGA.Data.Trophy> list = new Dictionary<int, Veltetor.CSAGA.Data.Trophy>();
             foreach (Veltetor.CSAGA.ConstData.Trophy row in Tables.Instance.Trophy.Select())
             {
@@ -69,12 +66,11 @@ namespace GameServer
                 {
                     trophy = new Veltetor.CSAGA.Data.Trophy();
                     trophy.Group = group;
-                    trophy.Current = row.n_ID;
-                    trophy.Progress = cleared;
+                    trophy.Progress = TrophyCount(account, row.n_LEGACY_TYPE);
                     trophy.UpdateTime = Now;
                     list.Add(group, trophy);
                 }
-                else if (Tables.Instance.Trophy[trophy.Current].n_EFFECT[0] <= cleared)
+                if (row.n_EFFECT[0] <= trophy.Progress)
                 {
                     trophy.Current = row.n_ID;
                 }
@@ -82,6 +78,28 @@ namespace GameServer
             TrophyInfo info = new TrophyInfo();
             info.List = list;
             return new Commands.Trophy.InfoResponse() { TrophyInfo = info.Serialize() };
+        }
+
+        int TrophyCount(Account account, TrophyType type)
+        {
+            int count = 0;
+            Ranking ranking;
+            switch (type)
+            {
+                case TrophyType.Daily:
+                case TrophyType.DailyCounter:
+                    return account.Quests.FindAll(o => o.LastPlayTime.Date == Now.Date).Count;
+                case TrophyType.PVP:
+                    return account.Rankings.TryGetValue(CurrentEvent(EventScheduleType.PVP, 0), out ranking) ? ranking.Point : 0;
+                case TrophyType.Challenge:
+                    foreach (QuestState state in account.Quests)
+                    {
+                        count += System.Numerics.BitOperations.PopCount((uint)state.Complex.Value >> 1);
+                    }
+                    return count;
+                default:
+                    return account.Quests.FindAll(o => o.IsCleared).Count;
+            }
         }
 
         /// <summary>
@@ -101,13 +119,13 @@ namespace GameServer
                 throw new GameError(ErrorCode.GachaIllegal);
             }
             CheckCardSpace(account, 1);
-            Changes changes = new Changes(account);
-            Pay(account, changes, row.n_COINTYPE, row.n_COIN, row.n_COINID);
             int drop = Veltetor.CSAGA.Calc.Drop.Next(group);
             if (drop == 0)
             {
                 throw new GameError(ErrorCode.GachaIllegal);
             }
+            Changes changes = new Changes(account);
+            Pay(account, changes, row.n_COINTYPE, row.n_COIN, row.n_COINID);
             GrantDrop(account, changes, drop);
             changes.SetProperty(PropertyID.Complex, account[PropertyID.Complex] | 1);
             return new Commands.Gacha.DrawResponse() { PurchaseInfo = account.EncodePurchase(), List = changes.ToList() };
@@ -145,7 +163,6 @@ namespace GameServer
                     cost = tables.ChargeTPCost;
                     break;
                 case ArticleID.ChargeQuestCount:
-                case ArticleID.PlayCountLimitedSingleQuestRestore:
                     if (tables.QuestDesign[cmd.Value] == null)
                     {
                         throw new GameError(ErrorCode.QuestNotExists);
@@ -169,10 +186,9 @@ namespace GameServer
                     RefreshRandomShop(account, false);
                     break;
                 case ArticleID.ChargeTalkPoint:
-                    changes.AddProperty(PropertyID.TalkPoint, ChargeTalkPoint);
+                    changes.AddProperty(PropertyID.TalkPoint, tables.GetVariable(VariableID.TalkPointMinLimit));
                     break;
                 case ArticleID.ChargeQuestCount:
-                case ArticleID.PlayCountLimitedSingleQuestRestore:
                     QuestDesign design = tables.QuestDesign[cmd.Value];
                     if (design != null && design.n_COUNT > 0)
                     {
@@ -186,6 +202,10 @@ namespace GameServer
                     rescue.Count = tables.HelpMax * tables.HelpScale;
                     rescue.UpdateTime = Now;
                     changes.Add(rescue);
+                    break;
+                case ArticleID.ChargeCrusadePoint:
+                    account.Crusade.Count = tables.CrusadeMax * tables.CrusadeScale;
+                    account.Crusade.UpdateTime = Now;
                     break;
             }
             return new Commands.Purchase.ArticleResponse() { ID = cmd.ID, PurchaseInfo = account.EncodePurchase(), List = changes.ToList() };
@@ -240,7 +260,7 @@ namespace GameServer
         ICommand RandomShopPurchase(Account account, Commands.RandomShop.PurchaseRequest cmd)
         {
             GachaList row = Tables.Instance.GachaList[cmd.ID];
-            if (row == null)
+            if (row == null || row.n_TAG == GachaListTag.RegularGacha || row.n_TAG == GachaListTag.ActivityGacha)
             {
                 throw new GameError(ErrorCode.ArticleNotAvailable);
             }
@@ -280,19 +300,21 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The store products are the gem articles of the store's list (gacha list rows paid in
-        /// real money); their price and bonus come from the row.
+        /// The store products are the gacha list rows paid in real money: the row's price buys its
+        /// second amount in gems; the bonus is what a product gives beyond the first product's rate.
         /// </summary>
         ICommand IAPInfo(Account account, Commands.IAP.InfoRequest cmd)
         {
             IAPInfo info = new IAPInfo();
+            GachaList first = null;
             foreach (GachaList row in Tables.Instance.GachaList.Select(o => o.n_COINTYPE == DropType.None))
             {
+                first = first != null ? first : row;
                 IAPProduct product = new IAPProduct();
                 product.ProductID = "gem" + row.n_ID;
                 product.ProductName = row.n_COIN2 + " Gem";
                 product.Price = row.n_COIN.ToString();
-                product.Bonus = row.n_COIN2;
+                product.Bonus = row.n_COIN2 - row.n_COIN * first.n_COIN2 / first.n_COIN;
                 info.List.Add(product);
             }
             return new Commands.IAP.InfoResponse() { IAPInfo = info.Serialize() };

@@ -66,8 +66,8 @@ namespace Game.Tests
         public void TrophiesListEachGroupAndLeadToTheGifts()
         {
             Home();
-            Open("Trophy", Label("renderer_000/progress", "1/500"));
-            Assert.True(Shows(Label("renderer_000/description", "500 points")));
+            Open("Trophy", Label("renderer_000/progress", "1/100"));
+            Assert.True(Shows(Label("renderer_000/description", "100 points")));
             Click("next");
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Gift"); }));
         }

@@ -135,6 +135,7 @@ namespace Veltetor.CSAGA.Services
             ApplyInfo(EquipmentInfo, cmd.EquipmentInfo);
             ApplyInfo(PurchaseInfo, cmd.PurchaseInfo);
             ApplyInfo(GiftInfo, cmd.GiftInfo);
+            SendCommand(new Commands.RandomShop.InfoRequest());
             SetupTeams();
             if (OnPlayerCreate != null)
             {

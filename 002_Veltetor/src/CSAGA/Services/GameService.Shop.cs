@@ -103,6 +103,10 @@ namespace Veltetor.CSAGA.Services
         {
             ApplyInfo(PurchaseInfo, cmd.PurchaseInfo);
             ApplySync(cmd.List);
+            if (cmd.ID == ArticleID.RandomShopSlot)
+            {
+                SendCommand(new Commands.RandomShop.InfoRequest());
+            }
             if (OnPurchase != null)
             {
                 OnPurchase(cmd.ID);
