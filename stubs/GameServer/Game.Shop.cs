@@ -52,12 +52,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Each trophy group's Current is its last trophy reached (0 for none); progress is the
-        /// count its type names: quests cleared, quests cleared today, PVP points or challenges met.
+        /// Each trophy group's Current is the last trophy reached before its first unreached one (0
+        /// for none); progress is the count its type names: quests cleared, quests cleared today,
+        /// PVP points or challenges met.
         /// </summary>
         ICommand TrophyInfo(Account account, Commands.Trophy.InfoRequest cmd)
         {
             Dictionary<int, Veltetor.CSAGA.Data.Trophy> list = new Dictionary<int, Veltetor.CSAGA.Data.Trophy>();
+            HashSet<int> unreached = new HashSet<int>();
             foreach (Veltetor.CSAGA.ConstData.Trophy row in Tables.Instance.Trophy.Select())
             {
                 int group = (int)row.n_IDSET;
@@ -70,7 +72,11 @@ namespace GameServer
                     trophy.UpdateTime = Now;
                     list.Add(group, trophy);
                 }
-                if (row.n_EFFECT[0] <= trophy.Progress)
+                if (row.n_EFFECT[0] > trophy.Progress)
+                {
+                    unreached.Add(group);
+                }
+                else if (!unreached.Contains(group))
                 {
                     trophy.Current = row.n_ID;
                 }
