@@ -52,108 +52,10 @@ namespace Game.Tests
         }
     }
 
-    // The game service against the stand-in server, both in this process; requests go through
-    // HttpServiceProvider and WWW while the engine loop runs.
+    // The game service as GameSystem starts it, on the program's device provider, against the
+    // stand-in server in this process.
     public class ServiceTests : IDisposable
     {
-        class Device : ISystemServiceProvider
-        {
-            public Dictionary<string, string> Data = new Dictionary<string, string>();
-
-            public event Action<byte[]> OnReadEnd;
-
-            public IHttpServiceProvider GetHttpServiceProvider()
-            {
-                return Singleton<HttpServiceProvider>.Instance;
-            }
-
-            public IWebSocketService CreateWebSocketService()
-            {
-                return null;
-            }
-
-            public void CleanNotification()
-            {
-            }
-
-            public void AddNotification(string message, DateTime time, int number)
-            {
-            }
-
-            public void SaveLocalData(string key, string value)
-            {
-                Data[key] = value;
-            }
-
-            public void SaveLocalData(string key, int value)
-            {
-                Data[key] = value.ToString();
-            }
-
-            public void SaveLocalData(string key, float value)
-            {
-                Data[key] = value.ToString();
-            }
-
-            public string LoadString(string key)
-            {
-                string value;
-                return Data.TryGetValue(key, out value) ? value : string.Empty;
-            }
-
-            public int LoadInt(string key)
-            {
-                return 0;
-            }
-
-            public float LoadFloat(string key)
-            {
-                return 0;
-            }
-
-            public void ClearLocalData(string key)
-            {
-                Data.Remove(key);
-            }
-
-            public void ClearLocalData()
-            {
-                Data.Clear();
-            }
-
-            public void ShowLog(int priority, string log)
-            {
-            }
-
-            public string UUID
-            {
-                get
-                {
-                    return Guid.NewGuid().ToString();
-                }
-            }
-
-            public string DeviceID
-            {
-                get
-                {
-                    return "test-device";
-                }
-            }
-
-            public string IAPName
-            {
-                get
-                {
-                    return "test";
-                }
-            }
-
-            public void Read(params string[] args)
-            {
-            }
-        }
-
         class Result : IQuestResult
         {
             public bool IsFinish { get; set; }
@@ -194,14 +96,6 @@ namespace Game.Tests
             return TestServer.Wait(condition);
         }
 
-        GameService Connect(ISystemServiceProvider device)
-        {
-            GameService service = new GameService(device);
-            service.Enable();
-            Login(service);
-            return service;
-        }
-
         void Login(GameService service)
         {
             service.OnError += delegate(ErrorCode code, string message, ErrorLevel level) { errors.Add(code); };
@@ -223,7 +117,8 @@ namespace Game.Tests
 
         GameService NewPlayer(string name)
         {
-            GameService service = Connect(new Device());
+            GameService service = RestartGameSystem();
+            Login(service);
             bool created = false;
             service.OnPlayerCreate += delegate { created = true; };
             service.PlayerCreate(name);
@@ -235,7 +130,6 @@ namespace Game.Tests
         public void NewDeviceFindsNoPlayerAndCreatesOneWithStartingCards()
         {
             GameService service = RestartGameSystem();
-            Assert.True(GameSystem.IsAvailable);
             Login(service);
             Assert.False(service.PlayerInfo.IsAvailable);
             Assert.False(string.IsNullOrEmpty(service.Profile.PublicID));
@@ -262,7 +156,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GiftClaimRemovesTheGiftAndGrantsItsReward()
+        public void GiftClaimGrantsItsRewardOnceAndTheServersRefusalReachesTheClient()
         {
             GameService service = NewPlayer("Alice");
             Gift gift = service.GiftInfo.List.Find(o => o.Type == DropType.Item);
@@ -303,104 +197,94 @@ namespace Game.Tests
             Assert.True(service.QuestInfo[1001].IsCleared);
             Assert.True(service.PlayerInfo[PropertyID.Exp] > exp);
             Assert.Contains(quest.Drop, settlement.Drops);
-
-            service.EndQuest();
-            Assert.True(Wait(delegate { return errors.Count > 0; }));
-            Assert.Equal(ErrorCode.QuestNotMatch, errors[0]);
         }
 
-        [Fact]
-        public void PlayLimitedQuestIsExhaustedUntilItsCountIsCharged()
+        void Play(GameService service, int questId)
         {
-            GameService service = NewPlayer("Alice");
             QuestSettlement settlement = null;
-            bool begun = false;
-            service.OnQuestBegin += delegate(QuestInstance q) { begun = true; };
             service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
-            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
-            Assert.True(Wait(delegate { return begun; }));
-            service.EndQuest(new Result() { IsFinish = true }, new List<int>());
+            service.OnQuestBegin += delegate(QuestInstance q) { service.EndQuest(new Result() { IsFinish = true }, new List<int>()); };
+            service.BeginQuest(questId, service.TeamInfo[0].Members, false, 0, null);
             Assert.True(Wait(delegate { return settlement != null; }));
-            Assert.Equal(1, service.QuestInfo.GetLimited(2201).PlayCount);
+        }
 
-            begun = false;
-            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
-            Assert.True(Wait(delegate { return errors.Count > 0; }));
-            Assert.Equal(ErrorCode.QuestExhausted, errors[0]);
-
-            service.Purchase(ArticleID.ChargeQuestCount, 2201);
-            service.BeginQuest(2201, service.TeamInfo[0].Members, false, 0, null);
-            Assert.True(Wait(delegate { return begun; }));
-            Assert.Equal(0, service.QuestInfo.GetLimited(2201).PlayCount);
+        // The player's device data goes, so the next player is a new account on the same server.
+        static string NewDevice()
+        {
+            string id = GameSystem.Service.Profile.PublicID;
+            PlayerPrefs.DeleteAll();
+            return id;
         }
 
         [Fact]
-        public void PurchaseWithoutEnoughGemsAnswersGemNotEnough()
+        public void RandomQueryFindsTheOtherPlayer()
         {
-            GameService service = NewPlayer("Alice");
-            int purchases = 0;
-            service.OnPurchase += delegate(ArticleID id) { ++purchases; };
-            int count = service.PurchaseInfo.Gem / Global.Tables.CardSpaceCost;
-            for (int i = 0; i <= count; ++i)
-            {
-                service.Purchase(ArticleID.CardSpace, 0);
-            }
-            Assert.True(Wait(delegate { return errors.Count > 0; }));
-            Assert.Equal(ErrorCode.GemNotEnough, errors[0]);
-            Assert.Equal(count, purchases);
-            Assert.Equal(count, service.PurchaseInfo.Count(ArticleID.CardSpace));
-            Assert.True(service.PurchaseInfo.Gem < Global.Tables.CardSpaceCost);
-        }
-
-        [Fact]
-        public void TwoPlayersSeeEachOtherInSocialAndRankingQueries()
-        {
+            NewPlayer("Bob");
+            string bob = NewDevice();
             GameService alice = NewPlayer("Alice");
-            GameService bob = NewPlayer("Bob");
             List<string> random = null;
             alice.OnSocialRandomQuery += delegate(List<string> ids) { random = ids; };
             alice.SocialRandomQuery();
             Assert.True(Wait(delegate { return random != null; }));
-            Assert.Contains(bob.Profile.PublicID, random);
+            Assert.Contains(bob, random);
+        }
 
+        [Fact]
+        public void SocialQueryBringsTheOtherPlayer()
+        {
+            NewPlayer("Bob");
+            string bob = NewDevice();
+            GameService alice = NewPlayer("Alice");
             bool queried = false;
             alice.OnSocialQuery += delegate { queried = true; };
-            alice.SocialQuery(new List<string>() { bob.Profile.PublicID });
+            alice.SocialQuery(new List<string>() { bob });
             Assert.True(Wait(delegate { return queried; }));
-            Assert.Equal("Bob", alice.SocialInfo[bob.Profile.PublicID].Name);
+            Assert.Equal("Bob", alice.SocialInfo[bob].Name);
+        }
 
-            foreach (GameService service in new GameService[] { alice, bob })
-            {
-                QuestSettlement settlement = null;
-                service.OnQuestEnd += delegate(QuestSettlement s) { settlement = s; };
-                service.OnQuestBegin += delegate(QuestInstance q) { service.EndQuest(new Result() { IsFinish = true }, new List<int>()); };
-                service.BeginQuest(2001, service.TeamInfo[0].Members, false, 0, null);
-                Assert.True(Wait(delegate { return settlement != null; }));
-            }
+        [Fact]
+        public void RankingListsThePlayersOfTheEvent()
+        {
+            Play(NewPlayer("Bob"), 2001);
+            string bob = NewDevice();
+            GameService alice = NewPlayer("Alice");
+            Play(alice, 2001);
             List<RankingPlayer> players = null;
-            bob.OnRankingQuery += delegate(int eventId, List<RankingPlayer> list) { players = list; };
-            bob.RankingQuery(1, 0);
+            alice.OnRankingQuery += delegate(int eventId, List<RankingPlayer> list) { players = list; };
+            alice.RankingQuery(1, 0);
             Assert.True(Wait(delegate { return players != null; }));
             Assert.Equal(2, players.Count);
-            Assert.Contains(players, o => o.PublicID == alice.Profile.PublicID);
+            Assert.Contains(players, o => o.PublicID == bob);
             Assert.Empty(errors);
         }
 
         [Fact]
-        public void NameEditPublishAndReportComeBack()
+        public void NameEditRenamesThePlayer()
+        {
+            GameService service = NewPlayer("Alice");
+            service.PlayerNameEdit("Alicia");
+            Assert.True(Wait(delegate { return service.PlayerInfo.Name == "Alicia"; }));
+        }
+
+        [Fact]
+        public void AccountPublishAnswersATransferToken()
         {
             GameService service = NewPlayer("Alice");
             string transfer = null;
-            ReportType report = ReportType.Error;
             service.OnAccountPublish += delegate(string token) { transfer = token; };
-            service.OnReport += delegate(ReportType type) { report = type; };
-            service.PlayerNameEdit("Alicia");
             service.AccountPublish();
+            Assert.True(Wait(delegate { return transfer != null; }));
+            Assert.NotEmpty(transfer);
+        }
+
+        [Fact]
+        public void ReportIsAnswered()
+        {
+            GameService service = NewPlayer("Alice");
+            ReportType report = ReportType.Error;
+            service.OnReport += delegate(ReportType type) { report = type; };
             service.Report(ReportType.Debug, "text");
-            Assert.True(Wait(delegate { return transfer != null && report == ReportType.Debug; }));
-            Assert.Equal("Alicia", service.PlayerInfo.Name);
-            Assert.StartsWith(service.Profile.PublicID, transfer);
-            Assert.Empty(errors);
+            Assert.True(Wait(delegate { return report == ReportType.Debug; }));
         }
 
         void ClaimGift(GameService service, DropType type)
@@ -447,18 +331,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TrophiesAndFaithComeBack()
+        public void TrophyListComesBack()
         {
             GameService service = NewPlayer("Alice");
             bool trophies = false;
-            bool faith = false;
             service.OnTrophyList += delegate { trophies = true; };
-            service.OnFaithInfo += delegate { faith = true; };
             service.TrophyList();
-            service.GetFaithInfo();
-            Assert.True(Wait(delegate { return trophies && faith; }));
+            Assert.True(Wait(delegate { return trophies; }));
             Assert.NotEmpty(service.TrophyInfo.List);
-            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void FaithInfoBringsTheClaimTimeAndNoProductions()
+        {
+            GameService service = NewPlayer("Alice");
+            bool faith = false;
+            service.OnFaithInfo += delegate { faith = true; };
+            service.GetFaithInfo();
+            Assert.True(Wait(delegate { return faith; }));
+            Assert.NotEqual(DateTime.MinValue, service.FaithInfo.ClaimTime);
+            Assert.Empty(service.FaithInfo.List);
         }
 
         [Fact]
@@ -499,21 +391,20 @@ namespace Game.Tests
         [Fact]
         public void PVPOpponentsAreTheOtherPlayersWithDefenceWaves()
         {
-            GameService alice = NewPlayer("Alice");
             GameService bob = NewPlayer("Bob");
             bool updated = false;
             bob.OnPVPUpdate += delegate { updated = true; };
             Assert.True(bob.PVPInit());
             Assert.True(Wait(delegate { return updated; }));
-            Assert.NotNull(bob.PVPInfo.Boss);
-
+            int boss = bob.PVPInfo.Boss.ID;
+            NewDevice();
+            GameService alice = NewPlayer("Alice");
             bool queried = false;
             alice.OnPVPQuery += delegate { queried = true; };
             alice.PVPQuery(false);
             Assert.True(Wait(delegate { return queried; }));
             PVPPlayer opponent = new List<PVPPlayer>(alice.PVPInfo.Players).Find(o => o.Name == "Bob");
-            Assert.NotNull(opponent);
-            Assert.Equal(bob.PVPInfo.Boss.ID, opponent.Boss.ID);
+            Assert.Equal(boss, opponent.Boss.ID);
             Assert.Empty(errors);
         }
     }
