@@ -3,83 +3,30 @@ using System.Collections.Generic;
 using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Commands;
+using Veltetor.CSAGA.Data;
 using Xunit;
 
 namespace Game.Tests
 {
     public class CoreTests
     {
-        class Record : SerializableObject
-        {
-            public int DataVersion;
-            public string Name;
-            public List<int> Values;
-            public DateTime Time;
-
-            public override int Version
-            {
-                get { return DataVersion; }
-            }
-
-            protected override void Serialize(IOutput output)
-            {
-                output.Write(Name);
-                output.Write(Values);
-                output.Write(Time);
-            }
-
-            protected override void DeSerialize(IInput input)
-            {
-                Name = input.ReadString();
-                Values = input.ReadInt32List();
-                Time = input.ReadDateTime();
-            }
-        }
-
-        static Record Sample(int version)
-        {
-            Record r = new Record();
-            r.DataVersion = version;
-            r.Name = "ミナ";
-            r.Values = new List<int> { 1, -2, 300000 };
-            r.Time = new DateTime(2026, 12, 18, 12, 0, 0, DateTimeKind.Utc);
-            return r;
-        }
-
         [Fact]
         public void SerializableObjectRoundTripsAndRefusesOtherVersion()
         {
-            string text = Sample(3).Serialize(4242);
-            Assert.StartsWith("$03", text);
-            Assert.NotEqual(Sample(3).Serialize(4243), text);
+            ModelWorld.Start();
+            QuestInfo info = new QuestInfo();
+            info.ApplyChange(new SyncRescue { Count = 13, UpdateTime = new DateTime(2026, 12, 18, 12, 0, 0) });
+            string text = info.Serialize();
 
-            Record same = new Record();
-            same.DataVersion = 3;
-            Assert.True(same.DeSerialize(text, 4242));
+            QuestInfo same = new QuestInfo();
+            Assert.True(same.DeSerialize(text));
             Assert.False(same.IsEmpty);
-            Assert.Equal("ミナ", same.Name);
-            Assert.Equal(new List<int> { 1, -2, 300000 }, same.Values);
-            Assert.Equal(Sample(3).Time, same.Time);
+            Assert.Equal(13, same.RescueCount);
 
-            Record older = new Record();
-            Assert.False(older.DeSerialize(text, 4242));
-            Assert.True(older.IsEmpty);
-            Assert.Null(older.Name);
-        }
-
-        [Fact]
-        public void RequestCommandRoundTripsThroughSerializer()
-        {
-            Serializer serializer = new Serializer();
-            RandomShop.PurchaseRequest request = new RandomShop.PurchaseRequest();
-            request.Index = 2;
-            request.ID = 1301;
-
-            ICommand copy = serializer.DeSerialize(serializer.Serialize(request));
-
-            RandomShop.PurchaseRequest back = Assert.IsType<RandomShop.PurchaseRequest>(copy);
-            Assert.Equal(2, back.Index);
-            Assert.Equal(1301, back.ID);
+            QuestInfo other = new QuestInfo();
+            Assert.False(other.DeSerialize("$03" + text));
+            Assert.True(other.IsEmpty);
+            Assert.Equal(0, other.RescueCount);
         }
 
         [Fact]

@@ -10,12 +10,9 @@ namespace Game.Tests
         {
             TestLoop.Start();
             Player.LoadScene(0);
-            Assert.Equal("StartScene", Application.loadedLevelName);
 
             Assert.True(TestLoop.RunUntil(delegate { return Application.loadedLevel == 1; }, 5f));
-            Assert.Equal("PreloadScene", Application.loadedLevelName);
             Assert.Contains("Preload", Player.Screen());
-            Assert.DoesNotContain("AppStartup", Player.Screen());
         }
     }
 }

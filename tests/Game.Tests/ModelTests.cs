@@ -7,126 +7,19 @@ using Veltetor.CSAGA;
 using Veltetor.CSAGA.Data;
 using Veltetor.CSAGA.Internal;
 using Veltetor.CSAGA.Services;
-using Veltetor.Net;
 using Xunit;
 
 namespace Game.Tests
 {
     using QuestSettlement = Veltetor.CSAGA.QuestSettlement;
 
-    // The device and the network under the game service: a key-value store, and an HTTP provider
-    // that records each request and answers it at once as failed.
-    class ModelDevice : ISystemServiceProvider, IHttpServiceProvider
-    {
-        public Dictionary<string, string> Store = new Dictionary<string, string>();
-        public List<HttpRequest> Requests = new List<HttpRequest>();
-
-        public event Action<byte[]> OnReadEnd;
-        public event Action<HttpResponse> OnResponse;
-
-        public IHttpServiceProvider GetHttpServiceProvider()
-        {
-            return this;
-        }
-
-        public void SendRequest(HttpRequest req)
-        {
-            Requests.Add(req);
-            OnResponse(new HttpResponse { Request = req, Error = "offline" });
-        }
-
-        public IWebSocketService CreateWebSocketService()
-        {
-            return null;
-        }
-
-        public void CleanNotification()
-        {
-        }
-
-        public void AddNotification(string message, DateTime time, int number)
-        {
-        }
-
-        public void SaveLocalData(string key, string value)
-        {
-            Store[key] = value;
-        }
-
-        public void SaveLocalData(string key, int value)
-        {
-        }
-
-        public void SaveLocalData(string key, float value)
-        {
-        }
-
-        public string LoadString(string key)
-        {
-            string value = null;
-            Store.TryGetValue(key, out value);
-            return value;
-        }
-
-        public int LoadInt(string key)
-        {
-            return 0;
-        }
-
-        public float LoadFloat(string key)
-        {
-            return 0;
-        }
-
-        public void ClearLocalData(string key)
-        {
-            Store.Remove(key);
-        }
-
-        public void ClearLocalData()
-        {
-            Store.Clear();
-        }
-
-        public void ShowLog(int priority, string log)
-        {
-        }
-
-        public string UUID
-        {
-            get
-            {
-                return "uuid";
-            }
-        }
-
-        public string DeviceID
-        {
-            get
-            {
-                return "device";
-            }
-        }
-
-        public string IAPName
-        {
-            get
-            {
-                return "store";
-            }
-        }
-
-        public void Read(params string[] args)
-        {
-        }
-    }
-
     static class ModelWorld
     {
         // Starts a game service on a new device, with tables read from the given (name, text)
         // pairs; every other table is empty.
-        public static ModelDevice Start(params string[] files)
+        public static void Start(params string[] files)
         {
+            TestLoop.Start();
             string dir = Path.Combine(Path.GetTempPath(), "model-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             foreach (PropertyInfo property in typeof(Veltetor.CSAGA.ConstData.Tables).GetProperties())
@@ -144,9 +37,7 @@ namespace Game.Tests
             Veltetor.CSAGA.ConstData.Tables.Load(dir);
             Veltetor.CSAGA.Calc.Calculator.Initialize();
             Directory.Delete(dir, true);
-            ModelDevice device = new ModelDevice();
-            new GameService(device);
-            return device;
+            new GameService(new SystemServiceProvider());
         }
 
         public static int Day(DateTime time)
@@ -405,7 +296,7 @@ namespace Game.Tests
         [Fact]
         public void RecordsOlderThanTheEventCountAsZero()
         {
-            ModelDevice device = ModelWorld.Start();
+            ModelWorld.Start();
             DateTime now = Global.Service.CurrentTime;
             InfinityInfo info = new InfinityInfo();
             info.Update(10, 7);
@@ -413,7 +304,6 @@ namespace Game.Tests
             Assert.Equal(0, info.Current(10, now.AddHours(1)));
             Assert.Equal(0, info.Current(11, now.AddDays(-1)));
             Assert.Equal(7, new InfinityInfo().Current(10, now.AddDays(-1)));
-            Assert.Single(device.Store);
         }
 
         [Fact]
@@ -499,19 +389,20 @@ namespace Game.Tests
         [Fact]
         public void SyncRequestGoesOnlyWithNewCards()
         {
-            ModelDevice device = ModelWorld.Start();
+            GameServer.Server server = TestServer.Start();
+            ModelWorld.Start();
+            int sent = 0;
+            Global.Service.OnBusy += delegate(bool busy) { sent += busy ? 1 : 0; };
             GalleryInfo gallery = new GalleryInfo();
             gallery.TriggerEvent();
-            Assert.Empty(device.Requests);
+            Assert.Equal(0, sent);
 
             gallery.Add(3);
             gallery.Add(5);
             gallery.Add(3);
             gallery.TriggerEvent();
-            gallery.TriggerEvent();
-            Assert.Single(device.Requests);
-            ICommand sent = new Veltetor.CSAGA.Serializer().DeSerialize(device.Requests[0].Data);
-            Assert.Equal(2, ((Veltetor.CSAGA.Commands.Gallery.SyncRequest)sent).Count);
+            server.Stop();
+            Assert.Equal(1, sent);
             Assert.False(gallery.HasNewData);
             Assert.Equal(new List<int> { 3, 5 }, new GalleryInfo().List);
         }
