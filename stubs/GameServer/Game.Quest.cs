@@ -163,6 +163,7 @@ namespace GameServer
                 }
                 account.DailyPoint += point;
                 AddEventPoint(account, CurrentEvent(EventScheduleType.Quest, design.n_MAIN_QUEST), point);
+                DiscoverCrusade(account, quest);
                 if (account.CurrentTicket != 0)
                 {
                     WinPVP(account, account.CurrentTicket);
@@ -240,6 +241,7 @@ namespace GameServer
         {
             Crusade crusade = new Crusade();
             crusade.Discover = account.Discover;
+            crusade.QuestList = SharedCrusades(account);
             return new Commands.Quest.QueryCrusadeResponse() { Crusade = crusade.Serialize() };
         }
     }
