@@ -173,6 +173,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RankingListsTheTopPlayersAndThePlayersAroundOnceTwoHavePoints()
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                TestLoop.Start();
+                OpenQuestPage("Regular");
+                OpenEvent("Spring festival");
+                Assert.True(TestServer.Wait(delegate { return Shows("Festival 1") && !Shows("EventListList"); }));
+                Play("renderer_000");
+            }
+            Wait("RankingInfo/point  [UILabel text=\"100\"]");
+            Click("Ranking");
+            Wait("Ranking/itemList/container/placeholder_001/renderer_001/playerName  [UILabel text=\"[ffff00]Alice\"]");
+            Assert.True(Shows("placeholder_000/renderer_000/playerName  [UILabel text=\"[000000]Alice\"]"));
+            Assert.True(Shows("renderer_000/rankingObj"));
+            Click("Headline/next");
+            Wait("Headline/title  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.GUI_RANKING_SELF) + "\"]");
+            Assert.True(TestServer.Wait(delegate { return !Shows("rankingObj") && Shows("Ranking/itemList/container/placeholder_001/renderer_001/playerName"); }));
+        }
+
+        [Fact]
         public void RewardTablesGroupRankingRewardsByRankRange()
         {
             OpenQuestPage("Regular");
