@@ -236,10 +236,8 @@ namespace Game.Tests
             Answer(expand);
             Answer(ConstData.GetSystemText(SystemTextID.Gem_NotEnough1));
         }
-        [Fact]
-        public void CrusadeEventAsksTheServerForItsSharedQuestsAndShowsThePoints()
+        static void OpenCrusade()
         {
-            Tutorial();
             Click("QuestNavigator");
             Wait(delegate { return Front(StageID.QuestNavigator); });
             Click("Regular");
@@ -247,10 +245,26 @@ namespace Game.Tests
             Message.Send(MessageID.Next);
             Wait(delegate { return Shows("renderer_002/questName  [UILabel text=\"Crusade\"]"); });
             Click("EventListList/itemList/container/placeholder_002/renderer_002");
+        }
+
+        [Fact]
+        public void CrusadeEventShowsThePointsAndListsTheQuestAnotherPlayerDiscovered()
+        {
+            Tutorial();
+            OpenCrusade();
             Wait(delegate { return Shows("EventQuestList/EventEmptyPrompt"); });
             Assert.Equal(QuestType.Crusade, Context.Instance.MainQuest.QuestType);
             int points = GameSystem.Service.QuestInfo.Crusade.CalcPoint(GameSystem.Service.CurrentTime);
             Wait(delegate { return Shows("RankingInfo/next  [UILabel text=\"" + points + "/" + ConstData.Tables.CrusadeMax + "\"]"); });
+
+            QuestTests.BeginQuest(2001);
+            QuestTests.Fight();
+            QuestTests.Settlement();
+            TestLoop.Start();
+            Tutorial();
+            OpenCrusade();
+            Wait(delegate { return Shows("EventQuestList/itemList/container/placeholder_000/renderer_000/questName  [UILabel text=\"Dragon nest\"]"); });
+            Assert.False(Assert.Single(GameSystem.Service.QuestInfo.Crusade.QuestList).IsSelf);
         }
     }
 }
