@@ -11,8 +11,8 @@ namespace GameServer
         private readonly List<SharedQuest> crusades = new List<SharedQuest>();
 
         /// <summary>
-        /// A cleared quest with discover points, while a crusade event runs, discovers one of that
-        /// event's crusade quests, shared until the event ends.
+        /// A cleared quest with discover points, while a crusade event runs, discovers one of the
+        /// multi-player limited quests, shared until the event ends.
         /// </summary>
         void DiscoverCrusade(Account account, QuestInstance quest)
         {
@@ -21,7 +21,7 @@ namespace GameServer
             {
                 return;
             }
-            List<QuestDesign> designs = new List<QuestDesign>(Tables.Instance.QuestDesign.Select(o => o.n_MAIN_QUEST == schedule.n_QUESTID));
+            List<QuestDesign> designs = new List<QuestDesign>(Tables.Instance.QuestDesign.Select(o => o.n_QUEST_TYPE == QuestType.LimitedMulti));
             SharedQuest shared = new SharedQuest();
             shared.Serial = NextSerial();
             shared.PlayerID = account.PublicID;

@@ -263,7 +263,7 @@ namespace Game.Tests
             TestLoop.Start();
             Tutorial();
             OpenCrusade();
-            Wait(delegate { return Shows("EventQuestList/itemList/container/placeholder_000/renderer_000/questName  [UILabel text=\"Dragon nest\"]"); });
+            Wait(delegate { return Shows("EventQuestList/itemList/container/placeholder_000/renderer_000/questName  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FindWhoseQuest) + "Alice\"]"); });
             Assert.False(Assert.Single(GameSystem.Service.QuestInfo.Crusade.QuestList).IsSelf);
         }
     }
