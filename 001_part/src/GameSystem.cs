@@ -1,4 +1,5 @@
 using System.Collections;
+using Veltetor.CSAGA;
 using Veltetor.CSAGA.Services;
 
 public static class GameSystem
@@ -23,9 +24,16 @@ public static class GameSystem
             service = null;
         }
         service = new GameService(new SystemServiceProvider());
+        service.OnError += OnError;
         Singleton<QuestManager>.Instance.Setup();
         Singleton<ShopManager>.Instance.Setup();
         yield break;
+    }
+
+    // A refused request shows the error's text.
+    private static void OnError(ErrorCode code, string message, ErrorLevel level)
+    {
+        MessageBox.Show(ConstData.Tables.GetErrorText(code));
     }
 
     public static void EnableService()
