@@ -355,7 +355,10 @@ namespace Host
                 Array(Script(root, "FaithProduceWindow"), "mtrlList", "Item", 4);
                 Button(root, "Increase", delegate { Message.Send(MessageID.Increase, 1); });
             });
-            Prefab("GameScene/Tactic/TacticConfirm", "TacticConfirm");
+            Player.RegisterPrefab("GameScene/Tactic/TacticConfirm", delegate(GameObject root)
+            {
+                Array(Script(root, "TacticConfirm"), "itemArray", "Item", 5);
+            });
             Prefab("GameScene/Tactic/TacticInfo", "TacticInfo");
             Prefab("GameScene/Shop/ArticleInfo", "ArticleInfo");
             Prefab("GameScene/Quest/RescueInfoMessageBox", "MessageBox", "RescueInfoMessageBox");
