@@ -62,6 +62,41 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return error == code; }), code.ToString());
         }
 
+        // Waits for a window's button, which is made at the end of the frame, then clicks it.
+        private static void Confirm(string button)
+        {
+            Assert.True(TestServer.Wait(delegate { return Shows(button + "  [UIButton isEnabled=True]"); }), button);
+            Click(button);
+        }
+
+        private static void Buy(string article)
+        {
+            Click(article);
+            Confirm("ArticleInfo/Button0");
+        }
+
+        // Claims the gift of the list's row from Home and comes back.
+        private static void Claim(string renderer, Func<bool> claimed)
+        {
+            Open("Gift", renderer);
+            Click(renderer);
+            Assert.True(TestServer.Wait(delegate { return claimed() && Shows("UI Root/QuestDrop"); }));
+            Click("QuestDrop");
+            Back();
+        }
+
+        private static void Back()
+        {
+            Click("back");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
+        }
+
+        private static void Restarted()
+        {
+            Assert.True(TestServer.Wait(delegate { return Application.loadedLevel == 1; }));
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
+        }
+
         [Fact]
         public void TrophiesListEachGroupAndLeadToTheGifts()
         {
@@ -81,7 +116,58 @@ namespace Game.Tests
             Click("renderer_000");
             Assert.True(TestServer.Wait(delegate { return Shows(Label("QuestDrop/icon/iconName", "Awaken stone x 2")); }));
             Assert.Equal(stones + 2, GameSystem.Service.ItemInfo.Count(21));
-            Assert.True(TestServer.Wait(delegate { return !Shows("placeholder_001"); }));
+            Assert.True(TestServer.Wait(delegate { return !Shows("placeholder_003"); }));
+        }
+
+        [Fact]
+        public void CommonShopSellsAnArticleForItsPrice()
+        {
+            Home();
+            int coins = GameSystem.Service.PlayerInfo[PropertyID.Coin] + 100;
+            Claim("renderer_001", delegate { return GameSystem.Service.PlayerInfo[PropertyID.Coin] == coins; });
+            Open("CommonShop", Label("renderer_002/icon/iconName", "Guard"));
+            int stones = GameSystem.Service.ItemInfo.Count(21);
+            Buy("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("QuestDrop/icon/iconName", "Awaken stone x 5")); }));
+            Assert.Equal(stones + 5, GameSystem.Service.ItemInfo.Count(21));
+            Assert.Equal(coins - 100, GameSystem.Service.PlayerInfo[PropertyID.Coin]);
+        }
+
+        [Fact]
+        public void SocialShopShowsTheRefusalThenSellsOnceADay()
+        {
+            Home();
+            Open("SocialShop", Label("SocialShop/fp", "FP 0/100"));
+            Buy("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("UI Root/MessageBox/contentLabel", ConstData.Tables.GetErrorText(ErrorCode.FPNotEnough))); }));
+            Click("MessageBox/Button0");
+            Back();
+            Claim("renderer_003", delegate { return GameSystem.Service.PlayerInfo.FP == 50; });
+            Open("SocialShop", Label("SocialShop/fp", "FP 50/100"));
+            Buy("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("SocialShop/fp", "FP 0/100")) && Shows(Label("renderer_000/icon/iconName", "Awaken stone x 0")); }));
+            Assert.Equal(new int[] { 31 }, Singleton<Context>.Instance.SocialPurchaseList);
+        }
+
+        [Fact]
+        public void RandomShopRefreshNeedsItsTicketAndGemsExpandIt()
+        {
+            Home();
+            Open("RandomShop", "RandomShop/itemList/container/placeholder_004/renderer_004");
+            Click("RandomShopRefresh");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("UI Root/MessageBox/contentLabel", ConstData.GetSystemText(SystemTextID.NotHaveItem))); }));
+            Click("MessageBox/Button0");
+            Back();
+            Claim("renderer_002", delegate { return GameSystem.Service.ItemInfo.Count(41) == 1; });
+            Open("RandomShop", "placeholder_004/renderer_004");
+            Click("RandomShopRefresh");
+            Confirm("MessageBox/Button0");
+            Assert.True(TestServer.Wait(delegate { return GameSystem.Service.ItemInfo.Count(41) == 0; }));
+            int gem = GameSystem.Service.PurchaseInfo.Gem;
+            Click("RandomShopExpand");
+            Confirm("MessageBox/Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Complete, 4)); }));
+            Assert.Equal(gem - ConstData.Tables.RandomShopSlotCalc.Cost, GameSystem.Service.PurchaseInfo.Gem);
         }
 
         [Fact]
@@ -140,6 +226,98 @@ namespace Game.Tests
             Assert.True(Player.TypeText("editName", "Bob"));
             Click("Button0");
             Assert.True(TestServer.Wait(delegate { return GameSystem.Service.PlayerInfo.Name == "Bob"; }));
+        }
+
+        [Fact]
+        public void AccountPublishShowsTheTransferCodeAndGoesBackToTheMenu()
+        {
+            Home();
+            Open("Others", "renderer_005");
+            Click("renderer_005");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/label", "Publish")); }));
+            Click("renderer_000");
+            Confirm("PublishConfirmMessageBox/Button0");
+            string id = GameSystem.Service.Profile.PublicID.Insert(6, ",").Insert(3, ",");
+            Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/contentLabel  [UILabel text=\"ID: " + id) && !Shows("PublishConfirmMessageBox"); }));
+            Click("MessageBox/Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_007/label", "Collection")); }));
+        }
+
+        [Fact]
+        public void OptionVolumesFollowTheSlidersAndAreSavedOnClose()
+        {
+            Home();
+            Open("Others", "renderer_000");
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows("SystemSetting/Button0"); }));
+            Assert.True(Player.TypeText("sound", "0.25"));
+            Assert.True(Player.TypeText("music", "0.5"));
+            Assert.Equal(0.5f, Context.Instance.SystemSetting.MusicVolume);
+            Assert.Null(PlayerPrefs.GetString("SystemSetting", null));
+            Click("SystemSetting/Button0");
+            Assert.Equal("0.25|0.5", PlayerPrefs.GetString("SystemSetting"));
+        }
+
+        [Fact]
+        public void DeleteAllAndAccountResetRestartTheProgram()
+        {
+            Home();
+            Open("Others", "renderer_006");
+            Click("renderer_006");
+            Restarted();
+            Open("Others", "renderer_005");
+            Click("renderer_005");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_001/label", "Reset")); }));
+            Click("renderer_001");
+            Confirm("MessageBox/Button0");
+            Restarted();
+        }
+
+        [Fact]
+        public void MemoriesOfClearedQuestsReplayTheirEvent()
+        {
+            QuestTests.Tutorial();
+            Context.Instance.QuestType = QuestType.Regular;
+            QuestTests.BeginQuest(1001);
+            QuestTests.Fight();
+            QuestTests.Settlement();
+            for (int i = 0; i < 100 && !QuestTests.InStage("Quest"); i++)
+            {
+                Player.Click("QuestDrop");
+                Player.Click("QuestSettlement");
+                TestLoop.RunUntil(delegate { return false; }, 0.3f);
+            }
+            Click("Home");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
+            Open("Others", "renderer_002");
+            Click("renderer_002");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/label", "Chapter 1")); }));
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/label", "Forest path")); }));
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return StageManager.Instance.Current.ID == StageID.EventPlayer && Shows(Label("EventPlayer3/textLabel", "The path into the forest begins here.")); }));
+            QuestTests.PlayEvent();
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Setup"); }));
+        }
+
+        [Fact]
+        public void ATacticBoughtInTheShopRisesALevelWithItsMaterials()
+        {
+            Home();
+            Claim("renderer_001", delegate { return GameSystem.Service.PlayerInfo[PropertyID.Coin] >= 100; });
+            Claim("renderer_000", delegate { return GameSystem.Service.ItemInfo.Count(21) >= 2; });
+            Open("CommonShop", Label("renderer_002/icon/iconName", "Guard"));
+            Buy("renderer_002");
+            Assert.True(TestServer.Wait(delegate { return GameSystem.Service.TacticsInfo.List.Contains(3) && Shows("UI Root/QuestDrop"); }));
+            Click("QuestDrop");
+            Back();
+            Open("Tactic", "Tactic/navigator/TacticList");
+            Click("next");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/lv", "Lv1")); }));
+            Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("TacticConfirm/itemArray0/count", "1(" + GameSystem.Service.ItemInfo.Count(21) + ")")); }));
+            Confirm("TacticConfirm/Button0");
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/lv", "Lv2")) && GameSystem.Service.TacticsInfo.List.Contains(5); }));
         }
 
         [Fact]
