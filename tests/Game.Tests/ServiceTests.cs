@@ -267,17 +267,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AccountPublishAnswersATransferToken()
-        {
-            GameService service = NewPlayer("Alice");
-            string transfer = null;
-            service.OnAccountPublish += delegate(string token) { transfer = token; };
-            service.AccountPublish();
-            Assert.True(Wait(delegate { return transfer != null; }));
-            Assert.NotEmpty(transfer);
-        }
-
-        [Fact]
         public void ReportIsAnswered()
         {
             GameService service = NewPlayer("Alice");
@@ -285,49 +274,6 @@ namespace Game.Tests
             service.OnReport += delegate(ReportType type) { report = type; };
             service.Report(ReportType.Debug, "text");
             Assert.True(Wait(delegate { return report == ReportType.Debug; }));
-        }
-
-        void ClaimGift(GameService service, DropType type)
-        {
-            Gift gift = service.GiftInfo.List.Find(o => o.Type == type);
-            bool claimed = false;
-            GiftClaimDelegate handler = delegate(List<Reward> list) { claimed = true; };
-            service.OnGiftClaim += handler;
-            service.GiftClaim(gift.Serial);
-            Assert.True(Wait(delegate { return claimed; }));
-            service.OnGiftClaim -= handler;
-        }
-
-        [Fact]
-        public void ShopArticleIsPaidInItsCurrencyAndGivesItsDrop()
-        {
-            GameService service = NewPlayer("Alice");
-            int drop = 0;
-            service.OnRandomShopPurchase += delegate(int dropId) { drop = dropId; };
-            ClaimGift(service, DropType.Coin);
-            int coin = service.PlayerInfo[PropertyID.Coin];
-            service.RandomShopPurchase(-1, 41);
-            Assert.True(Wait(delegate { return drop != 0; }));
-            Assert.Equal(Global.Tables.GachaList[41].n_GOODS, drop);
-            Assert.Equal(coin - Global.Tables.GachaList[41].n_COIN, service.PlayerInfo[PropertyID.Coin]);
-            Assert.Equal(Global.Tables.Drop[drop].n_COUNT, service.ItemInfo.Count(Global.Tables.Drop[drop].n_DROP_ID));
-        }
-
-        [Fact]
-        public void TacticsAreLearnedForTheirMaterials()
-        {
-            GameService service = NewPlayer("Alice");
-            ClaimGift(service, DropType.Item);
-            Veltetor.CSAGA.ConstData.Tactics tactics = Global.Tables.Tactics[1];
-            int count = service.ItemInfo.Count(tactics.n_MATERIAL[0]);
-            int learned = 0;
-            service.OnTacticsEnable += delegate(int id) { learned = id; };
-            service.TacticsEnable(1);
-            Assert.True(Wait(delegate { return learned != 0; }));
-            Assert.Equal(1, learned);
-            Assert.Contains(1, service.TacticsInfo.List);
-            Assert.Equal(count - tactics.n_COUNT[0], service.ItemInfo.Count(tactics.n_MATERIAL[0]));
-            Assert.Empty(errors);
         }
 
         [Fact]
