@@ -298,7 +298,18 @@ namespace Host
             Shop("RandomShop", "Random", "RandomShopRefresh", "RandomShopExpand");
             Stage("SocialPage", "SocialPage");
             Stage("RankingList", "RankingList");
-            Stage("SocialMenu", null);
+            Player.RegisterPrefab("GameScene/SocialMenu", delegate(GameObject root)
+            {
+                Script(root, "UIWidget");
+                foreach (SocialMenuData.SOCIAL_ACTION action in new SocialMenuData.SOCIAL_ACTION[] { SocialMenuData.SOCIAL_ACTION.FOLLOW_LIST, SocialMenuData.SOCIAL_ACTION.FANS_LIST })
+                {
+                    Button(root, action.ToString(), delegate
+                    {
+                        Context.Instance.SocialAction = action;
+                        Message.Send(MessageID.SwitchStage, StageID.SocialList);
+                    });
+                }
+            });
             Stage("CardTeam", "CardTeam", delegate(Component team)
             {
                 Set(team, "subTotal", true);

@@ -190,13 +190,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FollowListShowsItsCountAndEmptyText()
+        public void FollowAndFansListsShowTheirCountAndEmptyText()
         {
             Home();
             Open("SocialList", Label("SocialPage/countLabel", "0/" + GameSystem.Service.PlayerInfo.Data.n_FOLLOW));
             Assert.True(Shows(Label("SocialPage/NoFriendLabel", ConstData.GetSystemText(SystemTextID.SID_NODATA_FOLLOW))));
             Click("back");
-            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("SocialMenu"); }));
+            Assert.True(TestServer.Wait(delegate { return Shows("SocialMenu/FANS_LIST"); }));
+            Open("FANS_LIST", Label("SocialPage/NoFriendLabel", ConstData.GetSystemText(SystemTextID.SID_NODATA_FANS)));
         }
 
         [Fact]
