@@ -53,11 +53,11 @@ namespace Veltetor.CSAGA.ConstData
 
         public static object Parse(Type type, string text)
         {
-            text = text.Trim();
             if (type == typeof(string))
             {
                 return text.Replace("\\n", "\n");
             }
+            text = text.Trim();
             if (type == typeof(float))
             {
                 return text.Length == 0 ? 0f : float.Parse(text, CultureInfo.InvariantCulture);
