@@ -60,14 +60,16 @@ namespace Game.Tests
                 TestLoop.RunUntil(delegate { return false; }, 0.1f);
             }
             QuestTests.Fight();
-            QuestTests.Settlement();
-            for (int i = 0; i < 100 && !QuestTests.InStage("Quest"); i++)
-            {
-                Player.Click("QuestDrop");
-                Player.Click("QuestSettlement");
-                TestLoop.RunUntil(delegate { return false; }, 0.3f);
-            }
-            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Quest"); }));
+            QuestTests.BackToQuestPage();
+        }
+
+        // A new player's first play of the ranked event's first quest.
+        private static void PlayFestival()
+        {
+            OpenQuestPage("Regular");
+            OpenEvent("Spring festival");
+            Assert.True(TestServer.Wait(delegate { return Shows("Festival 1") && !Shows("EventListList"); }));
+            Play("renderer_000");
         }
 
         private static void OpenEvent(string name)
@@ -159,10 +161,7 @@ namespace Game.Tests
         [Fact]
         public void RankingPanelShowsThePointsAndTheRankingNeedsEnoughPlayers()
         {
-            OpenQuestPage("Regular");
-            OpenEvent("Spring festival");
-            Assert.True(TestServer.Wait(delegate { return Shows("Festival 1") && !Shows("EventListList"); }));
-            Play("renderer_000");
+            PlayFestival();
             Wait("RankingInfo/point  [UILabel text=\"100\"]");
             Click("Ranking");
             string refused = ConstData.GetSystemText(SystemTextID.ERR_RANKING_NOT_IN_CHART);
@@ -178,10 +177,7 @@ namespace Game.Tests
             for (int i = 0; i < 2; i++)
             {
                 TestLoop.Start();
-                OpenQuestPage("Regular");
-                OpenEvent("Spring festival");
-                Assert.True(TestServer.Wait(delegate { return Shows("Festival 1") && !Shows("EventListList"); }));
-                Play("renderer_000");
+                PlayFestival();
             }
             Wait("RankingInfo/point  [UILabel text=\"100\"]");
             Click("Ranking");

@@ -40,6 +40,19 @@ namespace Game.Tests
             TestLoop.RunUntil(delegate { return false; }, 0.5f);
         }
 
+        // Taps through the settlement and its drops back to the quest page.
+        internal static void BackToQuestPage()
+        {
+            Settlement();
+            for (int i = 0; i < 100 && !InStage("Quest"); i++)
+            {
+                Player.Click("QuestDrop");
+                Player.Click("QuestSettlement");
+                TestLoop.RunUntil(delegate { return false; }, 0.3f);
+            }
+            Assert.True(TestServer.Wait(delegate { return InStage("Quest"); }));
+        }
+
         internal static bool InStage(string name)
         {
             return Application.loadedLevelName == "GameScene" && Shows("StageObject - " + name + "/");

@@ -281,13 +281,7 @@ namespace Game.Tests
             Context.Instance.QuestType = QuestType.Regular;
             QuestTests.BeginQuest(1001);
             QuestTests.Fight();
-            QuestTests.Settlement();
-            for (int i = 0; i < 100 && !QuestTests.InStage("Quest"); i++)
-            {
-                Player.Click("QuestDrop");
-                Player.Click("QuestSettlement");
-                TestLoop.RunUntil(delegate { return false; }, 0.3f);
-            }
+            QuestTests.BackToQuestPage();
             Click("Home");
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
             Open("Others", "renderer_002");
