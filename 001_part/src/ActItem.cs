@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// An item on the fight board: its type names the action of its column's card, its level the
-// action's strength. A tap (OnClick) uses it.
 public class ActItem : MonoBehaviour
 {
 	public enum ACT_TYPE

@@ -1,6 +1,5 @@
 using Veltetor.CSAGA;
 
-// A shop article's row: its goods and price; a tap opens the purchase window unless it is sold out.
 public class ArticleItemRenderer : ItemRenderer<RandomShopItemData>
 {
 	public Icon icon;

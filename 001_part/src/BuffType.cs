@@ -1,4 +1,3 @@
-// Buff IDs that the damage steps and the units look up.
 public static class BuffType
 {
 	public const int ElementLVUpATK = 1;

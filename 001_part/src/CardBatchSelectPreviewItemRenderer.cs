@@ -1,7 +1,6 @@
 using UnityEngine;
 using Veltetor.CSAGA;
 
-// One slot of the team preview: the chosen card, or nothing for an empty slot.
 public class CardBatchSelectPreviewItemRenderer : ItemRenderer<CardData>
 {
     protected override void ApplyChange(CardData data)

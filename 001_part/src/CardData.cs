@@ -1,7 +1,6 @@
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Data;
 
-// A card as lists show and sort it; Origin is null for an empty slot.
 public class CardData
 {
     const int LockFlag = 1;
@@ -35,7 +34,6 @@ public class CardData
     }
 }
 
-// An equipment item as lists show and sort it.
 public class EquipmentData
 {
     public Equipment Origin;

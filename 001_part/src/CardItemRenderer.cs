@@ -1,6 +1,5 @@
 using Veltetor.CSAGA.Data;
 
-// One card of a card list: its name, level and rarity, and its place among the chosen cards; a click selects it.
 public class CardItemRenderer : ItemRenderer<CardData>
 {
     public UILabel label;

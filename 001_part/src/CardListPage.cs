@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using Veltetor;
 using Veltetor.CSAGA.Data;
 
-// A page that lists the player's cards. A click on a card sends MessageID.SelectItem with its serial, which
-// reaches OnSelectItem (here: the card's info); a page that picks several (multiple) instead adds the card to
-// Context.Cards or takes it out, and sends MessageID.SelectedChange.
 public class CardListPage : Stage
 {
     const int TeamSize = 5;

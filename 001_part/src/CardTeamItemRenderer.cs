@@ -2,8 +2,6 @@ using UnityEngine;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Data;
 
-// One team of the team page: its number and, where the prefab has a place for them (members), its five members;
-// a click on a member sends MessageID.SwitchTeamMember with the member's place.
 public class CardTeamItemRenderer : ItemRenderer<CardTeamData>
 {
     public UILabel label;

@@ -14,7 +14,6 @@ public class CardTeamData
     public int Index;
 }
 
-// A shop article: a random shop slot (Index >= 0) or a fixed article of the gacha list.
 public class RandomShopItemData
 {
     public int Index;

@@ -8,8 +8,6 @@ public enum OptionID
     Rescue,
 }
 
-// The client's blackboard: what the player has picked and where the stages stand, shared between
-// the stages. The settings and caches under it are kept on the device across starts.
 public class Context : Singleton<Context>
 {
     public StageID StageID;

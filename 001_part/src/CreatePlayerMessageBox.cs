@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The new player's name window: an empty name is refused; once the player is created the
-// preload scene starts again and logs in.
 public class CreatePlayerMessageBox : SubmitWindow
 {
     public UIInput playerName;

@@ -1,6 +1,5 @@
 using Veltetor.CSAGA.ConstData;
 
-// One step of a damage or heal calculation (the steps are in DamageCalculator.cs).
 public abstract class DamageBase
 {
 	protected DamageCalculator Calculator;
@@ -19,7 +18,6 @@ public abstract class DamageBase
 	}
 }
 
-// Runs the steps of one action in order and returns what they give.
 public class DamageCalculator
 {
 	public Skill skillData;

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Veltetor;
 
-// The fight board: one column of act items under each card of the team (columns 1-5, as the
-// team's slots). A used item is drawn again; each use charges its column's active skill, which then
-// appears on the column as an Active item.
 public class DashBoard : MonoBehaviour
 {
 	public const int COLUMNS = 5;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Veltetor.CSAGA;
 
-// One equipment item of a list: a click selects it, a long press shows its details.
 public class EquipmentItemRenderer : ItemRenderer<EquipmentData>
 {
     public Icon icon;

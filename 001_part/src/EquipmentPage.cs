@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Data;
 
-// The player's equipment (StageID.Equipment): a click on an item picks it for sale or puts it back
-// (Context.Selections); Next opens the sell window with the items picked.
 public class EquipmentPage : Stage
 {
     public ItemList itemList;

@@ -1,7 +1,5 @@
 using Veltetor.CSAGA;
 
-// The page of an event outside a quest: it plays Context.InteractiveID, if set, through EventPlayer3,
-// and after EndEvent goes on: the tutorial to the first gacha and then home, else the page before.
 public class EventPlayer : Stage
 {
     protected override void Initialize()

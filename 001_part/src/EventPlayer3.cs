@@ -1,8 +1,6 @@
 using UnityEngine;
 using Veltetor.CSAGA.ConstData;
 
-// Plays an interactive row's event when PlayEvent names it: one line of its text a click, then
-// EndEvent. In the game scene the event is played on the EventPlayer page, which it opens first.
 public class EventPlayer3 : MonoBehaviour
 {
     public UILabel nameLabel;

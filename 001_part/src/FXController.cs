@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// An effect object of the fight; FightResLoader keeps it and takes it back after playing.
 public class FXController : MonoBehaviour
 {
 	public string FXName;

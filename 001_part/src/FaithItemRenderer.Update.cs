@@ -1,4 +1,3 @@
-// The producing slot counts down to its end time, then shows its result.
 public partial class FaithItemRenderer
 {
     private void Update()

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Veltetor.CSAGA.ConstData;
 
-// The steps of the fight's commands: each does its part on FightManager and the fight scene,
-// then completes at the end of the frame (the drawing of the step is not played).
 public abstract class FightOperation : OperationBase
 {
 	protected float duration;
@@ -70,7 +68,6 @@ public class DetectFightEndOperation : FightOperation
 	}
 }
 
-// adds to the action charge of the team's card at index
 public class AddActionOperation : FightOperation
 {
 	int index;
@@ -155,7 +152,6 @@ public class AttackPlayerOperation : FightOperation
 	}
 }
 
-// the board operations: items of a type (0: any) on the caster's column (range 0) or the board
 public class BindItemOperation : FightOperation
 {
 	int type;
@@ -285,7 +281,6 @@ public class EnemyForceDeadOperation : FightOperation
 	}
 }
 
-// a hit that would kill an enemy with a death skill leaves it at 1 HP while that skill plays
 public class EnemyHitOperation : FightOperation
 {
 	int index;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Veltetor.CSAGA.ConstData;
 
-// The fight scene: it hands the board to FightManager, runs the enemies' countdowns, the time of
-// the buffs and the chain and the auto battle, and keeps the state of the HUD.
 public class FightPlayManager : MonoBehaviour
 {
 	const float AUTO_INTERVAL = 0.5f;

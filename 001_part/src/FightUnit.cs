@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
 
-// A card of the player's team in the fight.
 public class FightUnit : BaseUnit
 {
 	public int Rare;

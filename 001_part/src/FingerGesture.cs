@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Reports a drag longer than minDistance, on release, as a swipe.
 public class FingerGesture : MonoBehaviour
 {
     public class GestureData

@@ -1,6 +1,5 @@
 using Veltetor.CSAGA;
 
-// A new player's first gacha: a click draws the regular gacha of the schedule.
 public class FirstGacha : Stage
 {
     protected override void Initialize()

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Veltetor.CSAGA.Data;
 
-// Shows the cards just drawn (Context.Cards); a click goes on: in the tutorial to its second event,
-// else back to the page that drew them.
 public class GachaDrawAnimation : Stage
 {
     protected override void Initialize()

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The cards a gacha draw brought (Context.Cards), shown one after another; Current is the one on screen.
 public class GachaDrawShowCard : MonoBehaviour
 {
     public static GachaDrawShowCard Current;

@@ -1,4 +1,3 @@
-// One fight action: FightManager.SendCommand runs it at once.
 public interface IFightCommand
 {
 	void Execute();

@@ -1,4 +1,3 @@
-// Opens the detail window of an item.
 public static class ItemInfo
 {
     public static void Show(int itemId)

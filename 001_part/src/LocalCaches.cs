@@ -5,7 +5,6 @@ using UnityEngine;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 
-// One value kept on the device under its key (PlayerPrefs), written as text.
 public abstract class LocalCache
 {
     private string storageKey;
@@ -110,7 +109,6 @@ public class SystemSetting : LocalCache
     }
 }
 
-// The quests whose battles run on auto.
 public class AutoCache : LocalCache<List<int>>
 {
     public bool Contains(int questId)
@@ -146,7 +144,6 @@ public class AutoCache : LocalCache<List<int>>
     }
 }
 
-// The quest last picked in each chapter of each quest type, and the last one of each type.
 public class QuestCache : LocalCache<Dictionary<string, int>>
 {
     public int Get(QuestType type, int chapter)
@@ -188,7 +185,6 @@ public class QuestCache : LocalCache<Dictionary<string, int>>
     }
 }
 
-// The card shown for the player to the others.
 public class FavoriteCard : LocalCache<long>
 {
     protected override void Read(string text)
@@ -215,7 +211,6 @@ public class PublicID : LocalCache<string>
     }
 }
 
-// The order a card or equipment list is sorted in.
 public class SortCache : LocalCache<SortMethod>
 {
     protected override void Read(string text)

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Sends OnLongPress to its object when a press is held for the duration.
 public class LongPressDetector : MonoBehaviour
 {
     public float duration = 1f;

@@ -69,8 +69,6 @@ public enum MessageID
     ShowMessageBox,
 }
 
-// The client's message bus: handlers keyed by MessageID, called in the order they were added
-// (a HIERARCHY_TOP handler goes first). With allowDuplicate false a handler already listening is not added again.
 public static class Message
 {
     private class Listener

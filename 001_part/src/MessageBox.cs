@@ -11,7 +11,6 @@ public enum ButtonColor
     Red,
 }
 
-// What one message window shows, and who hears which button closed it.
 public class MessageBoxContext
 {
     public string prefab;
@@ -41,9 +40,6 @@ public class Window : MessageBoxContext
 {
 }
 
-// A modal window made from its prefab: it shows the context's title and text, makes one button
-// per text id, and closes with the index of the button clicked. A click on the window itself
-// closes it only where the context allows it.
 public class MessageBox : UIBase
 {
     public const string DefaultPrefab = "Common/MessageBox";
@@ -192,8 +188,6 @@ public class MessageBox : UIBase
     }
 }
 
-// A window whose first button submits: OnSubmit says whether it may close, and it closes once
-// IsSucc holds.
 public abstract class SubmitWindow : MessageBox
 {
     protected abstract bool OnSubmit();

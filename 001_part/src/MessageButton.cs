@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A button that sends its message.
 public class MessageButton : MonoBehaviour
 {
     public MessageID messageId;

@@ -1,6 +1,5 @@
 namespace Veltetor.CSAGA.Net
 {
-    // The namespace the card pages import; CardProfile names this type.
     internal static class Network
     {
     }
@@ -8,7 +7,6 @@ namespace Veltetor.CSAGA.Net
 
 namespace Veltetor.PropertyObj
 {
-    // The namespace the PVP player renderer imports.
     internal static class PropertyObjects
     {
     }

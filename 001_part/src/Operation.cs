@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Veltetor;
 
-// The base of the client's operations: Execute starts the step, OperationComplete ends it unless it was stopped.
 public abstract class OperationBase : IOperation
 {
     private bool stopped;
@@ -102,7 +101,6 @@ public class DelayOperation : OperationBase
     }
 }
 
-// Completes when the tween that it starts on the object has finished.
 public abstract class TweenOperation : OperationBase
 {
     protected GameObject target;
@@ -162,7 +160,6 @@ public class TweenPositionOperation : TweenOperation
 
 namespace Veltetor
 {
-    // Runs the operations one at a time as they are enqueued; it starts by itself.
     public class LiveOperationQueue : IDisposable
     {
         private readonly Queue<IOperation> queue = new Queue<IOperation>();
@@ -222,7 +219,6 @@ namespace Veltetor
         }
     }
 
-    // Runs the operations in order; completes when the last one has.
     public class SequentialOperationChain : OperationBase
     {
         private readonly LiveOperationQueue queue = new LiveOperationQueue();
@@ -249,7 +245,6 @@ namespace Veltetor
         }
     }
 
-    // Runs the operations all at once; completes when all of them have.
     public class ParallelOperationChain : OperationBase
     {
         private List<IOperation> ops;
@@ -295,7 +290,6 @@ namespace Veltetor
         }
     }
 
-    // Runs one operation the given number of times over.
     public class LoopOperation : OperationBase
     {
         private IOperation op;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The editor of the player's own PVP waves: the wave list, and the sub views of the selected wave.
 public class PVPEditView : MonoBehaviour
 {
     public ItemList itemList;
@@ -26,7 +25,6 @@ public class PVPEditView : MonoBehaviour
     }
 }
 
-// A tab of the PVP wave editor; Refresh shows the selected wave whenever it changes.
 public abstract class PVPEditSubView : View
 {
     protected abstract void Refresh(PVPWaveItemData data);

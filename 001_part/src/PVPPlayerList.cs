@@ -1,4 +1,3 @@
-// The PVP page's first view: the opponents that the last PVP query brought.
 public class PVPPlayerList : View
 {
     public ItemList itemList;

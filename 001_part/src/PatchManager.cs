@@ -8,9 +8,6 @@ using UnityEngine;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 
-// Brings the files of a patch onto the device: the user patch, a quest's patch and card pictures,
-// as PatchList.txt names them. Each file is loaded through the ResourceManager; the progress goes
-// out as DownloadProgress, and DownloadEnd follows the last file.
 public class PatchManager : Singleton<PatchManager>
 {
     public class Row

@@ -23,7 +23,6 @@ namespace Veltetor.CSAGA.Comm.Network
         public string SKU;
     }
 
-    // The bridge to the native store plugin: calls go to the plugin, its answers come back as events.
     public class PluginAdapter : Singleton<PluginAdapter>
     {
         public static bool Inited { get; private set; }

@@ -2,7 +2,6 @@ using Veltetor.CSAGA.Data;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA;
 
-// A row of an event's point rewards: the points it needs, its drop, and whether the event's points reach it.
 public class PointRewardItemRenderer : ItemRenderer<RewardData>
 {
     public Icon icon;

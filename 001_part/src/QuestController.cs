@@ -4,8 +4,6 @@ using UnityEngine;
 using Veltetor;
 using Veltetor.CSAGA;
 
-// Plays a quest: round by round, each event the factory makes is prepared, started and finished in
-// turn. A failed event, a cancel or the last round ends the quest with its result.
 public class QuestController : IQuestController, IDisposable
 {
 	private IQuestEventFactory factory;
@@ -128,7 +126,6 @@ public class QuestController : IQuestController, IDisposable
 	}
 }
 
-// What a played quest reports to the service.
 public class QuestResult : IQuestResult
 {
 	public bool IsFinish { get; set; }

@@ -1,8 +1,6 @@
 using Veltetor;
 using Veltetor.CSAGA;
 
-// One event of a quest round. Prepare gets it ready and tells the controller so; the controller
-// then starts it, and onFinish reports how it ended.
 public abstract class QuestEventBase : IQuestEvent
 {
 	private QuestController controller;
@@ -27,7 +25,6 @@ public abstract class QuestEventBase : IQuestEvent
 	}
 }
 
-// The battle of a round: the round's enemies fought through FightManager in the fight scene.
 public class QuestBattleEvent : QuestEventBase
 {
 	private QuestInstance quest;

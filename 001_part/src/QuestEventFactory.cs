@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Veltetor;
 using Veltetor.CSAGA;
 
-// The events of each round: the round's interactive event, if the quest has one, then its battle.
 public class QuestEventFactory : IQuestEventFactory
 {
 	public event Action<IQuestEventFactory> OnReady;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 
-// One quest series (a main quest and its sub quests, in play order).
 public class QuestList
 {
     public int MainQuestID;
@@ -18,7 +17,6 @@ public class QuestList
     }
 }
 
-// The replayable story events unlocked by one quest.
 public class MemoryList
 {
     public int QuestID;

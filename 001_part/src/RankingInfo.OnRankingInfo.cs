@@ -1,7 +1,6 @@
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Data;
 
-// The player's standing in the event shown, as the ranking info answer brings it.
 public partial class RankingInfo
 {
 	void OnRankingInfo()

@@ -9,8 +9,6 @@ public interface IAsset<T>
     void DecreaseReferenceCount();
 }
 
-// Loads prefabs, textures and atlases by path and keeps each loaded asset while something holds
-// it. Art is a blank placeholder here.
 public class ResourceManager : Singleton<ResourceManager>
 {
     private class Asset<T> : IAsset<T> where T : UnityEngine.Object

@@ -3,7 +3,6 @@ using Veltetor.CSAGA.ConstData;
 
 namespace Veltetor.CSAGA.UI
 {
-    // Shows a drop as an icon.
     public class RewardIcon : MonoBehaviour
     {
         public Icon icon;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// A list of rewards (trophy rows) inside a page; Setup builds the rows when the view starts.
 public abstract class RewardListView : View
 {
     public ItemList itemList;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A label for long texts that scrolls inside its panel.
 public class ScrollableLabel : MonoBehaviour
 {
     public UILabel label;

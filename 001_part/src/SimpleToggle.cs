@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Shows its "on" sprite while the value is true.
 public class SimpleToggle : MonoBehaviour
 {
     public UISprite on;

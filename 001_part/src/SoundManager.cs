@@ -9,8 +9,6 @@ public enum SoundID
     BATTLE_HEAL,
 }
 
-// Plays the music and the sounds that the messages ask for, at the volumes of the system setting.
-// A clip is a blank placeholder here: there is no audio device.
 public class SoundManager : Singleton<SoundManager>
 {
     private ISoundInstance music;

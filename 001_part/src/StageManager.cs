@@ -55,7 +55,6 @@ public enum HideType
     Hide,
 }
 
-// The holder of one stage on the UI root: the stage prefab is created inside it, and it shows it.
 [RequireComponent(typeof(UIWidget))]
 public class StageObject : UIBase
 {
@@ -151,7 +150,6 @@ public class StageObject : UIBase
     }
 }
 
-// A button that switches to its stage.
 public class SwitchStage : MonoBehaviour
 {
     public StageID stageId;
@@ -162,8 +160,6 @@ public class SwitchStage : MonoBehaviour
     }
 }
 
-// Keeps the stage table (StageTable.txt beside the design data) and the stages shown, and carries
-// out SwitchStage and Back through the switch operations, one at a time.
 public class StageManager : Singleton<StageManager>
 {
     public class Row

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A row of rarity stars: the first viewCount children are shown.
 public class Stars : MonoBehaviour
 {
     public int viewCount;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A label showing a system text.
 public class SystemTextLabel : MonoBehaviour
 {
     public SystemTextID textId;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The title screen while the program starts; once the game system is ready it logs the player in.
 public class Title : MonoBehaviour
 {
     public void Show()

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// Tweens a value from 0 to the target and reports it every frame.
 public class TweenFloatValue : UITweener
 {
     public float to;
@@ -23,7 +22,6 @@ public class TweenFloatValue : UITweener
     }
 }
 
-// Tweens the local x only.
 public class TweenX : UITweener
 {
     public float from;
@@ -45,7 +43,6 @@ public class TweenX : UITweener
     }
 }
 
-// Tweens the local y only.
 public class TweenY : UITweener
 {
     public float from;
@@ -67,7 +64,6 @@ public class TweenY : UITweener
     }
 }
 
-// Turns the object clockwise by the angle (degrees) round the z axis.
 public class TweenClock : UITweener
 {
     public float angle;

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-// The base of the client's widgets: ApplyChange marks the widget changed, and OnChange then
-// OnCommitChange run once at the end of the frame, after Start.
 public abstract class UIBase : MonoBehaviour
 {
     private bool isStarted;
@@ -114,8 +112,6 @@ public abstract class UIBase : MonoBehaviour
     }
 }
 
-// A widget paired with a copy of itself: the copy takes over the original's state, and each
-// change of the original is passed on to it.
 public abstract class ProxyObject<T> : UIBase where T : ProxyObject<T>
 {
     protected T proxy;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// Moves the scroll view above it so that this object sits at its centre.
 public class UICenterOnChildLite : MonoBehaviour
 {
     public Action<GameObject> onCenter;

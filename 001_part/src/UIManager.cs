@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Owns the UI root of each layer in the current scene and puts objects and prefab copies under them.
 public class UIManager : Singleton<UIManager>
 {
     private readonly Dictionary<int, GameObject> roots = new Dictionary<int, GameObject>();
@@ -70,8 +69,6 @@ public class UIManager : Singleton<UIManager>
     }
 }
 
-// The title bar on top of the stages: the title, a hint line, and the Back and Next buttons,
-// which send the Back and Next messages.
 public class Headline : MonoBehaviour
 {
     public UILabel title;
@@ -123,7 +120,6 @@ public class Headline : MonoBehaviour
     }
 }
 
-// The main menu bar at the bottom: its buttons switch to the stages that menus reach.
 public static class Menu
 {
     private static GameObject bar;
@@ -146,7 +142,6 @@ public static class Menu
     }
 }
 
-// The shared prefabs that live for the whole run (the scene transition and the loading mark).
 public class Essentials : MonoBehaviour
 {
     public GameObject sceneTranslation;
@@ -166,7 +161,6 @@ public class Essentials : MonoBehaviour
     }
 }
 
-// Background works that a start of the program drops; none outlives a restart here.
 public static class AsyncWork
 {
     public static void Reset()

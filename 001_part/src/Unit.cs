@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A card's thumbnail.
 public class Unit : MonoBehaviour
 {
 	public int CardID;

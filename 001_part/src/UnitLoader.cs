@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Shows the picture of a card.
 public class UnitLoader : MonoBehaviour
 {
 	public int CardID;

@@ -7,7 +7,6 @@ public enum TitleFormat
     Dynamic,
 }
 
-// A page or a part of one: Initialize builds it when it starts and ends with InitializeComplete.
 public class View : UIBase
 {
     public bool useCache;
@@ -67,8 +66,6 @@ public class View : UIBase
     }
 }
 
-// One full-screen page: it sets the headline's title and Next button, and the Back and Next
-// messages reach the page in front as OnBack and OnNext.
 public abstract class Stage : View
 {
     protected string titleText = string.Empty;
