@@ -31,7 +31,7 @@ public class CardChosenTip : UIBase
         int index = 0;
         if (data != null)
         {
-            index = Singleton<Context>.Instance.Selections.IndexOf(data as EquipmentData) + 1;
+            index = Singleton<Context>.Instance.Selections.IndexOf(data) + 1;
         }
         else
         {

@@ -19,7 +19,7 @@ public class Context : Singleton<Context>
 
     public CardData Card;
     public CardAwakenData CardAwaken;
-    public List<EquipmentData> Selections = new List<EquipmentData>();
+    public List<object> Selections = new List<object>();
     public SortTarget SortTarget;
 
     public int QuestID;

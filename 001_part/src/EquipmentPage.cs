@@ -39,7 +39,7 @@ public class EquipmentPage : Stage
 
     void OnSelectItem(IMessage msg)
     {
-        List<EquipmentData> selections = Singleton<Context>.Instance.Selections;
+        List<object> selections = Singleton<Context>.Instance.Selections;
         EquipmentData item = (EquipmentData)msg.Data;
         if (!selections.Remove(item))
         {

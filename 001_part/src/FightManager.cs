@@ -829,7 +829,7 @@ public class FightManager {
 	public List<FightEnemy> GetAllEnemy(bool ignoreDead) {
 		List<FightEnemy> list = new List<FightEnemy>();
 		foreach (FightEnemy item in EnemyDict.Values) {
-			// With ignoreDead set, only enemies whose LifeStatus is NORMAL are kept.
+			// With ignoreDead set, only enemies whose LifeStatus is LIVE are kept.
 			if (!ignoreDead || item.LifeStatus == FightEnemy.LIFE_STATUS.LIVE) {
 				list.Add(item);
 			}
@@ -933,7 +933,7 @@ public class FightManager {
 			}
 		}
 		else {
-			// has stays true only when no enemy is NORMAL, so an empty enemy table also counts as
+			// has stays true only when no enemy is LIVE, so an empty enemy table also counts as
 			// a win.
 			bool has = true;
 			foreach (FightEnemy item in EnemyDict.Values) {

@@ -421,7 +421,7 @@ public class QuestManager : Singleton<QuestManager>
 
     public void SetupDifficulty()
     {
-        // Restores the difficulty of the last Challenge quest played. An unknown quest row leaves
+        // Restores the difficulty of the last Extra quest played. An unknown quest row leaves
         // Difficulty unchanged.
         if (Context.Instance.QuestType == QuestType.Extra)
         {
