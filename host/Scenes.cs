@@ -255,9 +255,8 @@ namespace Host
             Prefab("Template/RankingDetail", "UIWidget", "RankingDetailRenderer");
             Player.RegisterPrefab("GameScene/Quest/PointReward", delegate(GameObject root)
             {
-                ItemList(root.AddComponent<ScoreRewardView>(), "Template/PointRewardItem");
+                ItemList(root.AddComponent<ScoreRewardView>(), "Template/GiftItem");
             });
-            Prefab("Template/PointRewardItem", "UIWidget", "PointRewardItemRenderer");
             Stage("Card", "CardListPage", "cardList", "Template/CardItem");
             Stage("CardEquipment", "CardEquipment");
             Stage("CardInfo", "CardInfo", delegate(Component info)

@@ -23,7 +23,7 @@ public class ArticleItemRenderer : ItemRenderer<RandomShopItemData>
 		{
 			MessageBoxContext context = MessageBoxContext.Create("GameScene/Shop/ArticleInfo", data);
 			context.buttons = new SystemTextID[] { SystemTextID.BTN_CONFIRM, SystemTextID.BTN_CANCEL };
-			MessageBox.Open(context);
+			Message.Send(MessageID.ShowMessageBox, context);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using Veltetor.CSAGA.Data;
 
 public class CardData
 {
-    const int LockFlag = 1;
+    const int LOCK_FLAG = 1;
 
     public Card Origin;
     public int CardID;
@@ -19,8 +19,8 @@ public class CardData
 
     public bool IsLocked
     {
-        get { return Origin != null && (Origin[PropertyID.Complex] & LockFlag) != 0; }
-        set { Origin[PropertyID.Complex] = value ? Origin[PropertyID.Complex] | LockFlag : Origin[PropertyID.Complex] & ~LockFlag; }
+        get { return Origin != null && (Origin[PropertyID.Complex] & LOCK_FLAG) != 0; }
+        set { Origin[PropertyID.Complex] = value ? Origin[PropertyID.Complex] | LOCK_FLAG : Origin[PropertyID.Complex] & ~LOCK_FLAG; }
     }
 
     public CardProperty Property

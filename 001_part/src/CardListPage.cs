@@ -4,7 +4,7 @@ using Veltetor.CSAGA.Data;
 
 public class CardListPage : Stage
 {
-    const int TeamSize = 5;
+    const int TEAM_SIZE = 5;
 
     public ItemList cardList;
     public bool multiple;
@@ -42,7 +42,7 @@ public class CardListPage : Stage
             {
                 cards[empty] = card.Origin.Serial;
             }
-            else if (cards.Count < TeamSize)
+            else if (cards.Count < TEAM_SIZE)
             {
                 cards.Add(card.Origin.Serial);
             }

@@ -8,7 +8,7 @@ public class FingerGesture : MonoBehaviour
         public Vector2 SwipDirection;
     }
 
-    public float minDistance = 50f;
+    const float MIN_DISTANCE = 50f;
     public List<EventDelegate> onSwip = new List<EventDelegate>();
 
     Vector2 drag;
@@ -21,7 +21,7 @@ public class FingerGesture : MonoBehaviour
         {
             drag = Vector2.zero;
         }
-        else if (Mathf.Abs(drag.x) >= minDistance || Mathf.Abs(drag.y) >= minDistance)
+        else if (Mathf.Abs(drag.x) >= MIN_DISTANCE || Mathf.Abs(drag.y) >= MIN_DISTANCE)
         {
             Data = new GestureData { SwipDirection = drag };
             EventDelegate.Execute(onSwip);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class LongPressDetector : MonoBehaviour
 {
-    public float duration = 1f;
+    const float DURATION = 1f;
 
     float pressTime = -1f;
 
@@ -13,7 +13,7 @@ public class LongPressDetector : MonoBehaviour
 
     void Update()
     {
-        if (pressTime >= 0f && Time.realtimeSinceStartup - pressTime >= duration)
+        if (pressTime >= 0f && Time.realtimeSinceStartup - pressTime >= DURATION)
         {
             pressTime = -1f;
             gameObject.SendMessage("OnLongPress");

@@ -42,7 +42,7 @@ public class Window : MessageBoxContext
 
 public class MessageBox : UIBase
 {
-    public const string DefaultPrefab = "Common/MessageBox";
+    public const string DEFAULT_PREFAB = "Common/MessageBox";
 
     public UILabel titleLabel;
     public UILabel contentLabel;
@@ -52,12 +52,12 @@ public class MessageBox : UIBase
 
     public static MessageBoxContext Show(SystemTextID textId, params object[] args)
     {
-        return Show(DefaultPrefab, ConstData.GetSystemText(textId, args));
+        return Show(DEFAULT_PREFAB, ConstData.GetSystemText(textId, args));
     }
 
     public static MessageBoxContext Show(string text, params SystemTextID[] buttons)
     {
-        return Show(DefaultPrefab, text, buttons);
+        return Show(DEFAULT_PREFAB, text, buttons);
     }
 
     public static MessageBoxContext Show(string prefab, string text, params SystemTextID[] buttons)
@@ -69,7 +69,7 @@ public class MessageBox : UIBase
 
     public static Window ShowConfirmWindow(string text, Action<int> onClose)
     {
-        return ShowConfirmWindow(DefaultPrefab, text, onClose);
+        return ShowConfirmWindow(DEFAULT_PREFAB, text, onClose);
     }
 
     public static Window ShowConfirmWindow(string prefab, string text)

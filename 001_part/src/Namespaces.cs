@@ -11,3 +11,10 @@ namespace Veltetor.PropertyObj
     {
     }
 }
+
+namespace Veltetor.CSAGA.GameSource
+{
+    internal static class GameSource
+    {
+    }
+}

@@ -14,6 +14,11 @@ public abstract class RewardListView : View
 
     protected void Setup(List<RewardData> list)
     {
-        itemList.Setup(list);
+        List<GiftData> rows = new List<GiftData>();
+        foreach (RewardData item in list)
+        {
+            rows.Add(new GiftData() { TrophyConstObj = item.TrophyConstObj });
+        }
+        itemList.Setup(rows);
     }
 }

@@ -4,16 +4,11 @@ using Veltetor.CSAGA.ConstData;
 
 public static class UIUtils
 {
-    const int PlayerNameLength = 10;
+    const int PLAYER_NAME_LENGTH = 10;
 
     public static void SetIdentity(GameObject parent, GameObject child)
     {
-        Transform trans = child.transform;
-        trans.parent = parent.transform;
-        trans.localPosition = Vector3.zero;
-        trans.localRotation = Quaternion.identity;
-        trans.localScale = Vector3.one;
-        child.layer = parent.layer;
+        Singleton<UIManager>.Instance.SetIdentity(parent, child);
     }
 
     public static string FormatRemainTime(DateTime end, bool withSeconds)
@@ -40,7 +35,7 @@ public static class UIUtils
     public static string RestrictPlayerName(string name)
     {
         name = name.Replace("\n", string.Empty).Replace("\r", string.Empty);
-        return name.Length > PlayerNameLength ? name.Substring(0, PlayerNameLength) : name;
+        return name.Length > PLAYER_NAME_LENGTH ? name.Substring(0, PLAYER_NAME_LENGTH) : name;
     }
 }
 

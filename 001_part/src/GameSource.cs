@@ -1,6 +1,0 @@
-namespace Veltetor.CSAGA.GameSource
-{
-    internal static class GameSource
-    {
-    }
-}
