@@ -14,7 +14,6 @@ namespace GameServer
         public string PublicID;
         public string Token;
         public string TransferID;
-        public DateTime CreateTime;
 
         public bool HasPlayer;
         public string Name = string.Empty;

@@ -34,7 +34,6 @@ namespace GameServer
             }
             Account account = new Account();
             account.UUID = cmd.UUID;
-            account.CreateTime = Now;
             do
             {
                 account.PublicID = random.Next(100000000, 999999999).ToString();
