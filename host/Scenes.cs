@@ -10,7 +10,7 @@ namespace Host
         private static readonly Assembly game = Assembly.Load("Game");
 
         private static readonly string[] MenuStages = { "Home", "QuestNavigator", "CardTeam", "Card", "CommonShop", "SocialShop", "IAPShop", "Gift", "Others" };
-        private static readonly string[] HomeStages = { "QuestNavigator", "PVP", "CardTeam", "Card", "Equipment", "CommonShop", "RandomShop", "SocialShop", "IAPShop", "Gift", "Trophy", "Faith", "Tactic", "SocialList", "Gallery", "Item", "Others", "ExpandCardSpace", "ChargeTalkPoint" };
+        private static readonly string[] HomeStages = { "QuestNavigator", "PVP", "CardTeam", "Card", "Equipment", "CommonShop", "RandomShop", "SocialShop", "IAPShop", "Gift", "Trophy", "Faith", "Tactic", "SocialMenu", "Gallery", "Item", "Others", "ExpandCardSpace", "ChargeTalkPoint" };
         private static readonly string[] ShopMessages = { "RandomShop", "ExpandCardSpace", "ChargeTalkPoint" };
 
         private static readonly string[] FX = { "UpgradeFX", "DowngradeFX", "ActionFX", "ChangeFX", "BuffFX", "DebuffFX", "StunFX", "HealFX", "HitFX", "CircleLightFX", "QTECheckFX", "BulletFX", "SpeedFX", "AddActionFX", "PassiveFX", "SoulFX" };
@@ -63,7 +63,12 @@ namespace Host
             Prefab("Common/Connecting", "UIWidget");
             Prefab("Common/Loading", "UIWidget");
             Prefab("Common/SceneTransition", "UIWidget", "SceneTransition");
-            Prefab("Common/DownloadProgress", "DownloadProgress");
+            Player.RegisterPrefab("Common/DownloadProgress", delegate(GameObject root)
+            {
+                DownloadProgress progress = root.AddComponent<DownloadProgress>();
+                progress.progressBar = Child(root, "progressBar").AddComponent<UIProgressBar>();
+                progress.progressBar.value = 0f;
+            });
             Prefab("Common/Headline", "Headline");
             Player.RegisterPrefab("Common/Menu", delegate(GameObject root)
             {
@@ -76,11 +81,11 @@ namespace Host
             }
             Player.RegisterPrefab("Setting/BattleSetting", delegate(GameObject root)
             {
-                Script(root, "BattleSettingMessageBox");
-                Toggle(root, "enableSkillCheck", MessageID.BattleSkillCheck, true);
-                Toggle(root, "disableSkillCheck", MessageID.BattleSkillCheck, false);
-                Toggle(root, "enableAuto", MessageID.BattleFX, true);
-                Toggle(root, "disableAuto", MessageID.BattleFX, false);
+                BattleSettingMessageBox box = root.AddComponent<BattleSettingMessageBox>();
+                box.enableSkillCheck = Toggle(root, "enableSkillCheck", MessageID.BattleSkillCheck, true);
+                box.disableSkillCheck = Toggle(root, "disableSkillCheck", MessageID.BattleSkillCheck, false);
+                box.enableAuto = Toggle(root, "enableAuto", MessageID.BattleFX, true);
+                box.disableAuto = Toggle(root, "disableAuto", MessageID.BattleFX, false);
                 Button(root, "BattleCancel", delegate { Message.Send(MessageID.BattleCancel); });
                 Set(Script(Child(root, "Close"), "DestroyButton"), "target", root);
             });
@@ -714,12 +719,13 @@ namespace Host
             return button;
         }
 
-        // A toggle whose click sends its message with 1 when the option is then on, else 0.
-        private static void Toggle(GameObject parent, string name, MessageID id, bool enables)
+        // A toggle of the battle settings whose click sends its message with 1 when the option is then on, else 0.
+        private static UIToggle Toggle(GameObject parent, string name, MessageID id, bool enables)
         {
             GameObject go = Child(parent, name);
             UIToggle toggle = go.AddComponent<UIToggle>();
-            EventDelegate.Add(go.AddComponent<UIButton>().onClick, delegate { Message.Send(id, toggle.value == enables ? 1 : 0); });
+            EventDelegate.Add(go.AddComponent<UIButton>().onClick, delegate { Message.Send(id, ((UIToggle)Get(UnityEngine.Object.FindObjectOfType<BattleSettingMessageBox>(), name)).value == enables ? 1 : 0); });
+            return toggle;
         }
 
         private static Component Script(GameObject go, string typeName)

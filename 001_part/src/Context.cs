@@ -27,7 +27,7 @@ public class Context : Singleton<Context>
     public int QuestID;
     public QuestList MainQuest;
     public QuestItemData Quest;
-    public QuestType QuestType;
+    public QuestType QuestType = QuestType.Regular;
     public int ChapterNo;
     public int Difficulty = 1;
     public int EventScheduleID;

@@ -76,6 +76,7 @@ public class PatchManager : Singleton<PatchManager>
     public void DeleteAllFiles()
     {
         loaded.Clear();
+        new SystemServiceProvider().ClearLocalData();
     }
 
     public Vector2 GetOriginTextureSize(string path)

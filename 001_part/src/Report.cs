@@ -24,6 +24,10 @@ public class Report : MonoBehaviour
     void OnDestroy()
     {
         UnityEngine.Application.RegisterLogCallback(null);
+        if (GameSystem.IsAvailable)
+        {
+            GameSystem.Service.OnReport -= OnReport;
+        }
     }
     void LogCallback(string condition, string stackTrace, LogType type)
     {

@@ -232,7 +232,11 @@ public class StageManager : Singleton<StageManager>
     public void ApplyStage(StageContext context)
     {
         current = context;
-        history.Remove(context.ID);
+        int index = history.IndexOf(context.ID);
+        if (index >= 0)
+        {
+            history.RemoveRange(index, history.Count - index);
+        }
         history.Add(context.ID);
     }
 
@@ -262,6 +266,15 @@ public class StageManager : Singleton<StageManager>
             Destroy(obj.gameObject);
         }
         context.Objs.Clear();
+    }
+
+    // An appended page that destroys its own object is removed as RemoveAppend removes it.
+    public void OnStageDestroy(Stage stage)
+    {
+        if (current.Objs.Count > 1 && current.Current.stage == stage && !stage.IsManaged)
+        {
+            RemoveAppend();
+        }
     }
 
     public void RemoveAppend()

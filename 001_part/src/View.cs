@@ -92,6 +92,11 @@ public abstract class Stage : View
         Message.RemoveListener(MessageID.Back, OnBackMessage);
         Message.RemoveListener(MessageID.Next, OnNextMessage);
         base.OnDestroy();
+        StageManager manager = FindObjectOfType<StageManager>();
+        if (manager != null)
+        {
+            manager.OnStageDestroy(this);
+        }
     }
 
     protected virtual void OnBack()

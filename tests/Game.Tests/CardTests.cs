@@ -159,7 +159,6 @@ namespace Game.Tests
                 QuestTests.Click("Button0");
                 QuestTests.Click("cancelButton");
             }
-            QuestTests.Click("back");
             Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("CardInfo/awaken/Awaken1"); }));
         }
 

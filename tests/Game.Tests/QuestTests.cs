@@ -162,10 +162,12 @@ namespace Game.Tests
             Click("systemButton");
             Assert.True(TestServer.Wait(delegate { return Shows("BattleSetting/BattleCancel"); }));
             Assert.True(QuestManager.Instance.Controller.IsPaused);
+            Click("disableSkillCheck");
+            Assert.False(Context.Instance.BattleSetting.SkillCheck);
             Click("BattleCancel");
             Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/Button0"); }));
             Click("Button0");
-            Assert.True(TestServer.Wait(delegate { return InStage("Quest"); }));
+            Assert.True(TestServer.Wait(delegate { return InStage("Quest") && Shows("QuestNode/nodeName"); }));
             Assert.False(GameSystem.Service.QuestInfo[1001].IsCleared);
         }
 

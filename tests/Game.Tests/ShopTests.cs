@@ -193,11 +193,14 @@ namespace Game.Tests
         public void FollowAndFansListsShowTheirCountAndEmptyText()
         {
             Home();
-            Open("SocialList", Label("SocialPage/countLabel", "0/" + GameSystem.Service.PlayerInfo.Data.n_FOLLOW));
+            Open("SocialMenu", "SocialMenu/FOLLOW_LIST");
+            Open("FOLLOW_LIST", Label("SocialPage/countLabel", "0/" + GameSystem.Service.PlayerInfo.Data.n_FOLLOW));
             Assert.True(Shows(Label("SocialPage/NoFriendLabel", ConstData.GetSystemText(SystemTextID.SID_NODATA_FOLLOW))));
             Click("back");
             Assert.True(TestServer.Wait(delegate { return Shows("SocialMenu/FANS_LIST"); }));
             Open("FANS_LIST", Label("SocialPage/NoFriendLabel", ConstData.GetSystemText(SystemTextID.SID_NODATA_FANS)));
+            Open("back", "SocialMenu/FANS_LIST");
+            Back();
         }
 
         [Fact]
@@ -271,14 +274,13 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_001/label", "Reset")); }));
             Click("renderer_001");
             Confirm("MessageBox/Button0");
-            Restarted();
+            Assert.True(TestServer.Wait(delegate { return Shows("UI Root/UserTreaty/Button0"); }));
         }
 
         [Fact]
         public void MemoriesOfClearedQuestsReplayTheirEvent()
         {
             QuestTests.Tutorial();
-            Context.Instance.QuestType = QuestType.Regular;
             QuestTests.BeginQuest(1001);
             QuestTests.Fight();
             QuestTests.BackToQuestPage();

@@ -13,6 +13,7 @@ namespace Game.Tests
         private bool downloadEnded;
         private float progress;
         private DownloadProgress progressShown;
+        private float barShown = 1f;
         private int downloaded;
         private int total;
 
@@ -42,6 +43,7 @@ namespace Game.Tests
         {
             progress = Math.Max(progress, (float)msg.Data);
             progressShown = progressShown ?? UnityEngine.Object.FindObjectOfType<DownloadProgress>();
+            barShown = Math.Min(barShown, progressShown.progressBar.value);
         }
 
         // A new start of the program on the same device.
@@ -122,6 +124,7 @@ namespace Game.Tests
             Assert.Equal(total, downloaded);
             Assert.True(progress > 0f);
             Assert.NotNull(progressShown);
+            Assert.True(barShown < 1f);
             Player.RunFrame();
             Assert.True(progressShown == null);
         }
