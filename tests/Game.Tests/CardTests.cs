@@ -74,6 +74,7 @@ namespace Game.Tests
             QuestTests.Click("FirstGacha");
             Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("GachaDrawAnimation/Card0"); }));
             Assert.Equal(cards + 1, GameSystem.Service.CardInfo.List.Count);
+            Assert.True(TestServer.Wait(delegate { return LocalObject<GalleryInfo>.Instance.List.Contains(CardAt(cards).ID) && !LocalObject<GalleryInfo>.Instance.HasNewData; }));
             Assert.Equal(gems - ConstData.Tables.GachaList[ConstData.Tables.RegularGachaIDs[0]].n_COIN, GameSystem.Service.PurchaseInfo.Gem);
             QuestTests.Click("GachaDrawAnimation");
             Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("GachaDrawAnimation") && QuestTests.InStage("FirstGacha"); }));
