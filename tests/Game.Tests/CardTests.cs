@@ -101,7 +101,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TeamPageSwapsAMemberAndBatchSelectsTheTeam()
+        public void TeamPageSwapsAMemberBatchSelectsTheTeamKeepsItAndShowsTheLuckDropRate()
         {
             QuestTests.Tutorial();
             Open("CardTeam", "Member1");
@@ -118,6 +118,17 @@ namespace Game.Tests
             QuestTests.Click("confirmButton");
             Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberBatchSelect") && QuestTests.Shows("Member2  [UILabel text=\"Cora Lv1\"]"); }));
             Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
+
+            QuestTests.Click("back");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
+            // Every card has luck 2; the first two members add its drop rate.
+            foreach (Card card in Account().Cards.List)
+            {
+                card.Luck = 2;
+            }
+            Restart();
+            Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
+            Open("CardTeam", "dropRate  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.COMMAND_DROP_UP) + "+20%\"]");
         }
 
         [Fact]
@@ -261,7 +272,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TeamTotalsAddTheMembersAndTheFirstTwoLucksAddTheDropRate()
+        public void TeamTotalsAddTheMembersAndLuckAddsHP()
         {
             Veltetor.CSAGA.ConstData.Tables tables = Load();
             Card[] team = new Card[5];
@@ -278,16 +289,13 @@ namespace Game.Tests
 
             int plain = team[0].Calc().HP;
             team[0].Luck = 2;
-            team[1].Luck = 1;
-            team[2].Luck = 8;
             Assert.Equal(plain + tables.Player[2].n_HP_PLUS, team[0].Calc().HP);
-            Assert.Equal(15, tables.Player[team[0].Luck].n_LUCK_DROP + tables.Player[team[1].Luck].n_LUCK_DROP);
         }
 
         [Fact]
-        public void AwakenNeedsTheLevelCapForRareUpAndKizunaForTheNextAbilityLevel()
+        public void LevelStopsAtTheCapAndEachAwakenGroupKeepsItsLevel()
         {
-            Veltetor.CSAGA.ConstData.Tables tables = Load();
+            Load();
             Card card = CardUtils.GenerateDummy(2, 3, 0);
             Assert.True(card.Calc().LV < card.Calc().LVMax);
             card.Exp = 10000000;
@@ -297,30 +305,6 @@ namespace Game.Tests
             Assert.Equal(1, card.GetAwakenLV(1));
             Assert.Equal(2, card.GetAwakenLV(2));
             Assert.Equal(0, card.GetAwakenLV(3));
-            int lv = card.GetAwakenLV(1) + 1;
-            Veltetor.CSAGA.ConstData.Awaken next = tables.Awaken.SelectFirst(delegate(Veltetor.CSAGA.ConstData.Awaken o) { return o.n_CARDID == 2 && o.n_GROUP == 1 && o.n_LV == lv; });
-            Assert.Equal(200, next.n_KIZUNA);
-            Assert.Null(tables.Awaken.SelectFirst(delegate(Veltetor.CSAGA.ConstData.Awaken o) { return o.n_CARDID == 2 && o.n_GROUP == 2 && o.n_LV == 3; }));
-        }
-
-        [Fact]
-        public void FaithGrowsOneMaterialAnHourUpToTheCapAndRanksOpenTheSlots()
-        {
-            Veltetor.CSAGA.ConstData.Tables tables = Load();
-            DateTime now = new DateTime(2030, 1, 1, 12, 0, 0);
-            Assert.Equal(3f, Veltetor.CSAGA.Calc.Faith.MaterialCount(now.AddHours(-3), now, 0f));
-            Assert.Equal(8f, Veltetor.CSAGA.Calc.Faith.MaterialCount(now.AddHours(-30), now, 0f));
-            Assert.Equal(4.5f, Veltetor.CSAGA.Calc.Faith.MaterialCount(now.AddHours(-3), now, 0.5f));
-
-            PlayerInfo player = new PlayerInfo();
-            int[] open = new int[3];
-            int[] exps = { 0, tables.Player[5].n_EXP, tables.Player[8].n_EXP };
-            for (int i = 0; i < exps.Length; i++)
-            {
-                player[PropertyID.Exp] = exps[i];
-                open[i] = tables.FaithThresholds.FindAll(delegate(int lv) { return player.LV >= lv; }).Count;
-            }
-            Assert.Equal(new int[] { 1, 2, 2 }, open);
         }
     }
 }

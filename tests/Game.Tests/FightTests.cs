@@ -1,6 +1,4 @@
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.IO;
 using UnityEngine;
 using Veltetor.CSAGA.ConstData;
@@ -8,8 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The fight's rules on the shipped design data: damage steps, buff time, the enemy AI and the
-    // challenges judged at the final wave.
+    // The fight's rules on the shipped design data: damage steps, buff time and the enemy AI.
     public class FightTests
     {
         private static Tables Load()
@@ -118,40 +115,6 @@ namespace Game.Tests
             enemy.AddHp(-enemy.Hp / 2 - 1);
             Assert.IsType<EnemyIdleCommand>(ai.GetEnemyBehavior(enemy));
             Assert.Equal(9, enemy.TalkID);
-        }
-
-        [Fact]
-        public void ChallengesAreJudgedOnlyWhenTheFinalWaveIsWon()
-        {
-            TestLoop.Start();
-            Tables tables = Load();
-            IEnumerator restart = GameSystem.Restart();
-            restart.MoveNext();
-            FightManager fight = FightManager.Instance;
-            GameObject scene = new GameObject("Fight");
-            fight.SetPlayManager(scene.AddComponent<FightPlayManager>());
-            fight.playManager.dashBoard = scene.AddComponent<DashBoard>();
-            fight.HP = 1;
-            FightUnit alice = new FightUnit();
-            alice.Element = BaseUnit.ELEMENT.FIRE;
-            alice.CardID = 1;
-            fight.UnitDict.Add(1, alice);
-            foreach (int id in new int[] { 1, 3, 4, 5, 6 })
-            {
-                fight.ChallengeList.Add(tables.Challenge[id]);
-            }
-            fight.MaxChainCount = 4;
-            fight.MaxOutput = 600;
-            fight.PowerSkillUse = 4;
-            fight.TotalRounds = 2;
-            List<int[]> met = (List<int[]>)typeof(Veltetor.CSAGA.Services.GameService).GetField("challenges", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameSystem.Service);
-
-            fight.DetectFightEnd();
-            Assert.Empty(met);
-            fight.FightEnd = false;
-            fight.Round = 1;
-            fight.DetectFightEnd();
-            Assert.Equal(new int[][] { new int[] { 1, 1 }, new int[] { 4, 600 }, new int[] { 6, 1 } }, met.ToArray());
         }
     }
 }

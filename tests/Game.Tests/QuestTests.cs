@@ -208,5 +208,35 @@ namespace Game.Tests
             Assert.Equal(2801, GameSystem.Service.QuestInfo.Current.QuestID);
             Assert.NotEqual(first, GameSystem.Service.QuestInfo.Current.Serial);
         }
+
+        // Challenges 1 (a fire member), 4 (500 damage at once) and 6 (Alice) are met; 3 (a 5 chain)
+        // and 5 (at most 3 active skills) are met only in the waves before the last.
+        [Fact]
+        public void ChallengesMetWhenTheFinalWaveIsWonAreRecordedWithTheQuest()
+        {
+            Tutorial();
+            Context.Instance.QuestType = QuestType.Regular;
+            foreach (int questId in new int[] { 1001, 1002 })
+            {
+                BeginQuest(questId);
+                FightManager fight = FightManager.Instance;
+                for (int round = 0; round < fight.TotalRounds; round++)
+                {
+                    Assert.True(TestServer.Wait(delegate { return fight.Round == round && !fight.FightEnd && fight.playManager.dashBoard.touchEnabled; }));
+                    bool last = round == fight.TotalRounds - 1;
+                    fight.MaxChainCount = last ? 4 : 5;
+                    fight.PowerSkillUse = last ? 4 : 0;
+                    fight.MaxOutput = 600;
+                    foreach (FightEnemy enemy in fight.EnemyDict.Values)
+                    {
+                        enemy.AddHp(-enemy.Hp);
+                    }
+                    fight.DetectFightEnd();
+                }
+                BackToQuestPage();
+            }
+            Veltetor.CSAGA.Data.QuestInfo quests = GameSystem.Service.QuestInfo;
+            Assert.Equal(new bool[] { true, false, true, false, true }, new bool[] { quests[1001].IsChallegeFinish(0), quests[1001].IsChallegeFinish(2), quests[1002].IsChallegeFinish(0), quests[1002].IsChallegeFinish(1), quests[1002].IsChallegeFinish(2) });
+        }
     }
 }
