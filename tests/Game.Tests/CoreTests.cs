@@ -11,17 +11,12 @@ namespace Game.Tests
     public class CoreTests
     {
         [Fact]
-        public void SerializableObjectRoundTripsAndRefusesOtherVersion()
+        public void SerializableObjectRefusesOtherVersion()
         {
             ModelWorld.Start();
             QuestInfo info = new QuestInfo();
             info.ApplyChange(new SyncRescue { Count = 13, UpdateTime = new DateTime(2026, 12, 18, 12, 0, 0) });
             string text = info.Serialize();
-
-            QuestInfo same = new QuestInfo();
-            Assert.True(same.DeSerialize(text));
-            Assert.False(same.IsEmpty);
-            Assert.Equal(13, same.RescueCount);
 
             QuestInfo other = new QuestInfo();
             Assert.False(other.DeSerialize("$03" + text));

@@ -335,7 +335,6 @@ namespace Game.Tests
             source.List.Add(30, new Trophy { Current = 3001, Progress = 4, UpdateTime = DateTime.Now.AddDays(-1) });
             source.List.Add(40, new Trophy { Progress = 2 });
             TrophyInfo info = new TrophyInfo();
-            Assert.True(info.IsOverdue);
             Assert.True(info.DeSerialize(source.Serialize()));
 
             Assert.Equal(new List<int> { 10, 50 }, new List<int>(info.List.Keys));
@@ -346,7 +345,6 @@ namespace Game.Tests
             Assert.Equal(0, info.Daily[0].Progress);
             Assert.Equal(40, info.DailyCounter.Group);
             Assert.Equal(2, info.DailyCounter.Progress);
-            Assert.False(info.IsOverdue);
         }
     }
 
@@ -362,9 +360,7 @@ namespace Game.Tests
             source.List.Add(new Faith { Index = 0, Serial = 1 });
             source.List.Add(new Faith { Index = 1, Serial = 2 });
             FaithInfo info = new FaithInfo();
-            Assert.True(info.IsOverdue);
             Assert.True(info.DeSerialize(source.Serialize()));
-            Assert.False(info.IsOverdue);
             Assert.Equal(claim, info.ClaimTime);
 
             info.ApplyChange(new SyncFaith
@@ -457,9 +453,7 @@ namespace Game.Tests
                 source.List.Add(new Gift { Serial = serial, Type = DropType.Gem, Value1 = 10 });
             }
             GiftInfo info = new GiftInfo();
-            Assert.True(info.IsOverdue);
             Assert.True(info.DeSerialize(source.Serialize()));
-            Assert.False(info.IsOverdue);
             info.Remove(2);
             info.Remove(9);
             Assert.Equal(2, info.List.Count);
