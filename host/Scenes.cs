@@ -518,7 +518,7 @@ namespace Host
             Player.RegisterPrefab("GameScene/" + name, delegate(GameObject root)
             {
                 Script(root, "UIWidget");
-                Component stage = Script(root, name == "SocialShop" ? name : "CommonShop");
+                Component stage = Script(root, name);
                 Component list = List(root, "ArticleList", "Template/Article");
                 Set(list, "tag", Enum.Parse(list.GetType().GetField("tag").FieldType, tag));
                 Set(stage, "itemList", list);

@@ -190,9 +190,9 @@ public class QuestManager : Singleton<QuestManager>
                 list.QuestType = row.n_QUEST_TYPE;
                 list.Difficulty = row.n_DIFFICULTY;
 
-                // For example, a Schedule list that is not the PVP main quest and whose first row
+                // For example, a Special list that is not the PVP main quest and whose first row
                 // has n_COUNT 0 becomes infinite.
-                if (list.QuestType == QuestType.Schedule && list.MainQuestID != ConstData.Tables.PVPMainQuestID && row.n_COUNT == 0)
+                if (list.QuestType == QuestType.Special && list.MainQuestID != ConstData.Tables.PVPMainQuestID && row.n_COUNT == 0)
                 {
                     list.IsInfinity = true;
                 }

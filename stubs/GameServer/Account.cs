@@ -37,10 +37,13 @@ namespace GameServer
         public QuestInstance CurrentQuest;
         public List<long> CurrentMembers = new List<long>();
         public long CurrentTicket;
+        public bool CurrentRescue;
         public Dictionary<long, string> Tickets = new Dictionary<long, string>();
         public int DailyPoint;
         public DateTime DailyPointDate;
         public Crusade Crusade = new Crusade();
+        public int RescueCount;
+        public DateTime RescueUpdateTime = DateTime.MinValue;
 
         public int this[PropertyID id]
         {
@@ -103,6 +106,8 @@ namespace GameServer
         {
             QuestInfo info = new QuestInfo();
             info.List.AddRange(Quests);
+            info.RescueCount = RescueCount;
+            info.RescueUpdateTime = RescueUpdateTime;
             return info.Serialize();
         }
     }

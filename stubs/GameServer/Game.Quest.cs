@@ -45,12 +45,14 @@ namespace GameServer
             account.CurrentQuest = quest;
             account.CurrentMembers = new List<long>();
             account.CurrentTicket = 0;
+            account.CurrentRescue = false;
             return quest;
         }
 
         /// <summary>
         /// The team must be the player's own cards; the leader's luck decides the chance of the
-        /// luck drop.
+        /// luck drop. A shared quest costs a crusade point and is refused without one; a begin with
+        /// the rescue flag takes a rescue point while one is left.
         /// </summary>
         ICommand BeginQuest(Account account, Commands.Quest.BeginRequest cmd)
         {
@@ -70,19 +72,84 @@ namespace GameServer
             {
                 throw new GameError(ErrorCode.PVPQuestInvalid);
             }
-            QuestDesign design = Tables.Instance.QuestDesign[cmd.ID];
+            Tables tables = Tables.Instance;
+            QuestDesign design = tables.QuestDesign[cmd.ID];
             if (design != null && design.n_COUNT > 0 && GetLimited(account, design).PlayCount >= design.n_COUNT / 10)
             {
                 throw new GameError(ErrorCode.QuestExhausted);
             }
-            PlayerData luck = Tables.Instance.Player[members[0].Luck];
+            int crusade = CrusadeCount(account);
+            if (cmd.Serial != 0 && crusade < tables.CrusadeScale)
+            {
+                throw new GameError(ErrorCode.QuestPointNotEnough);
+            }
+            PlayerData luck = tables.Player[members[0].Luck];
             QuestInstance quest = Generate(account, cmd.ID, luck != null ? luck.n_LUCK_DROP : 0);
             foreach (Card card in members)
             {
                 account.CurrentMembers.Add(card.Serial.Value);
             }
             account.CurrentTicket = cmd.Ticket;
-            return new Commands.Quest.BeginResponse() { QuestInfo = quest, List = new List<ISyncData>() };
+            List<ISyncData> syncs = new List<ISyncData>();
+            if (cmd.Serial != 0)
+            {
+                account.Crusade.Count = crusade - tables.CrusadeScale;
+                account.Crusade.UpdateTime = Now;
+                syncs.Add(SyncOf(account.Crusade));
+            }
+            int rescue = RescueCount(account);
+            account.CurrentRescue = cmd.Flag && rescue >= tables.HelpScale;
+            if (account.CurrentRescue)
+            {
+                account.RescueCount = rescue - tables.HelpScale;
+                account.RescueUpdateTime = Now;
+                syncs.Add(SyncRescueOf(account));
+            }
+            return new Commands.Quest.BeginResponse() { QuestInfo = quest, List = syncs };
+        }
+
+        /// <summary>
+        /// The crusade points in scaled units, refilled since the running crusade event began.
+        /// </summary>
+        int CrusadeCount(Account account)
+        {
+            DateTime begin = DateTime.MinValue;
+            DateTime end = DateTime.MinValue;
+            EventSchedule schedule = Tables.Instance.EventSchedule[CurrentEvent(EventScheduleType.Crusade, 0)];
+            if (schedule != null)
+            {
+                Veltetor.CSAGA.Calc.Quest.ParseSchedulePeriod(schedule, Now, ref begin, ref end);
+            }
+            return Veltetor.CSAGA.Calc.Quest.CalcCrusadeCount(account.Crusade.Count, account.Crusade.UpdateTime, begin, Now);
+        }
+
+        /// <summary>
+        /// The rescue points in scaled units as the client's QuestInfo.Rescue counts them: the rescue
+        /// event with the latest end among those begun resets them at its begin, then they refill;
+        /// 0 when no rescue event has begun.
+        /// </summary>
+        int RescueCount(Account account)
+        {
+            Tables tables = Tables.Instance;
+            int count = 0;
+            DateTime last = DateTime.MinValue;
+            foreach (EventSchedule item in tables.EventSchedule.Select(o => o.n_TYPE == EventScheduleType.Rescue && o.n_START_DAY > 0))
+            {
+                DateTime begin = Veltetor.CSAGA.Calc.Quest.ParseBeginTime(item.n_START_DAY, item.n_START_TIME);
+                if (Now < begin || last > begin.AddMinutes(item.n_DURATION))
+                {
+                    continue;
+                }
+                last = begin.AddMinutes(item.n_DURATION);
+                if (account.RescueUpdateTime < begin)
+                {
+                    account.RescueUpdateTime = begin;
+                    account.RescueCount = tables.HelpInital * tables.HelpScale;
+                }
+                int add = (int)Math.Floor(Now.Subtract(account.RescueUpdateTime).TotalMinutes / tables.HelpAdd * tables.HelpScale);
+                count = Math.Min(account.RescueCount + add, tables.HelpMax * tables.HelpScale);
+            }
+            return count;
         }
 
         /// <summary>
@@ -183,7 +250,7 @@ namespace GameServer
             res.Value1 = point;
             res.Value2 = quest.Discover;
             res.Value3 = account.DailyPoint;
-            res.Category = RescueState.None;
+            res.Category = account.CurrentRescue ? (cmd.IsSucc ? RescueState.Succ : RescueState.Fail) : RescueState.None;
             return res;
         }
 
@@ -209,6 +276,22 @@ namespace GameServer
             SyncLimitedQuest sync = new SyncLimitedQuest();
             sync.List = new List<LimitedQuestObj>();
             sync.List.Add(obj);
+            return sync;
+        }
+
+        static SyncCrusade SyncOf(Crusade crusade)
+        {
+            SyncCrusade sync = new SyncCrusade();
+            sync.Count = crusade.Count;
+            sync.UpdateTime = crusade.UpdateTime;
+            return sync;
+        }
+
+        static SyncRescue SyncRescueOf(Account account)
+        {
+            SyncRescue sync = new SyncRescue();
+            sync.Count = account.RescueCount;
+            sync.UpdateTime = account.RescueUpdateTime;
             return sync;
         }
 

@@ -204,14 +204,14 @@ namespace GameServer
                     }
                     break;
                 case ArticleID.ChargeRescuePoint:
-                    SyncRescue rescue = new SyncRescue();
-                    rescue.Count = tables.HelpMax * tables.HelpScale;
-                    rescue.UpdateTime = Now;
-                    changes.Add(rescue);
+                    account.RescueCount = tables.HelpMax * tables.HelpScale;
+                    account.RescueUpdateTime = Now;
+                    changes.Add(SyncRescueOf(account));
                     break;
                 case ArticleID.ChargeCrusadePoint:
                     account.Crusade.Count = tables.CrusadeMax * tables.CrusadeScale;
                     account.Crusade.UpdateTime = Now;
+                    changes.Add(SyncOf(account.Crusade));
                     break;
             }
             return new Commands.Purchase.ArticleResponse() { ID = cmd.ID, PurchaseInfo = account.EncodePurchase(), List = changes.ToList() };

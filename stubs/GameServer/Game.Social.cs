@@ -100,11 +100,19 @@ namespace GameServer
             return list;
         }
 
+        /// <summary>
+        /// Each standing with the number of ranked players, the rank and the points that the player
+        /// ranked just above has more.
+        /// </summary>
         ICommand RankingInfo(Account account, Commands.Ranking.InfoRequest cmd)
         {
             foreach (KeyValuePair<int, Ranking> pair in account.Rankings)
             {
-                pair.Value.PlayerCount = Ranked(pair.Key).Count;
+                List<Account> ranked = Ranked(pair.Key);
+                int index = ranked.IndexOf(account);
+                pair.Value.PlayerCount = ranked.Count;
+                pair.Value.Rank = index + 1;
+                pair.Value.Next = index > 0 ? ranked[index - 1].Rankings[pair.Key].Point - pair.Value.Point : 0;
             }
             return new Commands.Ranking.InfoResponse() { RankingInfo = account.EncodeRanking() };
         }
@@ -486,8 +494,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The attacker wins the event points; the defender's history records the attack, with a
-        /// ticket for revenge.
+        /// The attacker wins the event points and the defender loses them; the defender's history
+        /// records the attack, with a ticket for revenge.
         /// </summary>
         void WinPVP(Account account, long ticket)
         {
@@ -497,6 +505,7 @@ namespace GameServer
                 return;
             }
             AddEventPoint(account, CurrentEvent(EventScheduleType.PVP, 0), PVPWinPoint);
+            AddEventPoint(defender, CurrentEvent(EventScheduleType.PVP, 0), -PVPWinPoint);
             PVPHistoryV2 revenged = account.PVP.HistoryList.Find(o => FindOpponent(account, o.Ticket) == defender && !o.IsRevenged);
             if (revenged != null)
             {
@@ -520,7 +529,7 @@ namespace GameServer
             history.AttackName = attacker.Name;
             history.AttackCard = FavoriteCard(attacker).ID;
             history.IsDefenseWin = isDefenseWin;
-            history.Point = isDefenseWin ? 0 : PVPWinPoint;
+            history.Point = isDefenseWin ? 0 : -PVPWinPoint;
             history.Timestamp = Now;
             history.Ticket = NextSerial();
             defender.Tickets[history.Ticket] = attacker.PublicID;

@@ -189,6 +189,7 @@ namespace Game.Tests
             Click("PVPHistroy");
             Wait(delegate { return Showing(PVPPage.HISTORY) && Shows("History/itemList/container/placeholder_000/renderer_000/revenge"); });
             Assert.Contains(ConstData.GetSystemText(SystemTextID.PVP_CAN_REVENGE), Player.Screen());
+            Assert.Contains("[ff0000]-10", Player.Screen());
             Click("History/itemList/container/placeholder_000/renderer_000");
             Wait(delegate { return Showing(PVPPage.BATTLE_PREPARE); });
             Assert.True(Context.Instance.PVPPlayer.IsRevenge);
@@ -222,6 +223,7 @@ namespace Game.Tests
             Charge(MessageID.ChargeRescuePoint, ConstData.GetSystemText(SystemTextID.RescuePointChargeConfirm, tables.ChargeRescueCost), tables.ChargeRescueCost);
             Answer(ConstData.GetSystemText(SystemTextID.RescuePointAdd));
             Charge(MessageID.ChargeCrusadePoint, ConstData.GetSystemText(SystemTextID.CrusadeCountChargeConfirm, tables.ChargeCrusadeCost), tables.ChargeCrusadeCost);
+            Assert.Equal(tables.CrusadeMax, GameSystem.Service.QuestInfo.Crusade.CalcPoint(GameSystem.Service.CurrentTime));
             Click("RandomShop");
             Wait(delegate { return Front(StageID.RandomShop); });
             Charge(MessageID.RandomShopExpand, ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Confirm, tables.RandomShopSlotCalc.Cost, 1), tables.RandomShopSlotCalc.Cost);
@@ -265,6 +267,12 @@ namespace Game.Tests
             OpenCrusade();
             Wait(delegate { return Shows("EventQuestList/itemList/container/placeholder_000/renderer_000/questName  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FindWhoseQuest) + "Alice\"]"); });
             Assert.False(Assert.Single(GameSystem.Service.QuestInfo.Crusade.QuestList).IsSelf);
+            points = GameSystem.Service.QuestInfo.Crusade.CalcPoint(GameSystem.Service.CurrentTime);
+            Click("EventQuestList/itemList/container/placeholder_000/renderer_000");
+            Wait(delegate { return Shows("Prepare/BeginQuest"); });
+            Click("BeginQuest");
+            Wait(delegate { return Shows("dashBoard/Item1"); });
+            Assert.Equal(points - 1, GameSystem.Service.QuestInfo.Crusade.CalcPoint(GameSystem.Service.CurrentTime));
         }
     }
 }

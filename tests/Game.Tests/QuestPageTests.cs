@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Data;
+using Veltetor.CSAGA.Internal;
 using Xunit;
 
 namespace Game.Tests
@@ -132,10 +134,23 @@ namespace Game.Tests
             Assert.True(Shows("InfinityInfo"));
             Assert.False(Shows("EventOverduePrompt"));
             Click("back");
+            GameSystem.Service.QuestInfo.ApplyChange(new List<LimitedQuestObj> { new LimitedQuestObj { QuestID = 2001, PlayCount = 3, EndTime = DateTime.MaxValue } });
             OpenEvent("Spring festival");
             Wait("questName  [UILabel text=\"Festival 2\"]");
-            Assert.True(Shows("count  [UILabel text=\"3/3\"]"));
             Assert.True(Context.Instance.IsScheduledQuest);
+            string festival = "EventQuestList/itemList/container/placeholder_000/renderer_000";
+            Wait(festival + "/count  [UILabel text=\"0/3\"]");
+            Click(festival);
+            Wait("MessageBox/Button0  [UIButton isEnabled=True]");
+            Click("MessageBox/Button0");
+            Wait(festival + "/count  [UILabel text=\"3/3\"]");
+            Click("back");
+            OpenEvent("Training");
+            Wait("questName  [UILabel text=\"Sparring\"]");
+            Assert.False(Shows(festival + "/remains  [UILabel text=\"0:00\"]"));
+            Click("back");
+            OpenEvent("Arena");
+            Wait("count  [UILabel text=\"5/5\"]");
         }
 
         [Fact]
@@ -144,9 +159,9 @@ namespace Game.Tests
             bool charge = false;
             Message.AddListener(MessageID.ChargeRescuePoint, delegate() { charge = true; });
             OpenQuestPage("Regular");
-            Wait("RescueInfo/label  [UILabel text=\"5/5\"]");
+            Wait("RescueInfo/label  [UILabel text=\"4/5\"]");
             Click("RescueIcon");
-            Wait("RescueInfoMessageBox/remainTime  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.M0221) + " 00:00:00\"]");
+            Wait("RescueInfoMessageBox/remainTime  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.M0221) + " 00:5");
             Click("Button0");
             Assert.False(charge);
 
@@ -163,6 +178,7 @@ namespace Game.Tests
         {
             PlayFestival();
             Wait("RankingInfo/point  [UILabel text=\"100\"]");
+            Assert.True(Shows("RankingInfo/rank  [UILabel text=\"1\"]") && Shows("RankingInfo/next  [UILabel text=\"0\"]"));
             Click("Ranking");
             string refused = ConstData.GetSystemText(SystemTextID.ERR_RANKING_NOT_IN_CHART);
             Wait(refused);

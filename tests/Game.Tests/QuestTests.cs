@@ -188,7 +188,7 @@ namespace Game.Tests
         public void SettlementRetryBeginsTheQuestAgain()
         {
             Tutorial();
-            BeginQuest(2801);
+            BeginQuest(1001);
             Fight();
             Settlement();
             Click("QuestSettlement");
@@ -199,13 +199,13 @@ namespace Game.Tests
                 Click("QuestDrop");
                 TestLoop.RunUntil(delegate { return false; }, 0.1f);
             }
-            Assert.True(GameSystem.Service.QuestInfo[2801].IsCleared);
+            Assert.True(GameSystem.Service.QuestInfo[1001].IsCleared);
             long first = GameSystem.Service.QuestInfo.Current.Serial;
             Click("Retry");
             Assert.True(TestServer.Wait(delegate { return Shows("MessageBox/Button0"); }));
             Click("Button0");
             Assert.True(TestServer.Wait(delegate { return Shows("dashBoard/Item1"); }));
-            Assert.Equal(2801, GameSystem.Service.QuestInfo.Current.QuestID);
+            Assert.Equal(1001, GameSystem.Service.QuestInfo.Current.QuestID);
             Assert.NotEqual(first, GameSystem.Service.QuestInfo.Current.Serial);
         }
     }

@@ -138,6 +138,7 @@ namespace Game.Tests
         {
             Home();
             Open("SocialShop", Label("SocialShop/fp", "FP 0/100"));
+            Assert.True(Shows(Label("renderer_000/priceIcon/iconName", "FP x 50")));
             Buy("renderer_000");
             Assert.True(TestServer.Wait(delegate { return Shows(Label("UI Root/MessageBox/contentLabel", ConstData.Tables.GetErrorText(ErrorCode.FPNotEnough))); }));
             Click("MessageBox/Button0");
@@ -166,7 +167,7 @@ namespace Game.Tests
             int gem = GameSystem.Service.PurchaseInfo.Gem;
             Click("RandomShopExpand");
             Confirm("MessageBox/Button0");
-            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Complete, 4)); }));
+            Assert.True(TestServer.Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.RandomShop_SlotExpand_Complete, 4)) && Shows("placeholder_005/renderer_005"); }));
             Assert.Equal(gem - ConstData.Tables.RandomShopSlotCalc.Cost, GameSystem.Service.PurchaseInfo.Gem);
         }
 

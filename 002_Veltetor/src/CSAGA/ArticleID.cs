@@ -12,7 +12,7 @@ namespace Veltetor.CSAGA
         ChargeQuestCount = 5,
         ChargeRescuePoint = 6,
         ChargeCrusadePoint = 7,
-        PlayCountLimitedSingleQuestRestore = 8,
+        PlayCountLimitedSingleQuestRestore = ChargeQuestCount,
         PlayCountLimitedMultiQuestRestore = 9,
     }
 }

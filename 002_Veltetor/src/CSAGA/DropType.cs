@@ -8,7 +8,7 @@ namespace Veltetor.CSAGA
         Gem = 3,
         Coin = 4,
         Crystal = 5,
-        HP = 6,
+        HP = FriendPoint,
         TalkPoint = 7,
         FriendPoint = 8,
         QuestCount = 9,

@@ -343,14 +343,25 @@ namespace Veltetor.CSAGA
 
     public class SyncCrusade : ISyncData
     {
+        public int Count;
+        public DateTime UpdateTime;
+
         public SyncType Type
         {
             get { return SyncType.Runtime; }
         }
 
-        public void Serialize(IOutput output) { }
+        public void Serialize(IOutput output)
+        {
+            output.Write(Count);
+            output.Write(UpdateTime);
+        }
 
-        public void DeSerialize(IInput input) { }
+        public void DeSerialize(IInput input)
+        {
+            Count = input.ReadInt32();
+            UpdateTime = input.ReadDateTime();
+        }
     }
 
     public class SyncSharedQuest : ISyncData

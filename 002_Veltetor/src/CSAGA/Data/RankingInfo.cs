@@ -38,17 +38,23 @@ namespace Veltetor.CSAGA.Data
     {
         public int PlayerCount;
         public int Point;
+        public int Rank;
+        public int Next;
 
         public void Serialize(IOutput output)
         {
             output.Write(PlayerCount);
             output.Write(Point);
+            output.Write(Rank);
+            output.Write(Next);
         }
 
         public void DeSerialize(IInput input)
         {
             PlayerCount = input.ReadInt32();
             Point = input.ReadInt32();
+            Rank = input.ReadInt32();
+            Next = input.ReadInt32();
         }
     }
 

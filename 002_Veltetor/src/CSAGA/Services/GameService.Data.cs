@@ -99,6 +99,11 @@ namespace Veltetor.CSAGA.Services
                 {
                     QuestInfo.ApplyChange((SyncRescue)data);
                 }
+                else if (data is SyncCrusade)
+                {
+                    QuestInfo.Crusade.Count = ((SyncCrusade)data).Count;
+                    QuestInfo.Crusade.UpdateTime = ((SyncCrusade)data).UpdateTime;
+                }
                 else if (data is SyncQuest)
                 {
                     QuestInfo.ApplyChange((SyncQuest)data);

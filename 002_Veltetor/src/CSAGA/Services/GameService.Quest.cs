@@ -19,14 +19,14 @@ namespace Veltetor.CSAGA.Services
         public event QuestOpenDelegate OnQuestOpen;
         public event Callback OnCrusade;
 
-        public void BeginQuest(int questId, List<Serial> members, bool noRescue, long sharedQuestSerial, Fellow helper)
+        public void BeginQuest(int questId, List<Serial> members, bool rescue, long sharedQuestSerial, Fellow helper)
         {
             QuestInfo.CachedQuestMemberList = members;
             SendCommand(new Commands.Quest.BeginRequest()
             {
                 ID = questId,
                 List = ToLongs(members),
-                Flag = noRescue,
+                Flag = rescue,
                 Serial = sharedQuestSerial,
             });
         }

@@ -14,6 +14,7 @@ namespace Veltetor.CSAGA.Services
         public event GachaDrawDelegate OnGachaDraw;
         public event PurchaseDelegate OnPurchase;
         public event RandomShopPurchaseDelegate OnRandomShopPurchase;
+        public event Callback OnRandomShopInfo;
         public event Callback OnIAPInfo;
         public event IAPClaimDelegate OnIAPClaim;
 
@@ -117,6 +118,10 @@ namespace Veltetor.CSAGA.Services
         {
             ApplyInfo(RandomShopInfo, cmd.RandomShopInfo);
             ApplySync(cmd.List);
+            if (OnRandomShopInfo != null)
+            {
+                OnRandomShopInfo();
+            }
         }
 
         void OnRandomShopPurchaseResponse(Commands.RandomShop.PurchaseResponse cmd)
@@ -124,6 +129,10 @@ namespace Veltetor.CSAGA.Services
             ApplyInfo(RandomShopInfo, cmd.RandomShopInfo);
             ApplyInfo(PurchaseInfo, cmd.PurchaseInfo);
             ApplySync(cmd.List);
+            if (OnRandomShopInfo != null)
+            {
+                OnRandomShopInfo();
+            }
             if (OnRandomShopPurchase != null)
             {
                 OnRandomShopPurchase(cmd.ID);
