@@ -363,8 +363,18 @@ namespace Host
             });
             Player.RegisterPrefab("GameScene/Faith/FaithProduceWindow", delegate(GameObject root)
             {
-                Array(Script(root, "FaithProduceWindow"), "mtrlList", "Item", 4);
+                FaithProduceWindow window = root.AddComponent<FaithProduceWindow>();
+                Array(window, "mtrlList", "Item", 4);
+                for (int i = 0; i < window.mtrlList.Length; i++)
+                {
+                    int index = i;
+                    EventDelegate.Add(window.mtrlList[i].gameObject.AddComponent<UIButton>().onClick, delegate { Message.Send(MessageID.SelectItem, index); });
+                }
                 Button(root, "Increase", delegate { Message.Send(MessageID.Increase, 1); });
+                Button(root, "Decrease", delegate { Message.Send(MessageID.Increase, -1); });
+                window.slider = Child(root, "slider").AddComponent<UISlider>();
+                window.slider.value = 0f;
+                EventDelegate.Add(window.slider.onChange, delegate { UnityEngine.Object.FindObjectOfType<FaithProduceWindow>().OnSliderValueChange(); });
             });
             Player.RegisterPrefab("GameScene/Tactic/TacticConfirm", delegate(GameObject root)
             {

@@ -50,6 +50,7 @@ public class CardListPage : Stage
                 cards.Add(card.Origin.Serial);
             }
         }
+        cardList.ForceRefresh();
         Message.Send(MessageID.SelectedChange);
     }
 

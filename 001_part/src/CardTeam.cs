@@ -91,7 +91,7 @@ public class CardTeam : Stage
 	/// </summary>
 	void OnTeamInfoChange()
 	{
-		navigator[navigator.Current].ApplyChange();
+		navigator.GetRelativeItemRenderer(navigator.Current).ApplyChange();
 		UpdateProperty();
 	}
 	

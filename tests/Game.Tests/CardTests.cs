@@ -114,9 +114,21 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberBatchSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
             QuestTests.Click("renderer_001");
             QuestTests.Click("renderer_000");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("renderer_000/chosenTip/label  [UILabel text=\"5\"]") && QuestTests.Shows("renderer_003/chosenTip/label  [UILabel text=\"4\"]"); }));
             QuestTests.Click("confirmButton");
             Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberBatchSelect") && QuestTests.Shows("Member2  [UILabel text=\"Cora Lv1\"]"); }));
             Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
+
+            for (int team = 1; team <= 3; team++)
+            {
+                QuestTests.Click("nextBtn");
+                Assert.True(TestServer.Wait(delegate { return Context.Instance.TeamIndex == team; }));
+            }
+            QuestTests.Click("Member1");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
+            QuestTests.Click("renderer_003");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberSelect") && QuestTests.Shows("Member1  [UILabel text=\"Dana Lv1\"]"); }));
+            Assert.False(QuestTests.Shows("ReportMessageBox"));
         }
 
         [Fact]
@@ -215,8 +227,12 @@ namespace Game.Tests
             QuestTests.Click("renderer_000");
             Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("FaithProduceWindow/Increase"); }));
             QuestTests.Click("Increase");
+            QuestTests.Click("FaithProduceWindow/mtrlList1");
+            Assert.True(Player.TypeText("FaithProduceWindow/slider", "1"));
+            QuestTests.Click("Decrease");
             QuestTests.Click("Button0");
             Assert.True(TestServer.Wait(delegate { return GameSystem.Service.ItemInfo.Count(ConstData.Tables.FaithItemIDs[0]) == claimed - 1; }));
+            Assert.Equal(1, GameSystem.Service.ItemInfo.Count(ConstData.Tables.FaithItemIDs[1]));
             Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("renderer_000/label  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.FAITH_PRODUCE_START_LABEL)); }));
 
             Account().Faith.List.Find(delegate(Faith o) { return o.Index == 0; }).EndTime = DateTime.Now.AddMinutes(-1);
