@@ -8,6 +8,12 @@ public class PVPEditView : MonoBehaviour
     void Start()
     {
         Rebuild();
+        Message.AddListener(MessageID.SelectPVPWave, itemList.ForceRefresh);
+    }
+
+    void OnDestroy()
+    {
+        Message.RemoveListener(MessageID.SelectPVPWave, itemList.ForceRefresh);
     }
 
     public void Rebuild()

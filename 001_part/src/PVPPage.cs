@@ -314,7 +314,8 @@ public class PVPPage : Stage
         if (!IsInitialized)
         {
             GameSystem.Service.OnPVPUpdate -= OnPVPUpdate;
-            InitializeComplete();
+            GameSystem.Service.OnPVPQuery += OnPVPQuery;
+            GameSystem.Service.PVPQuery(isRefresh: false);
         }
         else
         {

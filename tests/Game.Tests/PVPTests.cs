@@ -47,10 +47,11 @@ namespace Game.Tests
         }
 
         // A new player through the tutorial, at Home once it is shown. The context outlives an
-        // earlier run of the program in this process; a new device starts with no PVP waves.
+        // earlier run of the program in this process; a new device starts with no PVP waves or opponents.
         static void Tutorial()
         {
             Context.Instance.PVPWaves = null;
+            Context.Instance.PVPPlayers = null;
             QuestTests.Tutorial();
             Wait(delegate { return Front(StageID.Home); });
         }
@@ -72,7 +73,7 @@ namespace Game.Tests
             return Player.PlayerPrefsPath;
         }
 
-        // Home and the PVP page again, which now offers the opponents.
+        // Home and the PVP page again, which offers the opponents anew.
         static void Revisit()
         {
             Click("Home");
@@ -131,7 +132,6 @@ namespace Game.Tests
             NewPlayer();
             NewPlayer();
             NewPlayer();
-            Revisit();
             Wait(delegate { return Shows("placeholder_001/renderer_001/playerName  [UILabel text=\"Alice\"]"); });
             Assert.Equal(2, Context.Instance.PVPPlayers.Count);
             Assert.Equal(PVPPage.DEFAULT, UnityEngine.Object.FindObjectOfType<PVPPage>().navigator.current);
@@ -144,6 +144,8 @@ namespace Game.Tests
             Revisit();
             Click("Edit");
             Wait(delegate { return Showing(PVPPage.EDIT) && Shows("renderer_004/wave  [UILabel text=\"WAVE5\"]") && Shows("prologs/itemList/container/placeholder_002/renderer_002"); });
+            Click("Edit/itemList/container/placeholder_001/renderer_001");
+            Wait(delegate { return Shows("renderer_001/toggle/on") && !Shows("renderer_000/toggle/on"); });
             Click("skills/itemList/container/placeholder_001/renderer_001");
             Assert.True(Player.TypeText("prologs/itemList/container/placeholder_000/renderer_000", "Come at me"));
             Assert.True(Context.Instance.PVPWaves.IsChanged);
@@ -151,7 +153,7 @@ namespace Game.Tests
             Wait(delegate { return Shows(ConstData.GetSystemText(SystemTextID.SAVE_EDIT_CONFIRM)); });
             Click("MessageBox/Button0");
             Wait(delegate { return Showing(PVPPage.DEFAULT); });
-            PVPWave wave = GameSystem.Service.PVPInfo.Waves[0];
+            PVPWave wave = GameSystem.Service.PVPInfo.Waves[1];
             Assert.Equal(1, wave.Selections[0]);
             Assert.Equal("Come at me", wave.Prologs[0]);
         }
