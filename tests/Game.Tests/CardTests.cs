@@ -120,16 +120,6 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberBatchSelect") && QuestTests.Shows("Member2  [UILabel text=\"Cora Lv1\"]"); }));
             Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
 
-            for (int team = 1; team <= 3; team++)
-            {
-                QuestTests.Click("nextBtn");
-                Assert.True(TestServer.Wait(delegate { return Context.Instance.TeamIndex == team; }));
-            }
-            QuestTests.Click("Member1");
-            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
-            QuestTests.Click("renderer_003");
-            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberSelect") && QuestTests.Shows("Member1  [UILabel text=\"Dana Lv1\"]"); }));
-            Assert.False(QuestTests.Shows("ReportMessageBox"));
             QuestTests.Click("back");
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
             // Every card has luck 2; the first two members add its drop rate.
@@ -140,6 +130,16 @@ namespace Game.Tests
             Restart();
             Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
             Open("CardTeam", "dropRate  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.COMMAND_DROP_UP) + "+20%\"]");
+            for (int team = 1; team <= 3; team++)
+            {
+                QuestTests.Click("nextBtn");
+                Assert.True(TestServer.Wait(delegate { return Context.Instance.TeamIndex == team; }));
+            }
+            QuestTests.Click("Member1");
+            Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
+            QuestTests.Click("renderer_003");
+            Assert.True(TestServer.Wait(delegate { return !QuestTests.Shows("CardTeamMemberSelect") && QuestTests.Shows("Member1  [UILabel text=\"Dana Lv1\"]"); }));
+            Assert.False(QuestTests.Shows("ReportMessageBox"));
         }
 
         [Fact]

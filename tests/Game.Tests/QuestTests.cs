@@ -217,7 +217,6 @@ namespace Game.Tests
         public void ChallengesMetWhenTheFinalWaveIsWonAreRecordedWithTheQuest()
         {
             Tutorial();
-            Context.Instance.QuestType = QuestType.Regular;
             foreach (int questId in new int[] { 1001, 1002 })
             {
                 BeginQuest(questId);
