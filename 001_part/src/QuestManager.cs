@@ -20,12 +20,12 @@ using System;
 public class QuestManager : Singleton<QuestManager>
 {
     /// <summary>
-    /// Holds only Main and Challenge keys, so GetChapter throws KeyNotFoundException for any other
+    /// Holds only Regular and Extra keys, so GetChapter throws KeyNotFoundException for any other
     /// quest type or for an unknown chapter number.
     /// </summary>
     Dictionary<QuestType, Dictionary<int, Chapter>> chapters;
     /// <summary>
-    /// Holds quest lists of every type other than Main and Challenge, keyed by main quest ID.
+    /// Holds quest lists of every type other than Regular and Extra, keyed by main quest ID.
     /// </summary>
     Dictionary<int, QuestList> specials;
 
@@ -116,7 +116,7 @@ public class QuestManager : Singleton<QuestManager>
     {
         QuestList ret = null;
         // Returns null when questId is not the main quest ID of a special list, including every
-        // Main and Challenge quest.
+        // Regular and Extra quest.
         if (specials.TryGetValue(questId, out ret))
         {
             return ret;
@@ -156,7 +156,7 @@ public class QuestManager : Singleton<QuestManager>
 
         specials = new Dictionary<int, QuestList>();
 
-        // Holds Main and Challenge lists by main quest ID while the tables are read and is dropped
+        // Holds Regular and Extra lists by main quest ID while the tables are read and is dropped
         // afterwards. Both types share it, so a main quest ID used by both joins the list created
         // first.
         var subMap = new Dictionary<int, QuestList>();
@@ -198,7 +198,7 @@ public class QuestManager : Singleton<QuestManager>
                 }
 
                 group.Add(row.n_MAIN_QUEST, list);
-                // The chapter is null for special rows, so only Main and Challenge lists join a
+                // The chapter is null for special rows, so only Regular and Extra lists join a
                 // chapter.
                 if (chapter != null)
                 {
@@ -210,7 +210,7 @@ public class QuestManager : Singleton<QuestManager>
         }
 
         var memoryListMap = new Dictionary<int, MemoryList>();
-        // The recall value is tried as a Main chapter number, then as a Challenge one. Any other
+        // The recall value is tried as a Regular chapter number, then as an Extra one. Any other
         // value collects rows into a standalone list whose QuestID is the n_ID of its first row.
         foreach (var row in ConstData.Tables.Interactive.Select(o => o.n_RECALL != 0))
         {
