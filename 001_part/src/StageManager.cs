@@ -225,10 +225,11 @@ public class StageManager : Singleton<StageManager>
         return stages.TryGetValue(id, out context) ? context : StageContext.Empty;
     }
 
+    // A stage already in the history cuts the history after it; Home, the first page, begins it anew.
     public void ApplyStage(StageContext context)
     {
         current = context;
-        int index = history.IndexOf(context.ID);
+        int index = context.ID == StageID.Home ? 0 : history.IndexOf(context.ID);
         if (index >= 0)
         {
             history.RemoveRange(index, history.Count - index);

@@ -113,7 +113,12 @@ namespace Game.Tests
             Click("QuestNode");
             Wait("questName  [UILabel text=\"Hill fort\"]");
 
-            Click("QuestNavigator");
+            // Back leaves the chapter for the quest navigator, not for the settlement of the quest played.
+            for (int i = 0; i < 10 && !QuestTests.InStage("QuestNavigator"); i++)
+            {
+                Click("Headline/back");
+                TestLoop.RunUntil(delegate { return false; }, 0.5f);
+            }
             Wait("QuestNavigator/Extra");
             Click("Extra");
             Wait("difficulty/label");
