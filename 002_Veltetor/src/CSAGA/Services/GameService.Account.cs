@@ -101,7 +101,7 @@ namespace Veltetor.CSAGA.Services
         {
             loginRequest = null;
             session = cmd.Token;
-            double timeDiff = (cmd.ServerTime - DateTime.Now).TotalSeconds;
+            double timeDiff = (cmd.ServerTime - sentTime).TotalSeconds;
             this.timeDiff = timeDiff;
             if (Profile.PublicID != cmd.PublicID)
             {

@@ -1,5 +1,6 @@
 /*
- * The service's clock (the server's time, as the login measured it) and the device's own store
+ * The service's clock (the server's time, measured from when the login was sent, so that it does
+ * not run behind the server's) and the device's own store
  * for local objects; a local object's backup goes to the server.
  */
 using System;

@@ -19,6 +19,7 @@ namespace Veltetor.CSAGA.Services
         private Queue<ICommand> queue = new Queue<ICommand>();
         private Dictionary<Type, Action<ICommand>> handlers = new Dictionary<Type, Action<ICommand>>();
         private HttpRequest pending;
+        private DateTime sentTime;
         private string session;
         private bool isEnabled;
 
@@ -104,6 +105,7 @@ namespace Veltetor.CSAGA.Services
                 http = current;
                 http.OnResponse += OnResponse;
             }
+            sentTime = DateTime.Now;
             http.SendRequest(pending);
         }
 
