@@ -116,7 +116,7 @@ public class CardProfile : MonoBehaviour
 		if(expLeft != null)
 		{
 			if(p.LV < p.LVMax)
-				expLeft.text = (p.Next - card.Origin.Exp).ToString();
+				expLeft.text = (p.Next - card.Origin.Exp - exp).ToString();
 			else
 				expLeft.text = "--";
 			expProgress.value = p.ExpProgress;

@@ -25,8 +25,9 @@ public class ChallengeInfo : UIBase
         QuestState state = GameSystem.Service.QuestInfo[quest.ID];
         for (int i = 0; i < icons.Length; i++)
         {
-            icons[i].SetActive(state.IsChallegeFinish(i));
-            labels[i].text = ConstData.GetChallengeText(quest.ChallengeList[i].n_ID);
+            bool has = i < quest.ChallengeList.Count;
+            icons[i].SetActive(has && state.IsChallegeFinish(i));
+            labels[i].text = has ? ConstData.GetChallengeText(quest.ChallengeList[i].n_ID) : string.Empty;
         }
     }
 }

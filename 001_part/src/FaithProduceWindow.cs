@@ -69,8 +69,9 @@ public class FaithProduceWindow : SubmitWindow
     void OnSelectItem(IMessage msg)
     {
         current = (int)msg.Data;
+        count = counts[current];
         isRecrusive = true;
-        slider.value = (float)(counts[current]) / ItemCount;
+        slider.value = (float)(counts[current]) / Mathf.Max(1, ItemCount);
         isRecrusive = false;
         UpdateItemName(current);
     }
@@ -91,7 +92,7 @@ public class FaithProduceWindow : SubmitWindow
     void UpdateCount(int count)
     {
 
-        this.count = Mathf.Min(ConstData.Tables.FaithMax, Mathf.Max(0, count));
+        this.count = Mathf.Min(ItemCount, Mathf.Max(0, count));
 
 
         counts[current] = this.count;
@@ -111,7 +112,7 @@ public class FaithProduceWindow : SubmitWindow
         UpdateTime();
 
         isRecrusive = true;
-        slider.value = (float)count / ItemCount;
+        slider.value = (float)this.count / Mathf.Max(1, ItemCount);
         isRecrusive = false;
     }
 

@@ -219,5 +219,10 @@ public class FightResLoader : MonoBehaviour
             v.DecreaseReferenceCount();
 
         }
+        var fxIter = FXResourceDict.Values.GetEnumerator();
+        while (fxIter.MoveNext())
+        {
+            fxIter.Current.DecreaseReferenceCount();
+        }
     }
 }

@@ -109,7 +109,7 @@ public class ItemList : ItemListBase
 
         this.ApplyOffset();
 
-        if (autoScrollToEnd)
+        if (autoScrollToEnd && scrollView != null)
         {
             if (scrollView.verticalScrollBar)
             {

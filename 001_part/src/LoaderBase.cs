@@ -61,7 +61,7 @@ public abstract class LoaderBase<T> : MonoBehaviour
             {
                 if (!isLoading)
                 {
-                    OnLoadEnd(asset.Content);
+                    EndLoad(asset.Content);
                 }
                 return;
             }
@@ -118,6 +118,19 @@ public abstract class LoaderBase<T> : MonoBehaviour
         {
             if (asset != this.asset)
             {
+                if (this.asset == null)
+                {
+                    if (origin != null)
+                    {
+                        origin.enabled = true;
+                    }
+
+                    if (loadingIcon != null)
+                    {
+                        Destroy(loadingIcon);
+                        loadingIcon = null;
+                    }
+                }
                 yield break;
             }
 

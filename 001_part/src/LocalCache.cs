@@ -88,6 +88,6 @@ public abstract class LocalCache<T> : LocalCache
     {
         // This falls back to the value's own Equals, which means reference identity for reference
         // types that do not override it.
-        return lhs.Equals(rhs);
+        return object.Equals(lhs, rhs);
     }
 }

@@ -178,6 +178,17 @@ public class Navigator : ItemListBase
 
         private void BeginSwip(int oldValue, int newValue)
         {
+            if (navigator.GetRelativeItemRenderer(newValue) == null)
+            {
+                foreach (NavigatorItem item in navigator.items)
+                {
+                    if (item.Position == (oldValue < newValue ? 3 : 1))
+                    {
+                        item.Renderer.Index = newValue;
+                    }
+                }
+            }
+
             foreach (NavigatorItem item in navigator.items)
             {
                 if (item.IsFocused)
@@ -259,7 +270,7 @@ public class Navigator : ItemListBase
             {
                 foreach (NavigatorItem item in navigator.items)
                 {
-                    if (item.Renderer.Index == cache.Index)
+                    if (item.Position == -1 && item.Renderer.Index == cache.Index)
                     {
                         item.Position = cache.Position;
                         cache.Item = item;
@@ -321,7 +332,7 @@ public class Navigator : ItemListBase
 
             if (--navigator.current < 0)
             {
-                navigator.current = navigator.RendererCount - 1;
+                navigator.current = navigator.DataProvider.Count - 1;
             }
 
             this.CenterCurrent();
@@ -329,12 +340,12 @@ public class Navigator : ItemListBase
 
         public void Next()
         {
-            if (!navigator.repeat && navigator.current == navigator.RendererCount - 1)
+            if (!navigator.repeat && navigator.current == navigator.DataProvider.Count - 1)
             {
                 return;
             }
 
-            if (++navigator.current >= navigator.RendererCount)
+            if (++navigator.current >= navigator.DataProvider.Count)
             {
                 navigator.current = 0;
             }
@@ -358,7 +369,13 @@ public class Navigator : ItemListBase
             for (int i = 0; i < navigator.realViewCount; ++i)
             {
                 NavigatorItem item = navigator.items[i];
+                item.Renderer.gameObject.SetActive(true);
                 item.Renderer.Index = i;
+            }
+
+            for (int i = navigator.realViewCount; i < navigator.items.Count; ++i)
+            {
+                navigator.items[i].Renderer.gameObject.SetActive(false);
             }
 
             navigator.container.Sort(this.Compare);
@@ -673,6 +690,11 @@ public class Navigator : ItemListBase
             return;
         }
 
+        if (current >= DataProvider.Count)
+        {
+            current = Mathf.Max(0, DataProvider.Count - 1);
+        }
+
         this.RebuildItemRenderer();
         isEmpty = false;
 
@@ -696,6 +718,11 @@ public class Navigator : ItemListBase
         if (indicator != null)
         {
             indicator.OnCurrentChange -= this.OnIndicatorCurrentChange;
+        }
+
+        if (fingerGesture != null)
+        {
+            EventDelegate.Remove(fingerGesture.onSwip, this.OnFingerGestureSwip);
         }
 
         base.OnDestroy();

@@ -62,6 +62,7 @@ public class PVPHistoryItemRenderer : ItemRenderer<PVPHistoryItemData>
         {
             return;
         }
+        GameSystem.Service.OnPVPQuery -= OnPVPQuery;
         GameSystem.Service.OnPVPQuery += OnPVPQuery;
         GameSystem.Service.PVPQuery(data.Origin.Ticket);
     }

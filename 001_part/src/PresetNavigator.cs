@@ -280,6 +280,7 @@ public class PresetNavigator : UIBase
         if (current != next)
         {
             currentObj.transform.localPosition = Vector3.zero;
+            UnityEngine.Object.Destroy(loading);
             yield break;
         }
 

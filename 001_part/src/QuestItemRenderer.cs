@@ -39,6 +39,11 @@ public class QuestItemRenderer : ItemRenderer<QuestItemData>
         GameSystem.Service.OnPurchase += OnPurchase;
     }
 
+    void OnDisable()
+    {
+        IsUpdateRoutineRunning = false;
+    }
+
     void OnDestroy()
     {
         if (GameSystem.IsAvailable)

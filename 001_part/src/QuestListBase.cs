@@ -21,6 +21,7 @@ public class QuestListBase : UIBase
     public void Setup(List<QuestItemData> list)
     {
         this.list = list;
+        HasChallenge = false;
         foreach (var t in list)
         {
             if (t.ChallengeList != null && t.ChallengeList.Count > 0)

@@ -402,7 +402,7 @@ public class QuestManager : Singleton<QuestManager>
             // screen.
             if (Context.Instance.QuestID == ConstData.Tables.PVPQuestID)
             {
-                if (Context.Instance.PVPWaves.IsSimulating)
+                if (Context.Instance.PVPWaves != null && Context.Instance.PVPWaves.IsSimulating)
                 {
                     Context.Instance.PVPWaves.IsSimulateComplete = true;
                 }

@@ -256,7 +256,7 @@ public class QuestPage : Stage
                 break;
             case QUEST_PREPARE:
                 {
-                    if (Singleton<Context>.Instance.Quest.Type == QuestType.Regular)
+                    if (Singleton<Context>.Instance.Quest.Type == QuestType.Regular || Singleton<Context>.Instance.Quest.Type == QuestType.Extra)
                     {
                         questList.Next(SUB_QUEST);
                     }

@@ -70,7 +70,7 @@ public partial class RankingInfo : MonoBehaviour
 
 	void Start ()
 	{
-		if(banner != null)
+		if(banner != null && schedule != null)
 		{
 			if(schedule.n_SHOWBANNER != 0)
 			{

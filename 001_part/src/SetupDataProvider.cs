@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
@@ -182,7 +183,7 @@ public class SetupDataProvider : IItemDataProvider<SetupData>
 	void AddChapter(SetupData parent)
 	{
 		int layer = parent.Layer + 1;
-		foreach(Chapter chapter in Singleton<QuestManager>.Instance.ChaperList)
+		foreach(Chapter chapter in Singleton<QuestManager>.Instance.ChaperList.Values.SelectMany(list => list))
 		{
 			SetupData data = new SetupData();
 			data.Owner = parent;

@@ -273,7 +273,7 @@ public class SetupPage : Stage
                 result = listY[0].Function - listY[listY.Count - 1].Function;
                 if (result != 0) return result;
             }
-            return x.Origin.n_ID - y.Origin.n_ID;
+            return x.Origin != null ? x.Origin.n_ID - y.Origin.n_ID : x.Interactive.n_ID - y.Interactive.n_ID;
         });
         foreach (var item in data.List)
         {

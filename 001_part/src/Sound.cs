@@ -39,7 +39,7 @@ public class SoundInstance : ISoundInstance {
         source.name = "SOUND - " + clip.name;
         source.pitch = pitch;
         // NOTICE: Play 和 PlayOneShot 冲突，不要连续使用
-        source.PlayOneShot(clip, volume);
+        source.PlayOneShot(clip, 1f);
     }
 
     public void Play(AudioClip clip) {

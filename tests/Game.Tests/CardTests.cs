@@ -130,11 +130,11 @@ namespace Game.Tests
             Restart();
             Assert.Equal(CardAt(0).Serial, GameSystem.Service.TeamInfo[0].Members[4]);
             Open("CardTeam", "dropRate  [UILabel text=\"" + ConstData.GetSystemText(SystemTextID.COMMAND_DROP_UP) + "+20%\"]");
-            for (int team = 1; team <= 3; team++)
-            {
-                QuestTests.Click("nextBtn");
-                Assert.True(TestServer.Wait(delegate { return Context.Instance.TeamIndex == team; }));
-            }
+            // The indicator's dot two teams on switches to that team, the next button to the one after it.
+            QuestTests.Click("navigator/indicator/itemList/container/placeholder_002/renderer_002");
+            Assert.True(TestServer.Wait(delegate { return Context.Instance.TeamIndex == 2; }));
+            QuestTests.Click("nextBtn");
+            Assert.True(TestServer.Wait(delegate { return Context.Instance.TeamIndex == 3; }));
             QuestTests.Click("Member1");
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("CardTeamMemberSelect") && !QuestTests.Shows("CardTeam/indicator"); }));
             QuestTests.Click("renderer_003");
@@ -238,6 +238,15 @@ namespace Game.Tests
             Assert.True(TestServer.Wait(delegate { return QuestTests.Shows("FaithProduceWindow/Increase"); }));
             QuestTests.Click("Increase");
             QuestTests.Click("FaithProduceWindow/mtrlList1");
+            // Each material counts from its own amount and stops at what the player holds.
+            QuestTests.Click("Increase");
+            Assert.True(QuestTests.Shows("mtrlList1/count  [UILabel text=\"1\"]"));
+            int held = GameSystem.Service.ItemInfo.Count(ConstData.Tables.FaithItemIDs[1]);
+            for (int i = 0; i <= held; i++)
+            {
+                QuestTests.Click("Increase");
+            }
+            Assert.True(QuestTests.Shows("mtrlList1/count  [UILabel text=\"" + Math.Min(held, ConstData.Tables.FaithMax) + "\"]"));
             Assert.True(Player.TypeText("FaithProduceWindow/slider", "1"));
             QuestTests.Click("Decrease");
             QuestTests.Click("Button0");

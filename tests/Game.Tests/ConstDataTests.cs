@@ -115,6 +115,11 @@ namespace Game.Tests
             Assert.Equal(3, quest.Discover);
             Assert.Equal(0, CalcQuest.Generate(2301, 0).Discover);
             Assert.Null(CalcQuest.Generate(99999, 0));
+            // A round that no event of the quest's group is marked for gets no event.
+            tables.QuestDesign[2001].n_STEP = 4;
+            Calculator.Initialize();
+            Assert.Equal(0, CalcQuest.Generate(2001, 0).Events[3]);
+            Load();
             Assert.Equal(7, CalcQuest.GetEvent(1001, 0));
 
             List<ValuePair> provider = CalcQuest.CalcInfinityBonus(20260101L);

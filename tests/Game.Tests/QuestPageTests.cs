@@ -87,11 +87,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void QuestTypePickOpensTheExtraChapters()
+        public void QuestTypePickOpensTheExtraChaptersWhoseQuestsGoBackToTheirList()
         {
             OpenQuestPage("Extra");
             Assert.Equal(QuestType.Extra, Context.Instance.QuestType);
             Assert.True(Shows("label  [UILabel text=\"Trial\"]"));
+
+            // A view picked while another is still coming in leaves no loading mark behind.
+            TestLoop.RunUntil(delegate { return false; }, 2f);
+            Click("next");
+            Click("QuestNode");
+            TestLoop.RunUntil(delegate { return false; }, 2f);
+            Assert.False(Shows("UI Root/Loading"), Player.Screen());
+
+            Wait("questName  [UILabel text=\"Trial (normal)\"]");
+            Click("SubQuestList/itemList/container/placeholder_000/renderer_000");
+            Wait("Prepare/BeginQuest");
+            TestLoop.RunUntil(delegate { return false; }, 1f);
+            Click("Headline/back");
+            Wait("questList/SubQuest  ");
         }
 
         [Fact]

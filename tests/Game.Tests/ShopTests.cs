@@ -282,16 +282,19 @@ namespace Game.Tests
         public void MemoriesOfClearedQuestsReplayTheirEvent()
         {
             QuestTests.Tutorial();
-            QuestTests.BeginQuest(1001);
-            QuestTests.Fight();
-            QuestTests.BackToQuestPage();
+            foreach (int quest in new int[] { 1001, 1002 })
+            {
+                QuestTests.BeginQuest(quest);
+                QuestTests.Fight();
+                QuestTests.BackToQuestPage();
+            }
             Click("Home");
             Assert.True(TestServer.Wait(delegate { return QuestTests.InStage("Home"); }));
             Open("Others", "renderer_002");
             Click("renderer_002");
             Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/label", "Chapter 1")); }));
             Click("renderer_000");
-            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/label", "Forest path")); }));
+            Assert.True(TestServer.Wait(delegate { return Shows(Label("renderer_000/label", "Forest path")) && Shows(Label("renderer_001/label", "Promise")); }));
             Click("renderer_000");
             Assert.True(TestServer.Wait(delegate { return StageManager.Instance.Current.ID == StageID.EventPlayer && Shows(Label("EventPlayer3/textLabel", "The path into the forest begins here.")); }));
             QuestTests.PlayEvent();

@@ -115,11 +115,11 @@ namespace Veltetor.CSAGA.Calc
             for (int i = 0; i < design.Rounds; i++)
             {
                 ConstData.QuestEvent ev = design.SelectEvent(i);
-                instance.Events.Add(ev.n_ID);
+                instance.Events.Add(ev != null ? ev.n_ID : 0);
             }
             instance.Drop = design.CalcDrop();
             // 触发幸运
-            if (luck > 0 && MathUtils.Random.Next(100) <= luck)
+            if (luck > 0 && MathUtils.Random.Next(100) < luck)
             {
                 instance.LuckDrop = design.CalcDrop();
             }
