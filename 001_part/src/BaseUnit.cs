@@ -38,7 +38,7 @@ public abstract class BaseUnit
     public ELEMENT Element;
     public int Type;
     public string texName;
-    public Dictionary<int, Buff> BuffDict = new Dictionary<int, Buff>(); //buffId->turn count
+    public Dictionary<int, Buff> BuffDict = new Dictionary<int, Buff>(); //buffId->buff
     // 反击时追加伤害比率 为了性能仅在列表里索引时使用
     public Dictionary<int, float> CounterBonusDict = new Dictionary<int, float>();
     // buff时间延长比率
@@ -64,7 +64,7 @@ public abstract class BaseUnit
         //已达最大
         if (BonusCount > MAX_BONUS_COUNT)
             BonusCount = MAX_BONUS_COUNT;
-        float mag = 1 + (float)BonusCount * BONUS_EFFECT / 100;
+        float mag = 1 + BonusCount * BONUS_EFFECT / 100;
         FinalHP = (int)(Hp * mag);
         FinalATK = (int)(Atk * mag);
         FinalREV = (int)(Rev * mag);

@@ -422,13 +422,13 @@ public class CharSkillCommand : IFightCommand
                     lstAction.Add(new ParallelOperationChain(parallelOps2));
                 break;
             case (int)Skill.EFFECT_TYPE.CD_INC:
-                float tap = skillData.n_EFFECT_X;
+                float cdToAdd = skillData.n_EFFECT_X;
                 List<BaseUnit> targets3 = GetTargets(skillData);
                 for (int i = 0; i < targets3.Count; i++)
                 {
                     BaseUnit target2 = targets3[i];
                     if (target2.Side == FightUnit.SIDE.ALLY)
-                        lstAction.Add(new AddCDTimeOperation(target2.Index, tap));
+                        lstAction.Add(new AddCDTimeOperation(target2.Index, cdToAdd));
                 }
                 break;
             case (int)Skill.EFFECT_TYPE.BIND_BOARD:
@@ -440,7 +440,7 @@ public class CharSkillCommand : IFightCommand
                 break;
         }
 
-        if (attacker.GetBuff(103) != null && totalDamage > 0)
+        if (attacker.GetBuff(BuffType.DAMAGE_BACK) != null && totalDamage > 0)
         {
             lstAction.Add(new PlayerHitOperation(totalDamage, ElementType));
             lstAction.Add(new DamageTextOperation(0, DamageTextOperation.TEXT_TYPE.DAMAGE, totalDamage, DamageResult.DAMAGE_EFFECT.NONE));

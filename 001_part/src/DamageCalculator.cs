@@ -21,7 +21,7 @@ public class OriginATK : DamageBase
 		Buff buff = Calculator.attacker.GetBuff(BuffType.ElementLVUpATK); 
 		if (buff != null)
 		{
-			value *= (float)buff.XValue / 100;
+			value *= buff.XValue / 100;
 		}
 
 		Calculator.value += value * (1 + LVFactor / 100);
@@ -156,7 +156,7 @@ public class OriginREV : DamageBase
 		Buff buff = Calculator.attacker.GetBuff(BuffType.ElementLVUpATK);
 		if (buff != null)
 		{
-			value *= (float)buff.YValue / 100;
+			value *= buff.YValue / 100;
 		}
 		
 		Calculator.value += value * (1 + LVFactor / 100);
@@ -241,7 +241,7 @@ public class AttackBuff : DamageBase
 		Buff buff = Calculator.attacker.GetBuff(BuffType.ATK_RATE_BOOST);
 		if (buff != null)
 		{
-			Calculator.value *= (float)(100 + buff.XValue) / 100;
+			Calculator.value *= (100 + buff.XValue) / 100;
 		}
 	}
 }
@@ -272,7 +272,7 @@ public class DefenseBuff : DamageBase
 		{	
 			//全属性||同属性
 			if (buff.YValue == 0 || (int)AttackElement == buff.YValue)
-				Calculator.value *= (float)buff.XValue / 100;
+				Calculator.value *= buff.XValue / 100;
 		}
 		//Buff状态下的吸收/反弹
 		if (Calculator.defender != null)
@@ -377,7 +377,7 @@ public class TriggerLSkillEffect : DamageBase
 			bool filterC_B = skill.n_TARGET_Y == 0 ||
 				((skill.n_TARGET_Y & Calculator.attacker.Type) > 0);
 
-			if (conditionTrigger && filterC_A && filterC_B && skill.n_EFFECT == 8)
+			if (conditionTrigger && filterC_A && filterC_B && skill.n_EFFECT == (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS)
 			{
 				switch (Type)
 				{
@@ -658,13 +658,13 @@ public class CharAttackCommand : IFightCommand
 		{
 			Skill skillData = attacker.PassiveSkillList[i];
 			//HPRate起动技能
-			if (skillData.n_TRIGGER == 4)
+			if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ATTACK_HP)
 			{
 				if (HpRate >= skillData.n_TRIGGER_X && HpRate <= skillData.n_TRIGGER_Y)
 				{
 					if (MathUtils.Random.Next(0, 100) < skillData.n_TRIGGER_RATE)
 					{
-						if (skillData.n_EFFECT == 8)  //原地加成
+						if (skillData.n_EFFECT == (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS)  //原地加成
 						{
 							totalBonus += skillData.n_EFFECT_X - 100;
 							extraAttack = true;
@@ -677,7 +677,7 @@ public class CharAttackCommand : IFightCommand
 				}
 			}
 			//ActionLV起动技能
-			if (skillData.n_TRIGGER == 2)
+			if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACT_ITEM)
 			{
 				if ((skillData.n_TRIGGER_X & (int)TriggerType) > 0)
 				{
@@ -685,7 +685,7 @@ public class CharAttackCommand : IFightCommand
 					{
 						if (MathUtils.Random.Next(0, 100) < skillData.n_TRIGGER_RATE)
 						{
-							if (skillData.n_EFFECT == 8)  //原地加成
+							if (skillData.n_EFFECT == (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS)  //原地加成
 							{
 								totalBonus += skillData.n_EFFECT_X - 100;
 								extraAttack = true;
@@ -695,7 +695,7 @@ public class CharAttackCommand : IFightCommand
 				}
 			}
 			//队列, Effect:8
-			if (skillData.n_TRIGGER == 18)
+			if (skillData.n_TRIGGER == (int)FightManager.PASSIVE_TRIGGER.ACT_COMBO)
 			{
 				if (skillData.n_TRIGGER_X == (int)TriggerType)
 				{
@@ -703,7 +703,7 @@ public class CharAttackCommand : IFightCommand
 					{
 						if (MathUtils.Random.Next(0, 100) < skillData.n_TRIGGER_RATE)
 						{
-							if (skillData.n_EFFECT == 8)  //原地加成
+							if (skillData.n_EFFECT == (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS)  //原地加成
 							{
 								totalBonus += skillData.n_EFFECT_X - 100;
 								extraAttack = true;

@@ -9,10 +9,10 @@ public class EnemyCDCommand : IFightCommand
     private FightEnemy attacker;
     private int SkillID;
 	
-	public EnemyCDCommand (FightEnemy unit, int sIndex)
+	public EnemyCDCommand (FightEnemy unit, int skillId)
 	{
 		attacker = unit;
-		SkillID = sIndex;
+		SkillID = skillId;
 	}
 
 	public void Execute ()

@@ -19,28 +19,28 @@ public class EnemySkillCommand : IFightCommand
 	private bool goWhenEnd;
 	private bool isPVP;
 
-	public EnemySkillCommand (FightEnemy unit, int sIndex)
+	public EnemySkillCommand (FightEnemy unit, int skillId)
 	{
 		attacker = unit;
-		SkillID = sIndex;
+		SkillID = skillId;
 		Trigger = TRIGGER.NONE;
 		goWhenEnd = false;
 		isPVP = false;
 	}
 
-	public EnemySkillCommand (FightEnemy unit, int sIndex, bool pvp)
+	public EnemySkillCommand (FightEnemy unit, int skillId, bool pvp)
 	{
 		attacker = unit;
-		SkillID = sIndex;
+		SkillID = skillId;
 		Trigger = TRIGGER.NONE;
 		goWhenEnd = false;
 		isPVP = pvp;
 	}
 
-	public EnemySkillCommand (FightEnemy unit, int sIndex, TRIGGER trigger, bool finalPreAttack)
+	public EnemySkillCommand (FightEnemy unit, int skillId, TRIGGER trigger, bool finalPreAttack)
 	{
 		attacker = unit;
-		SkillID = sIndex;
+		SkillID = skillId;
 		Trigger = trigger;
 		goWhenEnd = finalPreAttack;
 		isPVP = false;
@@ -49,15 +49,15 @@ public class EnemySkillCommand : IFightCommand
 	private int SkillBehavior (List<IOperation> lstAction, Skill skillData)
 	{
 		switch (skillData.n_EFFECT) {
-		case 1:
-		case 5:
+		case (int)Skill.EFFECT_TYPE.ATTACK:
+		case (int)Skill.EFFECT_TYPE.GRAVITY:
 			{
 				lstAction.Add (new AttackPlayerOperation (attacker.Index));
 				List<IOperation> lstParallelAction = new List<IOperation> ();
 				BaseUnit.ELEMENT effectElement = attacker.Element;
 				DamageCalculator damageCalculator = new DamageCalculator (skillData, attacker, null, 1);
 				DamageResult damageResult;
-				if (skillData.n_EFFECT == 5) {
+				if (skillData.n_EFFECT == (int)Skill.EFFECT_TYPE.GRAVITY) {
 					damageResult = damageCalculator.GravityAttack ();
 				} else {
 					damageResult = damageCalculator.AttackSkill ();
@@ -72,7 +72,7 @@ public class EnemySkillCommand : IFightCommand
 				lstAction.Add (new ParallelOperationChain (lstParallelAction));
 				break;
 			}
-		case 2:
+		case (int)Skill.EFFECT_TYPE.HEAL:
 			{
 				List<BaseUnit> targets = GetTargets (skillData);
 				List<IOperation> lstParallelAction = new List<IOperation> ();
@@ -88,16 +88,16 @@ public class EnemySkillCommand : IFightCommand
 				}
 				break;
 			}
-		case 3:
+		case (int)Skill.EFFECT_TYPE.CHANGE_BOARD:
 			lstAction.Add (new ChangeBoardOperation (skillData.n_EFFECT_X, skillData.n_EFFECT_Y, skillData.n_TARGET_TYPE, attacker.Index));
 			break;
-		case 4:
+		case (int)Skill.EFFECT_TYPE.LEVEL_UP:
 			lstAction.Add (new ItemLvUpOperation (skillData.n_EFFECT_X, skillData.n_EFFECT_Y, skillData.n_TARGET_TYPE, attacker.Index));
 			break;
-		case 6:
+		case (int)Skill.EFFECT_TYPE.LOCK:
 			lstAction.Add (new LockItemOperation (skillData.n_EFFECT_X, skillData.n_TARGET_TYPE, attacker.Index));
 			break;
-		case 7:
+		case (int)Skill.EFFECT_TYPE.ACTION_INC:
 			{
 				// 缩短CD
 				float cdToShort = skillData.n_EFFECT_X / 100f;
@@ -113,7 +113,7 @@ public class EnemySkillCommand : IFightCommand
 
 				break;
 			}
-		case 10: {
+		case (int)Skill.EFFECT_TYPE.CD_INC: {
 				// 增加CD
 				float cdToAdd = skillData.n_EFFECT_X;
 				List<BaseUnit> targets = GetTargets (skillData);
@@ -126,7 +126,7 @@ public class EnemySkillCommand : IFightCommand
 				
 				break;
 			}
-		case 12:
+		case (int)Skill.EFFECT_TYPE.BIND_BOARD:
 			lstAction.Add (new BindItemOperation (skillData.n_EFFECT_X, skillData.n_TARGET_TYPE, attacker.Index));
 			break;
 		case 14:
@@ -135,7 +135,7 @@ public class EnemySkillCommand : IFightCommand
 		}
 
 		// Buff			
-		if (skillData.n_STATUS_TARGET == 2) {
+		if (skillData.n_STATUS_TARGET == (int)Skill.STATUS_TARGET.ONLY_SELF) {
 			if (MathUtils.Random.Next (0, 100) < skillData.n_STATUS_RATE) {
 				Buff buff = new Buff (skillData.n_STATUS_TYPE, skillData.n_STATUS_X, skillData.n_STATUS_Y, skillData.n_STATUS_Z, skillData.n_DURATION);
 				lstAction.Add (new AddBuffOperation (attacker.Side, attacker.Index, buff));
@@ -170,24 +170,24 @@ public class EnemySkillCommand : IFightCommand
 	private List<BaseUnit> GetTargets (Skill skillData)
 	{
 		List<BaseUnit> targets = new List<BaseUnit> ();
-		if (skillData.n_TARGET == 3) {
+		if (skillData.n_TARGET == (int)Skill.TARGET_TYPE.SELF) {
 			targets.Add (attacker);
 			return targets;
-		} else if (skillData.n_TARGET == 5) {
+		} else if (skillData.n_TARGET == (int)Skill.TARGET_TYPE.OTHER) {
 			//自身以外
 			targets = FightManager.Instance.GetAllBaseBySide(BaseUnit.SIDE.ENEMY, false);
 			targets.Remove(attacker);
 		} else {
 			switch (skillData.n_TARGET_TYPE) {
-			case 0:
-				if (skillData.n_TARGET == 1) {
+			case (int)Skill.TARGET_RANGE.SINGLE:
+				if (skillData.n_TARGET == (int)Skill.TARGET_TYPE.ENEMY) {
 					targets.Add (FightManager.Instance.GetUnit (1));
 				} else {
 					targets.Add (attacker);
 				}
 				break;
-			case 1:
-				if (skillData.n_TARGET == 1) {
+			case (int)Skill.TARGET_RANGE.ALL:
+				if (skillData.n_TARGET == (int)Skill.TARGET_TYPE.ENEMY) {
 					targets = FightManager.Instance.GetAllBaseBySide (BaseUnit.SIDE.ALLY, false);
 				} else {
 					targets = FightManager.Instance.GetAllBaseBySide (BaseUnit.SIDE.ENEMY, true);
@@ -195,7 +195,7 @@ public class EnemySkillCommand : IFightCommand
 				break;
 			default:
 				// AllyEnemy随机多个
-				if (skillData.n_TARGET == 1) {
+				if (skillData.n_TARGET == (int)Skill.TARGET_TYPE.ENEMY) {
 					targets = FightManager.Instance.GetAllBaseBySide (BaseUnit.SIDE.ALLY, false);
 				} else {
 					targets = FightManager.Instance.GetAllBaseBySide (BaseUnit.SIDE.ENEMY, true);

@@ -11,7 +11,6 @@ using Veltetor;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Data;
-using Veltetor.CSAGA.Internal;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -240,12 +239,12 @@ public class FightManager {
 		teachDict = new Dictionary<int, List<TeachContent>>();
 		GroupBuffList = new List<int>();
 		// 单体攻击
-		GroupBuffList.Add(2);
+		GroupBuffList.Add((int)Buff.BUFF_TYPE.GUARD);
 		// 全体攻击
-		GroupBuffList.Add(201);
+		GroupBuffList.Add((int)Buff.BUFF_TYPE.BOARD_DROP);
 		// AddBuff checks BuffIDs against this list: a listed ID is kept once per side in
 		// PlayerBuffDict or EnemyBuffDict, and any other ID is stored on the single unit.
-		GroupBuffList.Add(202);
+		GroupBuffList.Add((int)Buff.BUFF_TYPE.BOARD_UP);
 
 		aiSystem = new EnemyAISystem();
 
@@ -646,7 +645,7 @@ public class FightManager {
 		// Only the highest owned level of each tactic group is kept. For example, owning group 3
 		// at levels 1 and 2 leaves {3: 2}, and the entry with group 3 and level 2 is then looked
 		// up.
-		foreach (int id in ((TacticsInfoObj)GameSystem.Service.TacticsInfo).List) {
+		foreach (int id in GameSystem.Service.TacticsInfo.List) {
 			Tactics item = ConstData.Tables.Tactics[id];
 			if (item != null) {
 				if (!dict.ContainsKey(item.n_GROUP)) {
@@ -1269,16 +1268,16 @@ public class FightManager {
 			int id = delList[i];
 			PlayerBuffDict.Remove(id);
 		}
-		List<int> delList2 = new List<int>();
+		List<int> enemyDelList = new List<int>();
 		foreach (Buff item in EnemyBuffDict.Values) {
 			item.TimeLeft -= sec;
 			if (item.TimeLeft <= 0) {
-				delList2.Add(item.BuffID);
+				enemyDelList.Add(item.BuffID);
 				ret = true;
 			}
 		}
-		for (int i = 0; i < delList2.Count; ++i) {
-			int id = delList2[i];
+		for (int i = 0; i < enemyDelList.Count; ++i) {
+			int id = enemyDelList[i];
 			EnemyBuffDict.Remove(id);
 		}
 
@@ -1329,13 +1328,13 @@ public class FightManager {
 		foreach (FightUnit unit in UnitDict.Values) {
 			List<Skill> lst = new List<Skill>();
 			// A unit that has buff 102 triggers no passive skills here.
-			if (unit.GetBuff(102) == null) {
+			if (unit.GetBuff((int)Buff.BUFF_TYPE.STUN) == null) {
 				for (int i = 0; i < unit.PassiveSkillList.Count; ++i) {
 					Skill skill = unit.PassiveSkillList[i];
 					// Skills with n_EFFECT 8 are skipped. A skill fires when its trigger matches
 					// and the random roll falls below n_TRIGGER_RATE, so a rate of 30 fires for
 					// rolls 0 to 29.
-					if (skill.n_EFFECT != 8 &&
+					if (skill.n_EFFECT != (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS &&
 						skill.n_TRIGGER == (int)trigger &&
 						Veltetor.MathUtils.Random.Next(0, 100) < skill.n_TRIGGER_RATE
 					) {
@@ -1373,7 +1372,7 @@ public class FightManager {
 				// n_TRIGGER_X is a bit mask of item types. The tens digit of n_TRIGGER_Y is the
 				// lowest level and its ones digit is the highest; for example, 25 accepts levels 2
 				// to 5.
-				if (skill.n_EFFECT != 8 &&
+				if (skill.n_EFFECT != (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS &&
 					skill.n_TRIGGER == (int)PASSIVE_TRIGGER.ACT_ITEM &&
 					(skill.n_TRIGGER_X & (int)type) > 0 &&
 					lv >= (int)(skill.n_TRIGGER_Y / 10f) &&
@@ -1384,7 +1383,7 @@ public class FightManager {
 				}
 				// A combo passive needs an exact type match and more than one entry in the unit's
 				// action log. It rolls apart from the item check, so one skill can be added twice.
-				if(skill.n_EFFECT != 8 &&
+				if(skill.n_EFFECT != (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS &&
 					skill.n_TRIGGER == (int)PASSIVE_TRIGGER.ACT_COMBO &&
 					skill.n_TRIGGER_X == (int)type &&
 					unit.ActionLogList.Count > 1 &&
@@ -1411,7 +1410,7 @@ public class FightManager {
 			List<Skill> lst = new List<Skill>();
 			for (int i = 0; i < unit.PassiveSkillList.Count; ++i) {
 				Skill skill = unit.PassiveSkillList[i];
-				if (skill.n_EFFECT != 8 &&
+				if (skill.n_EFFECT != (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS &&
 					skill.n_TRIGGER == (int)trigger &&
 					Veltetor.MathUtils.Random.Next(0, 100) < skill.n_TRIGGER_RATE
 				) {
@@ -1434,12 +1433,12 @@ public class FightManager {
 		FightUnit unit = GetUnit(index);
 		if (unit != null) {
 			List<Skill> lst = new List<Skill>();
-			if (unit.GetBuff(102) == null) {
+			if (unit.GetBuff((int)Buff.BUFF_TYPE.STUN) == null) {
 				for (int i = 0; i < unit.PassiveSkillList.Count; ++i) {
 					Skill skill = unit.PassiveSkillList[i];
 					// The roll is made before the BuffID is compared, and only skills whose
 					// n_TRIGGER_X equals buffId are added.
-					if (skill.n_EFFECT != 8 &&
+					if (skill.n_EFFECT != (int)Skill.EFFECT_TYPE.FX_OVERHEAL_BONUS &&
 						skill.n_TRIGGER == (int)PASSIVE_TRIGGER.BUFF &&
 						Veltetor.MathUtils.Random.Next(0, 100) < skill.n_TRIGGER_RATE &&
 						skill.n_TRIGGER_X == buffId
@@ -1487,7 +1486,7 @@ public class FightManager {
 			// The chain window is rebuilt on every hit: the base seconds, plus a tenth of
 			// n_EFFECT_Z for each time-extend tactic, minus a penalty for each combo above the
 			// threshold, but never below the minimum.
-			float num = ConstData.Tables.GetVariablef(VariableID.V_BATTLE_COMBO_MAX);
+			float comboThreshold = ConstData.Tables.GetVariablef(VariableID.V_BATTLE_COMBO_MAX);
 			chainTimeMax = ConstData.Tables.GetVariablef(VariableID.V_BATTLE_COMBO_SEC);
 			foreach (Tactics item in TacticList) {
 				if (item.n_EFFECT == TacticsEffect.T_TIME_EXTEND) {
@@ -1495,10 +1494,10 @@ public class FightManager {
 				}
 			}
 			//如果当前连击数大于结算值
-			if (chain > num) {
+			if (chain > comboThreshold) {
 				// For example, base 3, one tactic with Z 10 (adding 1), threshold 10, chain 12 and
 				// penalty 0.2 give 4 - 2 × 0.2 = 3.6 seconds.
-				chainTimeMax -= (chain - num) * ConstData.Tables.GetVariablef(VariableID.V_BATTLE_COMBO_PENA);
+				chainTimeMax -= (chain - comboThreshold) * ConstData.Tables.GetVariablef(VariableID.V_BATTLE_COMBO_PENA);
 				float min = ConstData.Tables.GetVariablef(VariableID.V_BATTLE_COMBO_MIN);
 				if (chainTimeMax < min) {
 					chainTimeMax = min;

@@ -43,7 +43,7 @@ public class FightResLoader : MonoBehaviour
                 var _key = lstFX[i];
                 if (!FXResourceDict.ContainsKey(_key))
                 {
-                    IAsset<GameObject> go = ResourceManager.Instance.LoadPrefab("FX/" + _key, new System.Action<IAsset<GameObject>>(LoadFXComplete));
+                    IAsset<GameObject> go = ResourceManager.Instance.LoadPrefab("FX/" + _key, LoadFXComplete);
                     FXResourceDict.Add(_key, go);
                     FXCacheDict.Add(_key, new Queue<FXController>());
                 }
@@ -155,8 +155,7 @@ public class FightResLoader : MonoBehaviour
             var queue = FXCacheDict[fxName];
             if (queue.Count > 0)
             {
-                var t = queue.Dequeue();
-                return t;
+                return queue.Dequeue();
             }
             else
             {
