@@ -12,7 +12,7 @@ public class BattleSettingMessageBox : MessageBox
 
     protected override void OnReady()
     {
-        Message.Send(MessageID.BattleState, (int)0);
+        Message.Send(MessageID.BattleState, 0);
         Message.AddListener(MessageID.BattleSkillCheck, OnBattleSkillCheck);
         Message.AddListener(MessageID.BattleFX, OnBattleFX);
         Message.AddListener(MessageID.BattleSpeed, OnBattleSpeed);
@@ -35,7 +35,7 @@ public class BattleSettingMessageBox : MessageBox
         if (GameSystem.IsAvailable)
         {
             Context.Instance.BattleSetting.Save();
-            Message.Send(MessageID.BattleState, (int)1);
+            Message.Send(MessageID.BattleState, 1);
         }
     }
     void OnBattleCancel(IMessage msg)

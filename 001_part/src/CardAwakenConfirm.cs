@@ -41,7 +41,7 @@ public class CardAwakenConfirm : Stage
 		card = Singleton<Context>.Instance.Card;
 		prop = card.Origin.Calc();
 		data = ConstData.Tables.Card[card.CardID];
-		itemTitle.text = ConstData.Tables.GetSystemText(76);
+		itemTitle.text = ConstData.Tables.GetSystemText(SystemTextID.CONSUMABLE);
 		UIEventListener.Get(confirmButton).onClick = OnConfirmClick;
 		UIEventListener.Get(cancelButton).onClick = OnCancelClick;
 		GameSystem.Service.OnCardOperate += OnOperateComplete;
@@ -63,7 +63,7 @@ public class CardAwakenConfirm : Stage
 				awakenCurrent.stars = currentStar;
 				awakenCurrent.ApplyChange(card);
 				awakenTarget.stars = expectStar;
-				title.text = ConstData.Tables.GetSystemText(75);
+				title.text = ConstData.Tables.GetSystemText(SystemTextID.CLASS_UP);
 				awaken = ConstData.Tables.Awaken.SelectFirst((o) =>
 					o.n_CARDID == card.CardID && o.n_GROUP == 0 && o.n_RARE == card.Origin.Rare
 				);
@@ -76,16 +76,16 @@ public class CardAwakenConfirm : Stage
 				awakenCurrent.stars = null;
 				awakenCurrent.ApplyChange(card);
 				awakenTarget.stars = null;
-				title.text = ConstData.Tables.GetSystemText(460);
-				CardData cc = card.Clone();
-				cc.Luck = cc.Origin.Luck + 1;
-				awakenTarget.ApplyChange(cc);
+				title.text = ConstData.Tables.GetSystemText(SystemTextID._460_LUCK_UP);
+				CardData expected = card.Clone();
+				expected.Luck = expected.Origin.Luck + 1;
+				awakenTarget.ApplyChange(expected);
 				currentLuck.text = card.Origin.Luck.ToString();
-				expectLuck.text = cc.Luck.ToString();
+				expectLuck.text = expected.Luck.ToString();
 				break;
 			default:
-				title.text = ConstData.Tables.GetSystemText(125);
-				int lv = (int)(card.Origin.GetAwakenLV(group) + 1);
+				title.text = ConstData.Tables.GetSystemText(SystemTextID.ABILITY_AWAKEN);
+				int lv = card.Origin.GetAwakenLV(group) + 1;
 				awaken = ConstData.Tables.Awaken.SelectFirst((o) =>
 					o.n_CARDID == card.CardID && o.n_GROUP == group && o.n_LV == lv
 				);

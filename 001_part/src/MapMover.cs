@@ -54,8 +54,8 @@ public class MapMover : MonoBehaviour
         if (Singleton<Context>.Instance.QuestType == Veltetor.CSAGA.QuestType.Rescue) return;
         if (mRoot != null && mTrans != null)
         {
-            Vector2 vector2 = delta * mRoot.pixelSizeAdjustment;
-            mTrans.localPosition = RestrictRegion(mTrans.localPosition + new Vector3(0, vector2.y, 0));
+            Vector2 offset = delta * mRoot.pixelSizeAdjustment;
+            mTrans.localPosition = RestrictRegion(mTrans.localPosition + new Vector3(0, offset.y, 0));
         }
     }
     /// <summary>
@@ -82,6 +82,6 @@ public class MapMover : MonoBehaviour
     public void MoveTo(float x, float y)
     {
         Vector3 p = RestrictRegion(new Vector3(x, y, 0));
-        TweenPosition tp = TweenPosition.Begin(gameObject, 0.1f, p);
+        TweenPosition.Begin(gameObject, 0.1f, p);
     }
 }

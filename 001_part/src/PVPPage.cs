@@ -237,7 +237,7 @@ public class PVPPage : Stage
 
     private void OnHistory()
     {
-        navigator.Next(7);
+        navigator.Next(HISTORY);
     }
 
     private void OnPVPInfo()
@@ -273,11 +273,11 @@ public class PVPPage : Stage
         List<PVPPlayerItemData> data = new List<PVPPlayerItemData>();
         foreach (var origin in GameSystem.Service.PVPInfo.Players)
         {
-            var miu = new PVPPlayerItemData()
+            var item = new PVPPlayerItemData()
             {
                 Origin = origin
             };
-            data.Add(miu);
+            data.Add(item);
         }
         Context.Instance.PVPPlayers = data;
 
@@ -337,9 +337,9 @@ public class PVPPage : Stage
             }
             else
             {
-                if (navigator.current == 1)
+                if (navigator.current == EDIT)
                 {
-                    navigator.Next(0);
+                    navigator.Next(DEFAULT);
                 }
             }
         }

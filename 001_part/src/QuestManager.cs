@@ -71,8 +71,7 @@ public class QuestManager : Singleton<QuestManager>
 
     public QuestInstance Generate(int questId)
     {
-        var ret = Veltetor.CSAGA.Calc.Quest.Generate(questId, 0);
-        return ret;
+        return Veltetor.CSAGA.Calc.Quest.Generate(questId, 0);
     }
 
     public void BeginTutorialQuest()
@@ -190,7 +189,7 @@ public class QuestManager : Singleton<QuestManager>
                 list.QuestType = row.n_QUEST_TYPE;
                 list.Difficulty = row.n_DIFFICULTY;
 
-                // For example, a Special list that is not the PVP main quest and whose first row
+                // A Special list that is not the PVP main quest and whose first row
                 // has n_COUNT 0 becomes infinite.
                 if (list.QuestType == QuestType.Special && list.MainQuestID != ConstData.Tables.PVPMainQuestID && row.n_COUNT == 0)
                 {

@@ -63,7 +63,7 @@ public class QuestSettlement : Stage
 			{
 				data.Origin = GameSystem.Service.CardInfo[s];
 				cardsDic.Add(s,data);
-                Veltetor.CSAGA.ConstData.CardData cd = ConstData.Tables.Card[((CardObj)data.Origin).ID];
+                Veltetor.CSAGA.ConstData.CardData cd = ConstData.Tables.Card[data.Origin.ID];
                 if (cd.n_GIFT != 0)
                 {
                     haveGiftCards.Add(s);
@@ -94,7 +94,7 @@ public class QuestSettlement : Stage
         }
 
 		chara.CardSerial = card.Serial;
-		chara.InteractiveID = Veltetor.CSAGA.Calc.CardEvent.Next(Veltetor.CSAGA.Calc.CardEvent.Filter.Settlement, card.ID, (int)card.Kizuna, GameSystem.Service.CardInfo.IDs);
+		chara.InteractiveID = Veltetor.CSAGA.Calc.CardEvent.Next(Veltetor.CSAGA.Calc.CardEvent.Filter.Settlement, card.ID, card.Kizuna, GameSystem.Service.CardInfo.IDs);
 		chara.ApplyChange();
 
         settlement = GameSystem.Service.QuestInfo.Settlement;

@@ -137,8 +137,8 @@ public partial class RankingInfo : MonoBehaviour
 					continue;
 
 				QuestDesign design = ConstData.Tables.QuestDesign[quest.QuestID];
-				int point = Mathf.FloorToInt(design.n_POINT * ConstData.Tables.CrusadeOwner);
-				inQuestValue += point * quest.PlayCount;
+				int questPoint = Mathf.FloorToInt(design.n_POINT * ConstData.Tables.CrusadeOwner);
+				inQuestValue += questPoint * quest.PlayCount;
 			}
 
 			point.text = (cachedPoint - inQuestValue).ToString();
@@ -200,7 +200,7 @@ public partial class RankingInfo : MonoBehaviour
 
 	public void ShowReward()
 	{
-		Message.Send(MessageID.ShowQuestView,(schedule.n_RANKING > 0) ? 11 : 12);
+		Message.Send(MessageID.ShowQuestView,(schedule.n_RANKING > 0) ? QuestPage.RANKING_REWARD : QuestPage.POINT_REWARD);
 	}
 
 	public void ShowRanking()
@@ -213,7 +213,7 @@ public partial class RankingInfo : MonoBehaviour
         else
         {
             Context.Instance.RankingTag = RankingListView.TAG.Top10;
-            Message.Send(MessageID.ShowQuestView, 9);
+            Message.Send(MessageID.ShowQuestView, QuestPage.RANKING_TOP10);
         }
 	}
 

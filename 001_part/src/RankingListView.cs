@@ -96,7 +96,7 @@ public class RankingListView : View
         {
             if (!isPVP && data.Point == 0)
             {
-                appendixTextID = 0;
+                appendixTextID = SystemTextID.None;
             }
             else
             {

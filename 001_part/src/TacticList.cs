@@ -44,7 +44,7 @@ public class TacticList : View
 				}
 			} else {
 				if (!map.ContainsKey(c.n_GROUP)) {
-					map.Add(c.n_GROUP, (Tactics)null);
+					map.Add(c.n_GROUP, null);
 				}
 			}
 		}
