@@ -115,11 +115,11 @@ public class ArrangedContainer : UIBase
 		var x = 0;
 		var y = 0;
 	
-		var start = CalcCellGap();
+		var gap = CalcCellGap();
 		foreach (var node in children) {
 			var tran = node.transform;
 			var oldZ = tran.localPosition.z;
-			Vector3 pos = (arrangement == ARRANGEMENT.Horizontal) ? new Vector3(start.x * x + offset.x, start.y * y + offset.y, oldZ) : new Vector3(start.x * y + offset.x, start.y * x + offset.y, oldZ);
+			Vector3 pos = (arrangement == ARRANGEMENT.Horizontal) ? new Vector3(gap.x * x + offset.x, gap.y * y + offset.y, oldZ) : new Vector3(gap.x * y + offset.x, gap.y * x + offset.y, oldZ);
 			tran.localPosition = pos;
 
 			if (++x >= maxPerLine && maxPerLine > 0) {

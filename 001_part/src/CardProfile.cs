@@ -258,7 +258,7 @@ public class CardProfile : MonoBehaviour
 		}
 		if(alphaUp.Count == 0)
 			return;
-		Veltetor.ParallelOperationChain p1 = new Veltetor.ParallelOperationChain(alphaUp);
+		Veltetor.ParallelOperationChain showPlus = new Veltetor.ParallelOperationChain(alphaUp);
 		
 		List<Veltetor.IOperation> alphaDown = new List<Veltetor.IOperation>();
 		if(hpPlus != null && Property.HPPlus > 0)
@@ -276,13 +276,13 @@ public class CardProfile : MonoBehaviour
 			alphaDown.Add(new TweenAlphaOperation(rev.gameObject, 1f, 0f, 1f));
 			alphaDown.Add(new TweenAlphaOperation(revPlus.gameObject, 1f, 1f, 0f));
 		}
-		Veltetor.ParallelOperationChain p2 = new Veltetor.ParallelOperationChain(alphaDown);
+		Veltetor.ParallelOperationChain hidePlus = new Veltetor.ParallelOperationChain(alphaDown);
 		
-		List<Veltetor.IOperation> q1 = new List<Veltetor.IOperation>();
-		q1.Add(new DelayOperation(2f));
-		q1.Add(p1);
-		q1.Add(new DelayOperation(2f));
-		q1.Add(p2);
-		opQueue.Enqueue(new Veltetor.LoopOperation(new Veltetor.SequentialOperationChain(q1), int.MaxValue));
+		List<Veltetor.IOperation> loop = new List<Veltetor.IOperation>();
+		loop.Add(new DelayOperation(2f));
+		loop.Add(showPlus);
+		loop.Add(new DelayOperation(2f));
+		loop.Add(hidePlus);
+		opQueue.Enqueue(new Veltetor.LoopOperation(new Veltetor.SequentialOperationChain(loop), int.MaxValue));
 	}
 }

@@ -17,12 +17,12 @@ public class CardTeamItemRenderer : ItemRenderer<CardTeamData>
         Team team = GameSystem.Service.TeamInfo[data.Index];
         for (int i = 0; i < team.Members.Count; i++)
         {
-            UILabel name = i < members.transform.childCount ? members.transform.GetChild(i).GetComponent<UILabel>() : NGUITools.AddChild<UILabel>(members);
-            name.name = "Member" + i;
+            UILabel memberLabel = i < members.transform.childCount ? members.transform.GetChild(i).GetComponent<UILabel>() : NGUITools.AddChild<UILabel>(members);
+            memberLabel.name = "Member" + i;
             int index = i;
-            UIEventListener.Get(name.gameObject).onClick = delegate { Message.Send(MessageID.SwitchTeamMember, index); };
+            UIEventListener.Get(memberLabel.gameObject).onClick = delegate { Message.Send(MessageID.SwitchTeamMember, index); };
             Card card = GameSystem.Service.CardInfo[team.Members[i]];
-            name.text = card != null ? ConstData.GetCardName(card.ID) + " Lv" + card.Calc().LV : "-";
+            memberLabel.text = card != null ? ConstData.GetCardName(card.ID) + " Lv" + card.Calc().LV : "-";
         }
     }
 }

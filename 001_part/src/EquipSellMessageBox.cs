@@ -13,8 +13,8 @@ public class EquipSellMessageBox : SubmitWindow
 		var exp = 0;
 		var list = new List<EquipmentData>();
 		foreach (EquipmentData item in Singleton<Context>.Instance.Selections) {
-			var obj = GameSystem.Service.EquipmentInfo [item.Origin.Serial];
-			var origin = ConstData.Tables.Item [obj.ID];
+			var equipment = GameSystem.Service.EquipmentInfo [item.Origin.Serial];
+			var origin = ConstData.Tables.Item [equipment.ID];
 			exp += origin.n_EXP_GAIN;
 			list.Add(item);
 		}

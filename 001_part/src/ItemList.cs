@@ -30,9 +30,9 @@ public class ItemList : ItemListBase
         }
 
         var colliders = renderer.GetComponentsInChildren<BoxCollider>();
-        foreach (var col_ in colliders)
+        foreach (var boxCollider in colliders)
         {
-            var dsv = NGUITools.AddMissingComponent<UIDragScrollView>(col_.gameObject);
+            var dsv = NGUITools.AddMissingComponent<UIDragScrollView>(boxCollider.gameObject);
             dsv.scrollView = this.scrollView;
         }
     }
@@ -249,8 +249,8 @@ public class ItemList : ItemListBase
             };
             if (scrollView != null)
             {
-                var usingDsv = item.Renderer.GetComponent<BoxCollider>();
-                if (usingDsv != null)
+                var boxCollider = item.Renderer.GetComponent<BoxCollider>();
+                if (boxCollider != null)
                 {
                     var dsv = NGUITools.AddMissingComponent<UIDragScrollView>(item.Renderer.gameObject);
                     dsv.scrollView = this.scrollView;

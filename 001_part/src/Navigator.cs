@@ -244,18 +244,18 @@ public class Navigator : ItemListBase
                 return;
             }
 
-            var goner = new List<ItemCache>();
-            goner.Add(new ItemCache()
+            var slots = new List<ItemCache>();
+            slots.Add(new ItemCache()
                       {
                           Position = 1,
                           Index= (navigator.DataProvider.Count + current - 1) % navigator.DataProvider.Count
                       });
-            goner.Add(new ItemCache()
+            slots.Add(new ItemCache()
                       {
                           Position = 2,
                           Index = current
                       });
-            goner.Add(new ItemCache()
+            slots.Add(new ItemCache()
                       {
                           Position = 3,
                           Index = (current + 1) % navigator.DataProvider.Count
@@ -266,7 +266,7 @@ public class Navigator : ItemListBase
                 item.Position = -1;
             }
 
-            foreach (ItemCache cache in goner)
+            foreach (ItemCache cache in slots)
             {
                 foreach (NavigatorItem item in navigator.items)
                 {
@@ -279,7 +279,7 @@ public class Navigator : ItemListBase
                 }
             }
 
-            foreach (ItemCache cache in goner)
+            foreach (ItemCache cache in slots)
             {
                 if (cache.Item != null)
                 {

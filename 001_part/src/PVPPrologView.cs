@@ -13,10 +13,10 @@ public class PVPPrologView : PVPEditSubView
         List<PVPPrologItemData> itemDatas = new List<PVPPrologItemData>(data.Prologs.Count);
         for (int i = 0; i < data.Prologs.Count; i++)
         {
-            PVPPrologItemData miu = new PVPPrologItemData();
-            miu.Wave = data;
-            miu.Index = i;
-            itemDatas.Add(miu);
+            PVPPrologItemData itemData = new PVPPrologItemData();
+            itemData.Wave = data;
+            itemData.Index = i;
+            itemDatas.Add(itemData);
         }
         itemList.Setup(itemDatas);
     }

@@ -13,10 +13,10 @@ public class PVPSkillView : PVPEditSubView
         List<PVPSkillItemData> itemDatas = new List<PVPSkillItemData>(data.Origin.Skills.Count);
         for (int i = 0; i < data.Origin.Skills.Count; i++)
         {
-            PVPSkillItemData miu = new PVPSkillItemData();
-            miu.Wave = data;
-            miu.Index = i;
-            itemDatas.Add(miu);
+            PVPSkillItemData itemData = new PVPSkillItemData();
+            itemData.Wave = data;
+            itemData.Index = i;
+            itemDatas.Add(itemData);
         }
         itemList.Setup(itemDatas);
     }

@@ -147,8 +147,8 @@ public class QuestPage : Stage
         List<Chapter> list = new List<Chapter>();
         foreach (var t in all)
         {
-            QuestDesign t0 = ConstData.Tables.QuestDesign[t.List[0].FirstQuestID];
-            if (t0.n_PRE_QUEST == 0 || GameSystem.Service.QuestInfo[t0.n_PRE_QUEST].IsCleared)
+            QuestDesign first = ConstData.Tables.QuestDesign[t.List[0].FirstQuestID];
+            if (first.n_PRE_QUEST == 0 || GameSystem.Service.QuestInfo[first.n_PRE_QUEST].IsCleared)
             {
                 if (t.No == restore) //restore last position
                 {
@@ -184,10 +184,10 @@ public class QuestPage : Stage
         int mainQuestID = Singleton<Context>.Instance.QuestCache.Get(Singleton<Context>.Instance.QuestType, chapterNo);
         if (mainQuestID > 0)
         {
-            QuestDesign q1 = ConstData.Tables.QuestDesign[mainQuestID];
-            if (q1 != null)
+            QuestDesign design = ConstData.Tables.QuestDesign[mainQuestID];
+            if (design != null)
             {
-                mainQuestID = q1.n_MAIN_QUEST;
+                mainQuestID = design.n_MAIN_QUEST;
             }
         }
         if (mainQuestID == 0)

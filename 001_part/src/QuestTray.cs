@@ -44,11 +44,11 @@ public class QuestTray : MonoBehaviour
 
     public void OnStateIconClick()
     {
-        SetIsIsPaused(!QuestManager.Instance.Controller.IsPaused);
+        SetPaused(!QuestManager.Instance.Controller.IsPaused);
     }
     void OnBattleSpeed(IMessage msg)
     {
-        SetIsIsPaused(true);
+        SetPaused(true);
         float newSpeed = Context.Instance.BattleSetting.Speed + 0.5f;
         if (newSpeed > 1.5f)
         {
@@ -57,11 +57,11 @@ public class QuestTray : MonoBehaviour
         Context.Instance.BattleSetting.Speed = newSpeed;
         Context.Instance.BattleSetting.Save();
         UpdateSpeedIcon();
-        SetIsIsPaused(false);
+        SetPaused(false);
     }
     void OnBattleState(IMessage msg)
     {
-        SetIsIsPaused((int)msg.Data == 0);
+        SetPaused((int)msg.Data == 0);
     }
 
     void OnBattleAuto()
@@ -72,17 +72,17 @@ public class QuestTray : MonoBehaviour
             return;
         }
 
-        SetIsIsPaused(true);
+        SetPaused(true);
         Context.Instance.BattleSetting.Auto = !Context.Instance.BattleSetting.Auto;
         if (Context.Instance.BattleSetting.Auto)
         {
             GameSystem.Service.OnAutoBattleEnabled();
         }
         UpdateAutoIcon();
-        SetIsIsPaused(false);
+        SetPaused(false);
     }
 
-    void SetIsIsPaused(bool isPaused)
+    void SetPaused(bool isPaused)
     {
         if (isPaused)
         {

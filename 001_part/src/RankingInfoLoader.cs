@@ -20,17 +20,17 @@ public class RankingInfoLoader : MonoBehaviour
 		LimitedQuest quest = GameSystem.Service.QuestInfo.GetLimited(Context.Instance.MainQuest.FirstQuestID);
 		bool isEnded = (quest != null && quest.EndTime < GameSystem.Service.CurrentTime);
 
-		string ranking;
+		string prefab;
 
 		if(Context.Instance.MainQuest.IsInfinity && !isEnded)
 		{
-			ranking = "GameScene/Quest/InfinityInfo";
+			prefab = "GameScene/Quest/InfinityInfo";
 		}
 		else
 		{
-			ranking = "GameScene/Quest/RankingInfo";
+			prefab = "GameScene/Quest/RankingInfo";
 		}
 
-		Singleton<ResourceManager>.Instance.CreatePrefabInstance(container,ranking);
+		Singleton<ResourceManager>.Instance.CreatePrefabInstance(container,prefab);
 	}
 }

@@ -41,9 +41,9 @@ public class RankingRewardView : View
 
             foreach (var itr in dict.Values)
             {
-                RankingGroupRenderer go = NGUITools.AddChild(table.gameObject, itemPrefab).GetComponent<RankingGroupRenderer>();
-                go.Init(itr);
-                go.GetComponent<UIDragScrollView>().scrollView = scrollView;
+                RankingGroupRenderer groupRenderer = NGUITools.AddChild(table.gameObject, itemPrefab).GetComponent<RankingGroupRenderer>();
+                groupRenderer.Init(itr);
+                groupRenderer.GetComponent<UIDragScrollView>().scrollView = scrollView;
             }
 
             if (Context.Instance.StageID == StageID.PVP)

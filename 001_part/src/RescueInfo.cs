@@ -36,7 +36,7 @@ public class RescueInfo : MonoBehaviour
             return;
         }
 
-        Message.Send(MessageID.PlaySound, SoundID.CLICK); ;
+        Message.Send(MessageID.PlaySound, SoundID.CLICK);
 
         if (rescue.Count == 0)
         {

@@ -33,28 +33,28 @@ public class RescueInfoMessageBox : MonoBehaviour
 
     IEnumerator UpdateRemainTime()
     {
-        Veltetor.CSAGA.Data.Rescue count = null;
+        Veltetor.CSAGA.Data.Rescue rescue = null;
         string prefix = ConstData.GetSystemText(SystemTextID.M0221);
         while (true)
         {
-            if (count == null || count.NextUpdateTime < GameSystem.Service.CurrentTime)
+            if (rescue == null || rescue.NextUpdateTime < GameSystem.Service.CurrentTime)
             {
-                count = GameSystem.Service.QuestInfo.Rescue;
+                rescue = GameSystem.Service.QuestInfo.Rescue;
             }
 
-            if (count == null)
+            if (rescue == null)
             {
                 remainTime.text = prefix + " --:--:--";
                 break;
             }
 
-            if (count.Count == count.Max)
+            if (rescue.Count == rescue.Max)
             {
                 remainTime.text = prefix + " 00:00:00";
                 break;
             }
 
-            System.TimeSpan remains = count.NextUpdateTime.Subtract(GameSystem.Service.CurrentTime);
+            System.TimeSpan remains = rescue.NextUpdateTime.Subtract(GameSystem.Service.CurrentTime);
 
             remainTime.text = string.Format("{0} {1:00}:{2:00}:{3:00}", prefix, remains.Hours, remains.Minutes, remains.Seconds);
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Veltetor.CSAGA;
-using cls = Veltetor.CSAGA.ConstData.Setup;
-using iact = Veltetor.CSAGA.ConstData.Interactive;
+using Veltetor.CSAGA.ConstData;
 
 public class SetupData
 {
@@ -14,8 +13,8 @@ public class SetupData
         SPACE,
     }
 
-    public cls Origin;
-    public iact Interactive;
+    public Setup Origin;
+    public Interactive Interactive;
 
     public int Layer;
     public int Group;

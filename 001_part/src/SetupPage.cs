@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Veltetor.CSAGA;
 using Veltetor.CSAGA.Comm.Network;
-using Cls = Veltetor.CSAGA.ConstData.Setup;
+using Veltetor.CSAGA.ConstData;
 
 public class SetupPage : Stage
 {
@@ -71,16 +71,16 @@ public class SetupPage : Stage
                         Message.Send(MessageID.SwitchStage, StageID.Equipment);
                         return;
                     case SetupFunction.OPTION:
-                        MessageBoxContext mbc = MessageBox.Show("Setting/SystemSetting", string.Empty);
-                        mbc.enableCloseByClick = true;
+                        MessageBoxContext settingBox = MessageBox.Show("Setting/SystemSetting", string.Empty);
+                        settingBox.enableCloseByClick = true;
                         break;
                     case SetupFunction.UNLOCK_MEMORY:
                         Message.Send(MessageID.PlayEvent, data.Interactive.n_ID);
                         break;
                     case SetupFunction.EDIT_COMMANDER_NAME:
-                        var mbc2 = MessageBox.ShowConfirmWindow("GameScene/Setup/EditNameMessageBox", GameSystem.Service.PlayerInfo.Name, null);
-                        mbc2.enableCloseByClick = true;
-                        mbc2.title = data.Text;
+                        var nameBox = MessageBox.ShowConfirmWindow("GameScene/Setup/EditNameMessageBox", GameSystem.Service.PlayerInfo.Name, null);
+                        nameBox.enableCloseByClick = true;
+                        nameBox.title = data.Text;
                         break;
                     case SetupFunction.ANNOUNCE:
                         Application.OpenURL(data.Origin.s_STRING);
@@ -96,9 +96,9 @@ public class SetupPage : Stage
                         });
                         break;
                     case SetupFunction.ACCOUNT_PUBLISH:
-                        MessageBoxContext mbc1 = MessageBox.Show("GameScene/Setup/PublishConfirmMessageBox", string.Empty, SystemTextID.info_Accoun_publish, SystemTextID.url_Accoun_publish, SystemTextID.label_ok);
-                        mbc1.title = data.Text;
-                        mbc1.colors = new ButtonColor[] { ButtonColor.Green, ButtonColor.None, ButtonColor.Red };
+                        MessageBoxContext publishBox = MessageBox.Show("GameScene/Setup/PublishConfirmMessageBox", string.Empty, SystemTextID.info_Accoun_publish, SystemTextID.url_Accoun_publish, SystemTextID.label_ok);
+                        publishBox.title = data.Text;
+                        publishBox.colors = new ButtonColor[] { ButtonColor.Green, ButtonColor.None, ButtonColor.Red };
                         break;
                     default:
                         MessageBox.Show(SystemTextID.wip);
@@ -176,7 +176,7 @@ public class SetupPage : Stage
         Sort(parent);
     }
 
-    void Add(SetupData parent, Cls origin)
+    void Add(SetupData parent, Setup origin)
     {
         if (parent.List == null)
         {

@@ -60,9 +60,7 @@ public class SocialPage : Stage
 
     void GetSocialListData()
     {
-        List<Fellow> lstFollow = new List<Fellow>();
-        
-        lstFollow = GameSystem.Service.SocialInfo.List;
+        List<Fellow> lstFollow = GameSystem.Service.SocialInfo.List;
 
         Relation queryRelation = Relation.None;
         switch (Singleton<Context>.Instance.SocialAction)
@@ -78,12 +76,12 @@ public class SocialPage : Stage
 
         for (int i=0; i<lstFollow.Count; i++)
         {
-            Fellow temp = lstFollow[i];
-            if (temp.Relation == queryRelation || temp.Relation == Relation.CrossFollow)
+            Fellow fellow = lstFollow[i];
+            if (fellow.Relation == queryRelation || fellow.Relation == Relation.CrossFollow)
             {
-                if (!lstId.Contains(temp.PublicID))
+                if (!lstId.Contains(fellow.PublicID))
                 {
-                    lstId.Add(temp.PublicID);
+                    lstId.Add(fellow.PublicID);
                 }
             }
         }

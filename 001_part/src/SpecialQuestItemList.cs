@@ -21,8 +21,8 @@ public class SpecialQuestItemList : QuestListBase
 				continue;
 			}
 
-			var designs = ConstData.Tables.QuestDesign[limit.QuestID];
-			if(designs.n_COUNT > 0 && designs.n_COUNT % 10 == 0 && limit.PlayCount >= designs.n_COUNT / 10)
+			var design = ConstData.Tables.QuestDesign[limit.QuestID];
+			if(design.n_COUNT > 0 && design.n_COUNT % 10 == 0 && limit.PlayCount >= design.n_COUNT / 10)
 				continue;
 
 			var quest = QuestManager.Instance.GetSpecial(limit.MainQuestID);

@@ -41,10 +41,10 @@ public class TacticItemRenderer : ItemRenderer<TacticItemData>
 	{
 		if(data.constData != null && data.nextID > 0)
 		{
-			Tactics data = ConstData.Tables.Tactics[this.data.nextID];
-			if(data != null)
+			Tactics next = ConstData.Tables.Tactics[data.nextID];
+			if(next != null)
 			{
-				Context.Instance.TacticsGroup = data.n_GROUP;
+				Context.Instance.TacticsGroup = next.n_GROUP;
 				MessageBoxContext context = MessageBox.ShowConfirmWindow("GameScene/Tactic/TacticConfirm", string.Empty, LevelUp);
 				context.title = ConstData.Tables.GetSystemText(SystemTextID.SID_TACTICS_INTENSIFY);
 			}
