@@ -43,7 +43,7 @@ namespace Veltetor
 		{
 			using (MemoryStream ms = new MemoryStream ()) {
 				using (var output = new OutputStream (ms)) {
-					this.Serialize ((IOutput)output);
+					this.Serialize (output);
 
 					var buffer = ms.ToArray ();
 					cryptor.Encode (buffer, key);
@@ -91,7 +91,7 @@ namespace Veltetor
 			cryptor.Encode (buffer, key);
 
 			using (var input = new InputStream (buffer)) {
-				this.DeSerialize ((IInput)input);
+				this.DeSerialize (input);
 			}
 
 			this.isEmpty = false;

@@ -20,7 +20,7 @@ namespace Veltetor.CSAGA
 
 		public LocalObject()
 		{
-			Global.Service.Load(LocalKey, (SerializableObject)this);
+			Global.Service.Load(LocalKey, this);
 		}
 
 		protected virtual int ServerKey { get { throw new NotImplementedException(); } }

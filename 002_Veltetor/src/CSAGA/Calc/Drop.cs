@@ -93,8 +93,8 @@ namespace Veltetor.CSAGA.Calc
             drops = new Dictionary<int, DropGroup>();
             foreach (ConstData.Drop raw in Tables.Drop.Select())
             {
-                DropGroup drop = DictionaryUtils.SafeGetValue(drops, raw.n_GROUP);
-                drop.Add(raw);
+                DropGroup dropGroup = DictionaryUtils.SafeGetValue(drops, raw.n_GROUP);
+                dropGroup.Add(raw);
             }
         }
     }

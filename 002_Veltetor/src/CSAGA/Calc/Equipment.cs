@@ -32,10 +32,10 @@ namespace Veltetor.CSAGA.Calc
             if (counter != 0)
             {
                 List<int> counterTypes = new List<int>();
-                ComplexI32 cit = new ComplexI32() { Value = rawdata.n_COUNTER_TYPE };
+                ComplexI32 counterTypeBits = new ComplexI32() { Value = rawdata.n_COUNTER_TYPE };
                 for (int k = 0; k < 5; k++)
                 {
-                    if (cit[k])
+                    if (counterTypeBits[k])
                     {
                         counterTypes.Add((int)Math.Pow(2, k));
                     }

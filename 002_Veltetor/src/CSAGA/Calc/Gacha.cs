@@ -9,18 +9,18 @@ namespace Veltetor.CSAGA.Calc
 
         public static GachaSchedule GetGachaSchdule()
         {
-            GachaSchedule obj = new GachaSchedule();
+            GachaSchedule schedule = new GachaSchedule();
             foreach (EventSchedule item in Tables.EventSchedule.Select(
                 new Filter<EventSchedule>(o => { return o.n_TYPE == EventScheduleType.Gacha && o.n_START_DAY > 0; })))
             {
                 GachaListTag tag = (GachaListTag)item.n_QUESTID;
                 switch (tag)
                 {
-                    case GachaListTag.RegularGacha: obj.regular = item; break;
-                    case GachaListTag.ActivityGacha: obj.activity = item; break;
+                    case GachaListTag.RegularGacha: schedule.regular = item; break;
+                    case GachaListTag.ActivityGacha: schedule.activity = item; break;
                 }
             }
-            return obj;
+            return schedule;
         }
     }
 

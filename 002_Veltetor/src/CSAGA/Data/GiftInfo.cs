@@ -40,9 +40,9 @@ namespace Veltetor.CSAGA.Data
         /// </summary>
         internal void Remove(long serial)
         {
-            Gift trophy = List.Find(o => o.Serial == serial);
-            if (trophy != null)
-                List.Remove(trophy);
+            Gift gift = List.Find(o => o.Serial == serial);
+            if (gift != null)
+                List.Remove(gift);
         }
 
         protected override void DeSerialize(IInput input)

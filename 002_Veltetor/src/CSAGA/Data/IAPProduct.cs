@@ -1,5 +1,5 @@
 /*
- * A store product offered for gems.
+ * A store product that gives gems.
  */
 using Veltetor.CSAGA.Internal;
 

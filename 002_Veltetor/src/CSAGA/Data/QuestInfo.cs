@@ -13,7 +13,6 @@ using Veltetor.CSAGA.ConstData;
 using Veltetor.CSAGA.Internal;
 using System;
 using System.Collections.Generic;
-using ClassType = Veltetor.CSAGA.Data.QuestInfo;
 
 namespace Veltetor.CSAGA.Data
 {
@@ -43,7 +42,6 @@ namespace Veltetor.CSAGA.Data
         /// rebuilds.
         /// </summary>
         private DateTime timestamp;
-        private static Filter<EventSchedule> cn;
         public QuestInfo()
         {
         }
@@ -66,9 +64,9 @@ namespace Veltetor.CSAGA.Data
             // Among rescue events that have started, keeps the one with the latest end time; an
             // event whose end time has passed is still considered. Counts are held in scaled units
             // (HelpScale per rescue), and every HelpAdd minutes adds one full rescue. Example:
-            // HelpAdd 60, HelpScale 10, 90 minutes elapsed gives mod 15; RescueCount 20 gives R
-            // 35, so Count is 3 and the next rescue comes in 60*(1-5/10) = 30 minutes. Returns
-            // null when no rescue event has begun.
+            // HelpAdd 60, HelpScale 10, 90 minutes elapsed gives addCount 15; RescueCount 20
+            // gives scaledCount 35, so Count is 3 and the next rescue comes in 60*(1-5/10) = 30
+            // minutes. Returns null when no rescue event has begun.
             get
             {
                 Rescue result = null;
@@ -96,12 +94,12 @@ namespace Veltetor.CSAGA.Data
                         RescueUpdateTime = EventBeginTime; //初期化日時設定
                         RescueCount = Global.Tables.HelpInital * Global.Tables.HelpScale;
                     }
-                    int mod = (int)Math.Floor(currentTime.Subtract(RescueUpdateTime).TotalMinutes / Global.Tables.HelpAdd * Global.Tables.HelpScale); //?分に*n増えるあまりの
-                    int R = Math.Min(RescueCount + mod, result.Max * Global.Tables.HelpScale); //現在値
-                    result.Count = R / Global.Tables.HelpScale;
+                    int addCount = (int)Math.Floor(currentTime.Subtract(RescueUpdateTime).TotalMinutes / Global.Tables.HelpAdd * Global.Tables.HelpScale); //?分に*n増えるあまりの
+                    int scaledCount = Math.Min(RescueCount + addCount, result.Max * Global.Tables.HelpScale); //現在値
+                    result.Count = scaledCount / Global.Tables.HelpScale;
                     if (result.Count < result.Max) // 最大値ではなければ、次の回復日時を求める
                     {
-                        float remainder = Global.Tables.HelpAdd * (1f - (float)(R % Global.Tables.HelpScale) / (float)Global.Tables.HelpScale);
+                        float remainder = Global.Tables.HelpAdd * (1f - (float)(scaledCount % Global.Tables.HelpScale) / Global.Tables.HelpScale);
                         result.NextUpdateTime = currentTime.AddMinutes(remainder);
                     }
                 }

@@ -8,7 +8,6 @@ using Veltetor.CSAGA;
 using Veltetor.CSAGA.Internal;
 using System;
 using System.Collections.Generic;
-using ClassType = Veltetor.CSAGA.Data.SocialInfo;
 
 namespace Veltetor.CSAGA.Data
 {

@@ -60,25 +60,25 @@ namespace Veltetor.CSAGA.Data
 					break;
 
 				case ConstData.TrophyType.Daily:
-					Trophy trophy2 = null;
-					if (this.List.TryGetValue(key, out trophy2))
+					Trophy dailyTrophy = null;
+					if (this.List.TryGetValue(key, out dailyTrophy))
 					{
 						// Daily and counter entries leave List and live only in Daily or
 						// DailyCounter.
 						removelist.Add(key);
-						trophy2.Current = d.n_ID;
-						trophy2.Group = key;
+						dailyTrophy.Current = d.n_ID;
+						dailyTrophy.Group = key;
 
-						if (trophy2.UpdateTime.Date != Global.Service.CurrentTime.Date)
-							trophy2.Progress = 0;
+						if (dailyTrophy.UpdateTime.Date != Global.Service.CurrentTime.Date)
+							dailyTrophy.Progress = 0;
 					}
 					else
 					{
-						trophy2 = new Trophy { Current = d.n_ID, Group = key };
-						trophy2.UpdateTime = DateTime.MinValue;
+						dailyTrophy = new Trophy { Current = d.n_ID, Group = key };
+						dailyTrophy.UpdateTime = DateTime.MinValue;
 					}
 
-					this.Daily.Add(trophy2);
+					this.Daily.Add(dailyTrophy);
 					break;
 
 				case ConstData.TrophyType.DailyCounter:
